@@ -1,0 +1,26 @@
+using System.Security.Cryptography;
+using EDMRowFieldFactory;
+using ValroVex.Data;
+
+namespace ValroVex.EDM
+{
+	#region Recordset tabella Anag_ProcCodici
+
+	/// <summary>
+	/// Recordset for procedure codes, with Descrizione as the description column.
+	/// </summary>
+	internal sealed class AnagProccodici : EDMRecordset<AnagProccodici, AnagProccodiciRecord>
+	{
+
+        public const string _TABLE_ = "Anag_ProcCodici";
+
+        public AnagProccodici(EDMConfig config = null)
+            : base(config, "Anag_ProcCodici")
+		{
+			this.IdColumn = "ID_Codice";
+			this.GuidColumn = "GUID";
+			this.DescColumn = "Descrizione";
+		}
+	}
+	#endregion
+}

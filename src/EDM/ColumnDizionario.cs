@@ -1,0 +1,31 @@
+using ValroVex.Data;
+using ValroVex.Data.Db;
+using ValroVex.Data.Schema;
+using ValroVex.DB;
+using ValroVex.Dom;
+using ValroVex.FileWeb;
+using ValroVex.OS;
+using ValroVex.UI;
+using static System.UI.CtrlEditingManager;
+
+namespace ValroVex.EDM
+{
+    /// <summary>
+    /// Associa i parametri di dizionario di una colonna al relativo collegamento.
+    /// </summary>
+    internal sealed class ColumnDizionario
+    {
+        internal ColumnDizionario(DbDizionarioRecord dp, DbDizionarioLinkRecord dl) { Params = dp; Link = dl; }
+        public DbDizionarioRecord Params { get; }
+        public DbDizionarioLinkRecord Link { get; }
+
+        /// <summary>
+        /// Each part is copied when present. A null part stays null, so the copy is as independent
+        /// as the records' own Copy methods make it.
+        /// </summary>
+        public ColumnDizionario Copy()
+        {
+            return new ColumnDizionario(Params?.Copy(), Link?.Copy());
+        }
+    }
+}

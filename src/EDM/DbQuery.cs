@@ -1,0 +1,25 @@
+using ValroVex;
+using ValroVex.Data;
+using ValroVex.DB;
+using ValroVex.Net;
+using ValroVex.OS;
+using ValroVex.Printing;
+
+using DocsPaVO.DocManager;
+
+namespace ValroVex.EDM
+{
+    /// <summary>
+    /// Saved queries, found by ID_QUERY and described by QUERY.
+    /// </summary>
+    sealed class DbQuery : EDMRecordset<DbQuery, DbQueryRecord>
+    {
+        public const string _TABLE_ = "DB_QUERY";
+
+        public DbQuery(EDMConfig config = null) : base(config, _TABLE_)
+        {
+            IdColumn = "ID_QUERY";
+            DescColumn = "QUERY";
+        }
+    }
+}

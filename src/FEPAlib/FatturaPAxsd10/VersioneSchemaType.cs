@@ -1,0 +1,17 @@
+namespace ValroVex.FEPAlib.FatturaPAxsd10
+{
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.fatturapa.gov.it/sdi/fatturapa/v1.0")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
+    [System.SerializableAttribute()]
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public enum VersioneSchemaType {
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlEnumAttribute("1.0")]
+        Item10,
+    }
+}

@@ -1,0 +1,17 @@
+namespace ValroVex.FEPAlib.FatturaPAxsd11
+{
+    using System.Xml.Serialization;
+
+
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.fatturapa.gov.it/sdi/fatturapa/v1.1")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
+    [System.SerializableAttribute()]
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public enum RitenutaType {
+        
+        /// <remarks/>
+        [EnumString("SI - contributo cassa soggetto a ritenuta")]
+        SI,
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ValroVex
+{
+	/// <summary>
+	/// Writes a small tag language into a RichTextBox and reports failures through the return value
+	/// rather than throwing.
+	/// </summary>
+	internal static class RichTextBoxExtensions
+	{
+		public static bool AppendHtmlText(this RichTextBox rtf, string html, HorizontalAlignment alignment = HorizontalAlignment.Left)
+		{
+			if (rtf == null)
+			{
+				return false;
+			}
+			Dictionary<FontStyle, Font> fonts = new Dictionary<FontStyle, Font>();
+			bool b = false;
+			bool i = false;
+			try
+			{
+				using (Fault.ActionThrow(SeverityLevel.Warning))
+				{
+					rtf.SelectionAlignment = alignment;
+					// Alignment is applied before this check, so a null string still sets it and
+					// counts as success.
+					if (html == null)
+					{
+						return true;
+					}
+					StringParser stringParser = new StringParser(html);
+					stringParser.Delimiters.AddBlock("<", ">");
+					stringParser.SpacesUsage = ParserSpacesUsage.Preserved;
+					// Sets the starting regular font so text before the first tag does not inherit
+					// a leftover selection font.
+					_UpdateFont();
+					while (stringParser.Next())
+					{
+						ParserToken current = stringParser.Current;
+						if (current.Type != ParserTokenType.Block)
+						{
+							rtf.AppendText(current.Text);
+							continue;
+						}
+						string text = current.BlockInnerText.Trim().ToUpper();
+						if (text.Length == 0)
+						{
+							throw _InvalidTag();
+						}
+						// A closing tag clears the flag and an opening tag sets it, so tags do not
+						// nest: "<b><b>x</b>y" leaves y regular.
+						bool flag = text[0] == '/';
+						if (flag)
+						{
+							if (text.Length == 1)
+							{
+								throw _InvalidTag();
+							}
+							text = text.Substring(1);
+						}
+						switch (text)
+						{
+						case "B":
+							b = !flag;
+							_UpdateFont();
+							break;
+						case "I":
+							i = !flag;
+							_UpdateFont();
+							break;
+						// Reapplies the font after the break so the next line keeps the current
+						// style.
+						case "BR":
+							rtf.AppendText("\n");
+							_UpdateFont();
+							break;
+						}
+					}
+					return true;
+				}
+			}
+			catch (Exception e)
+			{
+				Fault.Catch(e);
+				return false;
+			}
+			static Exception _InvalidTag()
+			{
+				return new FormatException("Tag non valido");
+			}
+			void _UpdateFont()
+			{
+				FontStyle fontStyle = FontStyle.Regular;
+				if (b)
+				{
+					fontStyle |= FontStyle.Bold;
+				}
+				if (i)
+				{
+					fontStyle |= FontStyle.Italic;
+				}
+				// Uses the box's own font when the style matches; otherwise makes one Font per
+				// style and reuses it for the rest of this call.
+				rtf.SelectionFont = ((rtf.Font.Style != fontStyle) ? (fonts.TryGetValue(fontStyle, out var value) ? value : (fonts[fontStyle] = new Font(rtf.Font, fontStyle))) : rtf.Font);
+			}
+		}
+	}
+}
