@@ -9,10 +9,7 @@ using System.Security.Principal;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using ValroVex.IO;
 using ValroVex.OS;
-using ValroVex.Services;
-using ValroVex.Services.Installer;
 using ValroVex.Threading;
 using System.Drawing;
 using SmartAssembly.Attributes;
@@ -164,7 +161,7 @@ namespace ValroVex
         }
 
         private static bool? s_obfuscated; // il valore independe dalla sessione
-        public static bool IsObfuscated => (bool)(s_obfuscated ?? (s_obfuscated = !typeof(_Obfuscation).Name.EqualsNoCase("_" + nameof(_Obfuscation))));
+        public static bool IsObfuscated => (bool)(s_obfuscated ?? (s_obfuscated = !typeof(_Obfuscation).Name.EqualsNoCase(nameof(_Obfuscation))));
 
         // applicazione principale 
         private static Assembly s_mainAssembly;

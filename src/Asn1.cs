@@ -192,7 +192,8 @@ namespace ValroVex
 		{
 			get
 			{
-				return Tag==Asn1Tag.Boolean && Integer!=0;
+				// Integer reads only Integer tags, so the content is read here.
+				return Tag==Asn1Tag.Boolean && m_raw!=null && m_raw.Length>0 && m_raw[0]!=0;
 			}
 		}
 		public static Asn1 CreateBoolean(bool value)
@@ -383,10 +384,10 @@ namespace ValroVex
 								if (lst.Count==0)
 								{
 									// The first subidentifier splits back into two arcs, so 42
-									// gives 1 and 2.
-									int jj=n/40;
+									// gives 1 and 2; the first arc is at most 2, so 2.100 is 180.
+									int jj=Math.Min(n/40, 2);
 									lst.Add(jj.ToString());
-									n%=40;
+									n-=jj*40;
 								}
 								lst.Add(n.ToString());
 								n=0;

@@ -2,6 +2,7 @@ namespace ValroVex
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Runtime.InteropServices;
     using System.Xml;
     using System.Xml.Schema;

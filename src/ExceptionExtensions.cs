@@ -320,5 +320,30 @@ namespace ValroVex
                 Msg.Box(ex.Format(format), msgType, MsgButton.Ok, MsgDefault.Btn1);
             }
         }
+
+        public static void Catch(this Exception ex, params Any[] values)
+        {
+            Fault.Catch(ex, values);
+        }
+
+        public static void CatchAndDebug(this Exception ex, params Any[] values)
+        {
+            Fault.CatchAndDebug(ex, values);
+        }
+
+        public static void CatchAndMessage(this Exception ex, params Any[] values)
+        {
+            Fault.CatchAndMessage(ex, values);
+        }
+
+        public static bool Try(this EventHandler handler, object sender = null, EventArgs e = null)
+        {
+            return Fault.Try(handler, sender, e);
+        }
+
+        public static bool Try<TEventArgs>(this EventHandler<TEventArgs> handler, object sender, TEventArgs e) where TEventArgs : EventArgs
+        {
+            return Fault.Try(handler, sender, e);
+        }
     }
 }

@@ -106,7 +106,7 @@ namespace ValroVex {
                 var frame = trace.GetFrame(i);
 
                 MethodBase method = frame.GetMethod();
-                Type type = method.ReflectedType;
+                Type type = method?.ReflectedType;
 
                 // A frame with no reflected type is dropped, and it also consumes a pending skip.
                 if (type == null || skip) {

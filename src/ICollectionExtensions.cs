@@ -63,5 +63,28 @@ namespace ValroVex {
         /// <returns>Array ordinato secondo il criterio indicato.</returns>
         public static T[] ToSortedArray<T>(this ICollection collection, Comparison<T> comparison, T defValue = default)
             { return InternalToArray(collection, defValue, true, comparison); }
+
+        /// <summary>
+        /// A null collection has no valid index.
+        /// </summary>
+        public static bool IsValidIndex(this ICollection collection, int index)
+            { return (collection != null && index >= 0 && index < collection.Count); }
+
+        public static bool Exists<T>(this IEnumerable<T> items, Func<T, bool> match)
+            {
+            if (items != null) {
+                foreach (var item in items)
+                    if (match(item))
+                        return true;
+                }
+            return false;
+            }
+
+        public static T[] ToSortedArray<T>(this IEnumerable<T> items, Comparison<T> comparison)
+            {
+            var list = (items != null) ? new List<T>(items) : new List<T>();
+            list.Sort(comparison);
+            return list.ToArray();
+            }
         }
     }

@@ -103,8 +103,10 @@ namespace ValroVex
 
             try
             {
-                //  dobbiamo prima controllare che non esistano item con la stessa chiave
-                DuplicateCheck(item.ItemKey);
+                //  dobbiamo prima controllare che non esistano altri item con la stessa chiave
+                int i = IndexOf(item.ItemKey);
+                if (i >= 0 && i != index)
+                    DuplicateCheck(item.ItemKey);
 
                 //  resetta l'owner dell'item in posizione "index"
                 this[index].Collection = null;

@@ -242,5 +242,17 @@ namespace ValroVex {
                     }
                 }
             }
+
+        public static bool Is(this object obj)
+            { return (obj != null); }
+
+        public static bool Not(this object obj)
+            { return (obj == null); }
+
+        public static bool IsNull(this object obj)
+            { return (obj == null); }
+
+        public static bool IsEmpty(this Guid guid)
+            { return (guid == Guid.Empty); }
         }
     }

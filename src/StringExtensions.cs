@@ -278,7 +278,7 @@ namespace ValroVex
     public static bool MatchPattern(this string str, string pattern, bool ignoreCase = false)
     {
       if (str == null || pattern == null) return false;
-      return pattern.ToPatternRegex(false).IsMatch(str);
+      return pattern.ToPatternRegex(ignoreCase).IsMatch(str);
     }
 
     /// <summary>
@@ -553,6 +553,30 @@ namespace ValroVex
       if (type == HashAlgorithmType.Undefined) return "";
       using (var hash = Any.NewHashAlgorithm(type))
         return hash.ComputeHash(str, encoding).Format("x02", 0);
+    }
+
+    /// <summary>
+    /// Calcola l'hash della stringa; se encoding è Null, equivale a byte-encoding Default.
+    /// </summary>
+    public static BinaryData ComputeHash(this HashAlgorithm hash, string str, Encoding encoding = null)
+    {
+      return new BinaryData(hash.ComputeHash((encoding ?? Encoding.Default).GetBytesSafe(str)));
+    }
+
+    /// <summary>
+    /// Lunghezza in byte dell'hash prodotto dall'algoritmo.
+    /// </summary>
+    public static int GetHashLength(this HashAlgorithm hash)
+    {
+      return hash.HashSize / 8;
+    }
+
+    /// <summary>
+    /// Vero se la stringa non è nulla né vuota.
+    /// </summary>
+    public static bool Is(this string str)
+    {
+      return !string.IsNullOrEmpty(str);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows;
@@ -156,6 +157,242 @@ namespace ValroVex
         Ohms,
         [EnumString("F")]
         Farads,
+    }
+
+    /// <summary>
+    /// Values match EventLogEntryType, to which AppCore.LogEvent casts them.
+    /// </summary>
+    [ComVisible(true)]
+    public enum SeverityLevel
+    {
+        Error = 1,
+        Warning = 2,
+        Information = 4,
+    }
+
+    [Flags]
+    public enum FaultActions
+    {
+        None = 0,
+        Debug = 1,
+        EventLog = 2,
+        Message = 4,
+        Throw = 8,
+    }
+
+    [ComVisible(true)]
+    public enum FaultDebugLog
+    {
+        None,
+        Shared,
+        User,
+    }
+
+    [ComVisible(true)]
+    public enum ExceptionFormat
+    {
+        Simple,
+        Message,
+        Full,
+        Debug,
+    }
+
+    [ComVisible(true)]
+    public enum DataEncrypt
+    {
+        None,
+        Default,
+        DESBase64,
+        CAPICOM,
+    }
+
+    public enum DataAccess
+    {
+        Read,
+        Updatable,
+        ReadOnly = Read,
+        ReadWrite = Updatable,
+    }
+
+    [ComVisible(true)]
+    public enum HashAlgorithmType
+    {
+        None,
+        Undefined = None,
+        MD5,
+        SHA1,
+        SHA256,
+        SHA384,
+        SHA512,
+    }
+
+    [Flags]
+    public enum IdentifierFlags
+    {
+        Default = 0,
+        NumericStart = 1,
+        AllowDots = 2,
+    }
+
+    public enum EnumFlag
+    {
+        All,
+        Any,
+    }
+
+    [ComVisible(true)]
+    public enum RndIdType
+    {
+        Alphanumeric,
+        Alphabetic,
+        Numeric,
+        Hexadecimal,
+        VB6Misc,
+    }
+
+    public enum ParserTokenType
+    {
+        Undefined,
+        Text,
+        Block,
+        Delimiter,
+        Space,
+        Fence,
+    }
+
+    public enum ParserSpacesUsage
+    {
+        DiscardedDelimiters,
+        Discarded,
+        Preserved,
+    }
+
+    public enum DateTimeRound
+    {
+        Seconds,
+        Minutes,
+        Hours,
+        Days,
+    }
+
+    public enum LogonType
+    {
+        Interactive = 2,
+        Network = 3,
+        Batch = 4,
+        Service = 5,
+        NetworkCleartext = 8,
+        NewCredentials = 9,
+    }
+
+    public enum ImpersonationLevel
+    {
+        Anonymous,
+        Identification,
+        Impersonation,
+        Delegation,
+    }
+
+    internal enum Asn1Class
+    {
+        Universal = 0x00,
+        Application = 0x40,
+        Context = 0x80,
+        Private = 0xC0,
+    }
+
+    internal enum Asn1Encoding
+    {
+        Primitive = 0x00,
+        Constructed = 0x20,
+    }
+
+    internal enum Asn1Tag
+    {
+        NotDefined = 0,
+        Boolean = 1,
+        Integer = 2,
+        OctetString = 4,
+        Null = 5,
+        ObjectIdentifier = 6,
+        Sequence = 0x10,
+        NotSupported = 0x1F,
+    }
+
+    internal enum SystemObject
+    {
+        [EnumString("Win32_ComputerSystemProduct")]
+        ComputerSystemProduct,
+        [EnumString("Win32_BaseBoard")]
+        BaseBoard,
+        [EnumString("Win32_BIOS")]
+        BIOS,
+        [EnumString("Win32_DiskDrive")]
+        DiskDrive,
+    }
+
+    public interface IValuesStore
+    {
+        string[] GetKeys();
+        Any GetValue(string key);
+        T GetValue<T>(string key, T defValue);
+        bool SetValue(string key, object value = null);
+    }
+
+    public interface IDataStore : IValuesStore, IEnumerable<KeyValuePair<string, Any>>, IDisposable
+    {
+        int Count { get; }
+        bool Contains(string key);
+        bool SetValue(string key, object value, DataEncrypt encryption);
+        object this[string key] { get; set; }
+        T InitValue<T>(string key, Func<T> onInit);
+        DataStore Store(string key);
+        void Clear(bool dispose = false);
+    }
+
+    public interface ISessionState : IDataStore
+    {
+        Any Id { get; }
+    }
+
+    internal interface IKeyedCollection<TKey>
+    {
+        void DuplicateCheck(TKey key);
+        int IndexOf(TKey key);
+    }
+
+    public interface IComparableCollection<TItem> : IEnumerable<TItem>
+    {
+        TItem MatchingItem(TItem item);
+    }
+
+    public interface IExceptionDataContainer
+    {
+        ExceptionData ExceptionData { get; }
+    }
+
+    /// <summary>
+    /// Member order fixes the COM vtable layout; it follows the order of Rnd.
+    /// </summary>
+    [ComVisible(true)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IComRnd
+    {
+        byte[] NextBytes(int length, object guid);
+        int NextInRange(int min, int max, object guid);
+        int Next(int max, object guid);
+        double NextDouble(object guid);
+        bool NextBoolean(object guid);
+        DateTime NextDateTime(object guid);
+        string NextStringWith(string chars, int length, object guid);
+        string NextString(int length, object guid);
+        string NextIdAs(RndIdType type, int length, object guid);
+        string NextId(int length, object guid);
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Method | AttributeTargets.Constructor)]
+    public sealed class SkipOnTraceAttribute : Attribute
+    {
     }
 }
 namespace ValroVex.Device

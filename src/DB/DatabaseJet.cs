@@ -181,7 +181,7 @@ namespace ValroVex.DB
 
         protected override void      OnLoadFromConfig(IConfigSection section)
         {
-            Path     = (PathItem)section.GetValue("Path");
+            Path     = (PathItem)(string)section.GetValue("Path");
             Password = (string)  section.GetValue("Password");
         }
 
@@ -283,7 +283,7 @@ namespace ValroVex.DB
 
                 const string ArhiveDatabaseFormat = "{0}_{1:yyyy_MM_dd}";
 
-                var arhivename = string.Format(ArhiveDatabaseFormat, pathold.Name(), DateTime.Now);
+                var arhivename = string.Format(ArhiveDatabaseFormat, pathold.Name(false), DateTime.Now);
                 var arhivepath = pathold.Parent().Append(arhivename);
 
                 var arhivepath_bak = arhivepath.NewExtension("bak");

@@ -135,7 +135,7 @@ namespace ValroVex.DB
     {
       foreach ( ADOX.Property property in properties )
         if ( property.Name.EqualsNoCase( "Description" ) )
-          return property.Value;
+          return (string)new Any( property.Value );
       return "";
     }
 
@@ -569,7 +569,7 @@ namespace ValroVex.DB
         case QueryValueType.Decimal:
           switch ( column.DecimalKind )
           {
-            case TableColumnDecimal.Standard:
+            case TableColumnDecimal.Default:
               columnSchema.Type = ADOX.DataTypeEnum.adNumeric;
               columnSchema.Precision = column.DecimalPrecision;
               columnSchema.NumericScale = (Byte)column.DecimalScale;
@@ -688,7 +688,7 @@ namespace ValroVex.DB
           case QueryValueType.Decimal:
             switch ( column.DecimalKind )
             {
-              case TableColumnDecimal.Standard:
+              case TableColumnDecimal.Default:
                 columnType = System.Data.SqlDbType.Decimal;
                 dataTypeDetails.Add( column.DecimalPrecision.ToString() );
                 dataTypeDetails.Add( column.DecimalScale.ToString() );
@@ -706,7 +706,7 @@ namespace ValroVex.DB
             break;
 
           case QueryValueType.String:
-            columnType = column.SizeKind == TableColumnSize.Long ? System.Data.SqlDbType.NText : System.Data.SqlDbType.NChar;
+            columnType = column.SizeKind == TableColumnSize.Long ? System.Data.SqlDbType.NText : System.Data.SqlDbType.VarChar;
             definedSize = column.Size;
             break;
 
@@ -715,7 +715,7 @@ namespace ValroVex.DB
             break;
 
           case QueryValueType.Binary:
-            columnType = column.SizeKind == TableColumnSize.Long ? System.Data.SqlDbType.Image : System.Data.SqlDbType.Binary;
+            columnType = column.SizeKind == TableColumnSize.Long ? System.Data.SqlDbType.Image : System.Data.SqlDbType.VarBinary;
             definedSize = column.Size;
             break;
 
@@ -732,15 +732,15 @@ namespace ValroVex.DB
           dataTypeDetails.Add( definedSize );
 
         var columnDefinition = new ParamCollection( ' ' );
-        columnDefinition.Add( column.Name.FormatName() );
-        columnDefinition.Add( columnType.FormatSqlType() + ( dataTypeDetails.Count > 0 ? string.Format( "({0})", dataTypeDetails ) : "" ) );
+        columnDefinition.Add( Query.FormatName( column.Name ) );
+        columnDefinition.Add( Query.FormatSqlType( columnType ) + ( dataTypeDetails.Count > 0 ? string.Format( "({0})", dataTypeDetails ) : "" ) );
         if ( !column.IsNullable )
           columnDefinition.Add( "NOT" );
         columnDefinition.Add( "NULL" );
 
         // OnExecute returns -1 on any failure instead of throwing, so a rejected ALTER does not
         // stop the default and comment updates.
-        OnExecute( string.Format( "ALTER TABLE {0} ALTER COLUMN {1}", table.FormatName(), columnDefinition ), -1 );
+        OnExecute( string.Format( "ALTER TABLE {0} ALTER COLUMN {1}", Query.FormatName( table ), columnDefinition ), -1 );
       }
       if ( changes.Default )
         m_catalog.Tables[table].Columns[column.Name].Properties["Default"].Value = DefaultValue( column );

@@ -661,7 +661,7 @@ namespace ValroVex.DB
 
 						// Aggiunge colonna (grezza!)
 						if (key != null)
-							key.Columns.Add((string)row.GetValue("Name"), (bool)row.GetValue("IsDescending") ? QueryDirection.DESC : QueryDirection.ASC);
+							key.Columns.Add((string)row.GetValue("Name"), (bool)row.GetValue("IsDescending") ? QueryDirection.Desc : QueryDirection.Asc);
 					}
 				}
 			}
@@ -1174,7 +1174,7 @@ namespace ValroVex.DB
 		// Formatta nome nativo utilizzando prefisso voluto per chiave esterna/trigger/index/relazione
 		private string FormatNativeName(string prefix, string name)
 		{
-			string tableName = Table.Name, rnd = Rnd.NextId(RndIdType.Hexadecimal);
+			string tableName = Table.Name, rnd = Rnd.NextId(RndIdType.Hexadecimal, 8);
 
 			// 128 limite caratteri SQL Server esclusi eventuali []
 			int maxLength = 128 - prefix.Length - s_nativeSep.Length * 3 - rnd.Length;

@@ -5,7 +5,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using ValroVex.Data;
 using ValroVex.OS;
-using ValroVex.Res;
 using ValroVex.Threading;
 
 namespace ValroVex.DB
@@ -311,7 +310,7 @@ namespace ValroVex.DB
 
                             void _Comment(string _var, string _comment)
                             {
-                                _comment = _comment.ValidTrimmedString();
+                                _comment = _comment.ValidTrimmedString(null);
                                 if (_comment != null) cb.CodeLine($"{_var}.Comment = {ClassBuilder.FormatText(_comment)};");
                             }
 
@@ -444,8 +443,10 @@ namespace ValroVex.DB
                                                             if (isString)
                                                                 column_default = ClassBuilder.FormatText((string) c.Default);
                                                             if (c.Type == QueryValueType.DateTime)
-                                                                column_default = $"new DateTime({column_default})";
-                                                            cb.CodeLine($"column.Default = {column_default};");
+                                                                column_default = $"new DateTime(0x{((DateTime)column_default).Ticks:X16})";
+                                                            if (c.Type == QueryValueType.Guid)
+                                                                column_default = $"new Guid(\"{column_default}\")";
+                                                            cb.CodeLine($"column.Default = {column_default.ToInvariant()};");
                                                         }
                                                     }
                                                 }
@@ -474,7 +475,7 @@ namespace ValroVex.DB
                                                 key_columns.Add(column_name);
                                             }
 
-                                            string key_params = key_columns.ToString().AddDelimiters();
+                                            string key_params = key_columns.ToString().AddDelimiters('"');
 
                                             cb.CodeLine(
                                                 $"key = keys.Add{key_type}(\"{k.Name}\", {key_params});");
@@ -522,11 +523,11 @@ namespace ValroVex.DB
                                             foreach (var c in r.Columns)
                                                 relation_columns.Add($"{c.Name}:{c.ForeignName}");
 
-                                            string relation_params = relation_columns.ToString().AddDelimiters();
+                                            string relation_params = relation_columns.ToString().AddDelimiters('"');
                                             relation_params = $"\"{r.ForeignTable}\", {relation_params}";
 
-                                            var update = r.UpdateAction != TableRelationAction.None;
-                                            if (r.DeleteAction != TableRelationAction.None || update)
+                                            var update = r.UpdateAction != TableRelationAction.NoAction;
+                                            if (r.DeleteAction != TableRelationAction.NoAction || update)
                                             {
                                                 relation_params += $",\nTableRelationAction.{r.DeleteAction}";
                                                 if (update)

@@ -5,7 +5,6 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using System.Data.Sql;
 using ValroVex.Data;
-using ValroVex.Diagnostics;
 using ValroVex.OS;
 
 namespace ValroVex.DB

@@ -8,7 +8,6 @@ using ValroVex.DB;
 using ValroVex.Data;
 using ValroVex.OS;
 using ValroVex.Forms;
-using ValroVex.Expressions;
 using ValroVex.Threading;
 
 namespace ValroVex.DB
@@ -387,7 +386,7 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                                 cb.CloseCurly(false);
                             }
                             else
-                                cb.CodeLine($"{propLine} => GetValue({cconst}{(isGuid ? "" : ", -1")});");
+                                cb.CodeLine($"{propLine} => GetValue({cconst}{(isGuid || isTimestamp ? "" : ", -1")});");
                             cb.WriteLine();
                         }
                         cb.CodeLine("#endregion Proprietà colonne");

@@ -5,8 +5,6 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using ValroVex.Data;
-using ValroVex.Reflection;
-using ValroVex.Runtime.Serialization;
 
 namespace ValroVex.DB
 {

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using ValroVex.Data;
-using ValroVex.Res;
 
 namespace ValroVex.DB
 {
@@ -85,7 +84,7 @@ namespace ValroVex.DB
         public string AlternativeName
         {
             get => m_alternativeName ?? Name;
-            set => m_alternativeName = value.ValidTrimmedString();
+            set => m_alternativeName = value.ValidTrimmedString(null);
         }
 
         /// <summary>
@@ -233,7 +232,7 @@ namespace ValroVex.DB
             get =>
                 Type != QueryValueType.Decimal || m_decimal != TableColumnDecimal.Default
                     ? -1
-                    : IsIdentity || m_scale > m_precision
+                    : IsIdentity || m_scale > DecimalPrecision
                         ? 0
                         : m_scale;
             set => m_scale = value >= 0 ? value : 0;

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.ComponentModel;
+using ValroVex.Data;
 
 //=============================================================================
 
@@ -163,7 +164,7 @@ namespace ValroVex.DB
         public DataAccess Access
         {
             get { return m_access; }
-            set { if (_ClosedOnlyException(nameof(DataAccess))) m_access = value; }
+            set { if (_ClosedOnlyException(nameof(Access))) m_access = value; }
         }
 
         protected bool m_forAppend;

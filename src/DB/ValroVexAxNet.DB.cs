@@ -17,6 +17,7 @@ namespace ValroVex.DB
     {
         Sql,
         Jet,
+        ODBC,
     }
 
     /// <summary>
@@ -165,6 +166,15 @@ namespace ValroVex.DB
         SQL2008R2,
         SQL2012,
         Untested,
+    }
+
+    /// <summary>
+    /// The first server versions with the catalog views (sys.*) and with the new date types.
+    /// </summary>
+    internal static class DatabaseManagerSqlVersion
+    {
+        public const SqlVersion V2005 = SqlVersion.SQL2005;
+        public const SqlVersion V2008 = SqlVersion.SQL2008;
     }
 
     public enum TableColumnDateTime

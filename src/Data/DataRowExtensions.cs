@@ -31,7 +31,7 @@ namespace ValroVex.Data
 			}
 		}
 
-		public static T GetValue<T>(this DataRow row, object column, T defValue, DataRowVersion version = DataRowVersion.Default)
+		public static T GetValue<T>(this DataRow row, object column, T defValue = default(T), DataRowVersion version = DataRowVersion.Default)
 		{
 			return GetValue(row, column, version).To<T>(defValue);
 		}
@@ -126,7 +126,7 @@ namespace ValroVex.Data
 			ParamCollection concat = new ParamCollection(sep);
 			if (row != null && columns != null) {
 				foreach (string column in columns) {
-					string s = ((string)GetValue(row, column)).ValidTrimmedString();
+					string s = ((string)GetValue(row, column)).ValidTrimmedString(null);
 					if (s != null) { concat.Add(s); }
 				}
 			}
@@ -172,7 +172,7 @@ namespace ValroVex.Data
 							// convert it to the column type.
 							value = Rnd.Next(100); break;
 						}
-						if (value != null) { SetValue(row, column, value); }
+						if (!value.IsNull) { SetValue(row, column, value); }
 					}
 					return true;
 				}

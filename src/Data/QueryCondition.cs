@@ -33,7 +33,7 @@ namespace ValroVex.Data
     {
       get { return false; }
     }
-    bool IQueryExpressionItem.IsComplex
+    public bool IsComplex
     {
       // Between and null-or-empty expand into two joined comparisons, so the enclosing expression
       // wraps them in brackets.
@@ -259,7 +259,7 @@ namespace ValroVex.Data
         else if (begin)
         {
           int j = sp.CurrentIndex;
-          bool is_not = Operator == QueryOperator.IsNotNullOrEmpty;
+          bool is_not = Operator == QueryOperator.IsNotNull;
           var qj = is_not ? QueryJunction.And : QueryJunction.Or;
           var qo = is_not ? QueryOperator.NotEqual : QueryOperator.Equal;
 
@@ -417,8 +417,8 @@ namespace ValroVex.Data
     {
       var e = new QueryExpression();
 
-      name = name.ValidTrimmedString();
-      var value = ((string)param).ValidString();
+      name = name.ValidTrimmedString(null);
+      var value = ((string)param).ValidString(null);
 
       if (name == null || value == null) return e;
 

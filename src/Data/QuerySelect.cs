@@ -53,12 +53,12 @@ namespace ValroVex.Data
 
         if (source.Length == 0) throw new System.ArgumentException("Parametri clausola FROM mancanti");
 
-        pars = pars.ValidTrimmedString();
+        pars = pars.ValidTrimmedString(null);
 
         bool is_sql = Check(source);
 
-        filter = filter.ValidTrimmedString();
-        sort = sort.ValidTrimmedString();
+        filter = filter.ValidTrimmedString(null);
+        sort = sort.ValidTrimmedString(null);
 
         // An existing SELECT with nothing to add is returned unchanged rather than wrapped.
         if (is_sql && pars == null && filter == null && sort == null) return source;

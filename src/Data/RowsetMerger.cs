@@ -354,8 +354,8 @@ namespace ValroVex.Data
                         // With failures skipped the fault is only logged as a warning and the run
                         // goes on; otherwise it is raised as an exception.
                         using(Fault error=new Fault(
-                            m_skipfailure?FaultActions.Log:
-                                FaultActions.Exception,SeverityLevel.Warning))
+                            m_skipfailure?FaultActions.Debug:
+                                FaultActions.Throw,SeverityLevel.Warning))
                         {
                             if(m_target.Update())
                             {

@@ -166,17 +166,15 @@ namespace ValroVex.DigiDoc
             {
                 Dispose();
 
-                // This clone rectangle is one pixel smaller than the source in each direction,
-                // while _width and _height keep the source size. Any format other than 1bpp
-                // becomes 24bpp here.
-                Rectangle rect = new Rectangle(0, 0, bitmap.Width - 1, bitmap.Height - 1);
+                // Any format other than 1bpp becomes 24bpp here.
+                Rectangle rect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
                 bmp = bitmap.Clone(rect, PixelFormat.Format24bppRgb);
                 LoadBits();
             }
         }
         public Bitmap ConvertPixelFormat(PixelFormat pixelFormat)
         {
-            Rectangle rect = new Rectangle(0, 0, bmp.Width - 1, bmp.Height - 1);
+            Rectangle rect = new Rectangle(0, 0, bmp.Width, bmp.Height);
             Bitmap _bmp = bmp.Clone(rect, pixelFormat);
             return _bmp;
         }
@@ -305,9 +303,8 @@ namespace ValroVex.DigiDoc
         {
             x = 0;
             y = 0;
-            // Index 0 is excluded, so it leaves x and y at 0, and callers then see a coordinate
-            // outside the image.
-            if (nP > 0 && nP < rgbValues.Length)
+            // An index outside rgbValues leaves x and y at 0, a coordinate outside the image.
+            if (nP >= 0 && nP < rgbValues.Length)
             {
                 if (bmp.PixelFormat == PixelFormat.Format1bppIndexed)
                 {
@@ -322,7 +319,7 @@ namespace ValroVex.DigiDoc
 
                 if (_stride < 0)
                 {
-                    y = bmp.Height - y;
+                    y = bmp.Height - y + 1;
                 }
             }
         }
@@ -4059,7 +4056,7 @@ namespace ValroVex.DigiDoc
             {
                 using (Fault.ActionThrow())
                 {
-                    if (bmp.PixelFormat != PixelFormat.Format1bppIndexed)
+                    if (bmp.PixelFormat != PixelFormat.Format24bppRgb)
                     {
                         throw new Exception("Invalid PixelFormat");
                     }

@@ -147,7 +147,8 @@ namespace ValroVex.DigiDoc
                     }
                     if (word.WordToRight.WordToRight != null && word.WordToRight.WordToRight.IsDocType)
                     {
-                        docType += " " + word.WordToRight.Text;
+                        if (!word.WordToRight.IsDocType)
+                            docType += " " + word.WordToRight.Text;
                         docType += " " + word.WordToRight.WordToRight.Text;
                     }
                 }

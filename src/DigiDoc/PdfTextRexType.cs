@@ -106,7 +106,7 @@ namespace ValroVex.DigiDoc
 	    private static readonly string[] _months =	{ "(gen|gennaio|jan|january)", "(feb|febbraio|february)[.]?", "(mar|marzo|march)[.]?", 
 														"(apr|aprile|april)[.]?", "(mag|maggio|may)[.]?", "(giu|giugno|jun|june)[.]?",
 														"(lug|luglio|jul|july)[.]?", "(ago|agosto|aug|august)[.]?", "(set|settembre|sep|september)[.]?", 
-														"(ott|ottobre|oct|october)[.]?", "(nov|novembre|november)[.]?", "(dic|dicembre|dicember)[.]?" } ;
+														"(ott|ottobre|oct|october)[.]?", "(nov|novembre|november)[.]?", "(dic|dicembre|dec|december)[.]?" } ;
 																																																											
 		/// <summary>
 		/// Accepts day, month and year separated by "/", "." or "-", with optional single spaces

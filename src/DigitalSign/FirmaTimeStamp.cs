@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
-using ValroVex.Externals.Tsp;
+using Org.BouncyCastle.Tsp;
 using ValroVex.DigiDoc;
 using ValroVex.DigitalSign;
 

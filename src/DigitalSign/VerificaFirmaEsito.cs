@@ -1,4 +1,4 @@
-using ValroVex.Externals.Cms;
+using Org.BouncyCastle.Cms;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.Pkcs;
 

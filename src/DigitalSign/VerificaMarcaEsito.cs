@@ -1,4 +1,4 @@
-using ValroVex.Externals.X509;
+using Org.BouncyCastle.X509;
 using System;
 using System.Runtime.InteropServices;
 

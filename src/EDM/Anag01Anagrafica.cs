@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ValroVex.Windows.Forms;
 using ValroVex.Data;
 namespace ValroVex.EDM
 {

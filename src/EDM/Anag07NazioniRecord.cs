@@ -1,6 +1,5 @@
 using System;
 using ValroVex.Data;
-using ValroVex.Entities;
 
 namespace ValroVex.EDM
 {

@@ -1,9 +1,6 @@
 using ValroVex.Data;
 using ValroVex.EDM;
 using ValroVex.Security;
-using org.galmebex.HttpSession;
-using org.galmebex.Presentation.Modules;
-using org.galmebex.Settings;
 
 namespace ValroVex.EDM
 {

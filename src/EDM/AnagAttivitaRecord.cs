@@ -1,8 +1,6 @@
 using System;
 using ValroVex.Data;
 using ValroVex.EDM;
-using org.galmebex.Text;
-using org.galmebex.HttpSession;
 
 namespace ValroVex.EDM
 {

@@ -3,8 +3,6 @@ using ValroVex.Data;
 using ValroVex.EDM;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Mail;
-using org.galmebex.HttpSession;
-using org.galmebex.Presentation.Modules;
 using System.Windows;
 using ValroVex.Security;
 

@@ -1,5 +1,4 @@
 using System;
-using Mit.EDM;
 using ValroVex.Data;
 
 namespace ValroVex.EDM

@@ -1,4 +1,3 @@
-using Mit.EDM;
 using ValroVex.Data;
 
 namespace ValroVex.EDM

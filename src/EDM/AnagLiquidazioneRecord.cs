@@ -1,5 +1,4 @@
 using System;
-using Mit.EDM;
 
 namespace ValroVex.EDM
 {

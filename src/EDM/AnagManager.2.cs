@@ -10,14 +10,9 @@ using System.Xml.Resolvers;
 using System.Xml.Serialization;
 
 using ValroVex;
-using ValroVex.Collections;
 using ValroVex.Data;
 using ValroVex.Forms;
 using ValroVex.Threading;
-using ValroVex.Win32;
-using ValroVex.Win32Native;
-using ValroVex.Win32Native.Win32Shell;
-using ValroVex.Text;
 using ValroVex.DB;
 using ValroVex.OS;
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 #endif
 
 using ValroVex;
-using ValroVex.CompilerServices;
 using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.Threading;

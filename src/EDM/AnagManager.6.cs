@@ -6,11 +6,7 @@ using System.Linq;
 using System.Net.Mail;
 using System.Windows;
 using System.Xml;
-using ValroVex.Comps;
 using ValroVex.Data;
-using ValroVex.Dlgs;
-using ValroVex.Dlgs.GenericSelector;
-using ValroVex.Windows.Visuals;
 #pragma warning disable CS7035, CS3023, CS0219
 
 using System.Runtime.CompilerServices;

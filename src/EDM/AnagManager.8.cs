@@ -4,31 +4,10 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using EDM.BusinessLogic.EntityClasses;
-using EDM.BusinessLogic.Validator;
-using CtlLib;
-using ERManagerModel;
-using EDM.EasySnooper;
-using EDM.Exceptions;
-using EDM.Exceptions.Avanzati;
-using EDM.CodiceFiscaleUtils;
 using System.Linq.Expressions;
-using EDM.Framework;
-using EDM.EntityClasses.Framework;
-using EDM.BusinessLogic.EntityClasses.Framework;
-using EDM.Tools;
-using EDM.Tools.Framework;
-using EDM.Tools.Framework.CtlLib;
-using ExtraDoc;
-using ExtraDoc.Diagnostics;
 using ClosedXML.Excel;
 using System.Windows.Forms;
-using EDM.Localize;
-using ExtraDoc.Localize;
 using ValroVex.Data;
-using ValroVex.Linq;
-using ValroVex.Reflection;
-using Castle.Core.Internal;
 
 namespace ValroVex.EDM
 {

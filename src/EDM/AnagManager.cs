@@ -9,7 +9,6 @@ using ValroVex.DB;
 using ValroVex.Forms;
 using ValroVex.OS;
 using ValroVex.Threading;
-using ValroVex.Xml;
 using System.Management;
 using ValroVex.Interop;
 

@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using EDMRowFieldFactory;
 using ValroVex.Data;
 
 namespace ValroVex.EDM

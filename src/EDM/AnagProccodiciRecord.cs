@@ -1,8 +1,5 @@
 using System;
 using System.Data;
-using ValroVex.Reflection;
-using Castle.Core.Internal;
-using ValroVex.Linq;
 
 namespace ValroVex.EDM
 {

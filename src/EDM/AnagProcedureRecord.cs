@@ -1,8 +1,5 @@
 using System;
 using System.Data;
-using ValroVex.Linq;
-using ValroVex.Reflection;
-using Castle.Core.Internal;
 
 namespace ValroVex.EDM
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using ValroVex.Core;
 using ValroVex.Data;
 using ValroVex.EDM;
 using ValroVex.Security;

@@ -1,6 +1,5 @@
 using System;
 
-using ValroVex.Core;
 using ValroVex.Data;
 using ValroVex.EDM;
 using ValroVex.Security;

@@ -1,4 +1,3 @@
-using ValroVex.Commands;
 using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.OS;

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using ValroVex.Data;
-using ValroVex.Data.Db;
 using ValroVex.DB;
-using ValroVex.Dom;
-using ValroVex.FileWeb;
 using ValroVex.OS;
 
 namespace ValroVex.EDM

@@ -4,8 +4,6 @@ using System.Data;
 using ValroVex;
 using ValroVex.Security;
 using ValroVex.Data;
-using ValroVex.Drawing;
-using ValroVex.Collections;
 
 namespace ValroVex.EDM
 {

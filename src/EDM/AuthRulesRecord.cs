@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ValroVex.Data;
 using ValroVex.Security;
-using ValroVex.Win32;
 
 namespace ValroVex.EDM
 {

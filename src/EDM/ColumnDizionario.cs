@@ -1,12 +1,6 @@
 using ValroVex.Data;
-using ValroVex.Data.Db;
-using ValroVex.Data.Schema;
 using ValroVex.DB;
-using ValroVex.Dom;
-using ValroVex.FileWeb;
 using ValroVex.OS;
-using ValroVex.UI;
-using static System.UI.CtrlEditingManager;
 
 namespace ValroVex.EDM
 {

@@ -4,10 +4,6 @@ using System.Data.SqlTypes;
 using ValroVex;
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Net;
-using ValroVex.ObjectInspector;
-using ValroVex.Settings;
-using ValroVex.UI;
 
 namespace ValroVex.EDM
 {

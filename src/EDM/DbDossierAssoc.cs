@@ -1,10 +1,6 @@
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Net;
-using ValroVex.Printing;
 
-using DocsPaVO.DocManager;
-using DocsPaVO.fascicolazione;
 
 namespace ValroVex.EDM
 {

@@ -1,10 +1,7 @@
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Net;
 using ValroVex.OS;
-using ValroVex.Printing;
 
-using DocsPaVO.DocManager;
 
 using m = VelvaLix.Properties.Resources;
 

@@ -1,11 +1,8 @@
 using ValroVex;
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Net;
 using ValroVex.OS;
-using ValroVex.Printing;
 
-using DocsPaVO.DocManager;
 
 namespace ValroVex.EDM
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.Threading;
-using ValroVex.Windows.Forms;
 
 namespace ValroVex.EDM
 {

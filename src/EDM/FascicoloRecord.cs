@@ -1,10 +1,7 @@
 using ValroVex;
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Printing;
-using ValroVex.Settings;
 
-using DocsPaVO.fascicolazione;
 
 namespace ValroVex.EDM
 {

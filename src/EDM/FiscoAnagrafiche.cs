@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using ValroVex.Data;
-using ValroVex.Globalization;
 using ValroVex.Threading;
 
 namespace ValroVex.EDM {

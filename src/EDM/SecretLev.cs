@@ -1,5 +1,4 @@
 using System;
-using ValroVex.Collections;
 using ValroVex.Data;
 
 namespace ValroVex.EDM

@@ -1,7 +1,6 @@
 using System;
 using ValroVex;
 using ValroVex.Data;
-using ValroVex.Drawing;
 
 namespace ValroVex.EDM
 {

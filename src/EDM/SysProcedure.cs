@@ -1,7 +1,5 @@
 using ValroVex.Data;
 using ValroVex.EDM;
-using ValroVex.Drawing;
-using ValroVex.Globalization;
 
 namespace ValroVex.EDM {
   /// <summary>

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 
 using ValroVex.Data;
-using ValroVex.EDM.Attributes;
 using ValroVex.OS;
 
 namespace ValroVex.EDM

@@ -1,7 +1,5 @@
 using ValroVex.Data;
-using ValroVex.EDM.Attributes;
 using ValroVex.OS;
-using ValroVex.Utils;
 
 namespace ValroVex.EDM
 {

@@ -1,6 +1,4 @@
 using ValroVex.Data;
-using ValroVex.Globalization;
-using ValroVex.Windows.Forms.Design;
 
 namespace ValroVex.EDM {
   /// <summary>

@@ -1,8 +1,4 @@
 using ValroVex.Data;
-using ValroVex.Drawing;
-using ValroVex.EDM.Forms;
-using ValroVex.Globalization;
-using ValroVex.Windows.Forms.Design;
 
 namespace ValroVex.EDM {
   /// <summary>

@@ -1,6 +1,5 @@
 using ValroVex;
 using ValroVex.Data;
-using ValroVex.Drawing;
 
 namespace ValroVex.EDM
 {

@@ -1,7 +1,6 @@
 using System;
 
 using ValroVex.Data;
-using ValroVex.EDM.Attributes;
 using ValroVex.OS;
 
 namespace ValroVex.EDM

@@ -612,11 +612,11 @@ namespace ValroVex.FEPAlib
                             strmXsd = Assembly.GetAssembly(typeof(FatturaPAxsd11.FatturaElettronicaType)).GetManifestResourceStream(sSchemaRes);
                             break;
                         case FatturaPAversione.v12:
-                            sTargetNameSpaceUri = "http://www.fatturapa.gov.it/sdi/fatturapa/v1.2";
+                            sTargetNameSpaceUri = nameSpaceFat12;
                             strmXsd = Assembly.GetAssembly(typeof(FatturaPAxsd12.FatturaElettronicaType)).GetManifestResourceStream(sSchemaRes);
                             break;
                         case FatturaPAversione.v121:
-                            sTargetNameSpaceUri = "http://www.fatturapa.gov.it/sdi/fatturapa/v1.2";
+                            sTargetNameSpaceUri = nameSpaceFat121;
                             strmXsd = Assembly.GetAssembly(typeof(FatturaPAxsd12.FatturaElettronicaType)).GetManifestResourceStream(sSchemaRes);
                             break;
                     }
@@ -707,7 +707,8 @@ namespace ValroVex.FEPAlib
                     strmXsd = Assembly.GetAssembly(typeof(FatturaPAxsd10.FatturaElettronicaType)).GetManifestResourceStream("Quamezo.FEPA.FatturaPA.xmldsig-core-schema.xsd");
                     if (strmXsd != null)
                     {
-                        rdrXsd = XmlReader.Create(strmXsd);
+                        // The W3C schema starts with a DOCTYPE, which the default settings reject.
+                        rdrXsd = XmlReader.Create(strmXsd, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore });
                     }
                     XmlReaderSettings settings = new XmlReaderSettings();
                     if (rdrXsd != null)

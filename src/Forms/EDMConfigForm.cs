@@ -66,7 +66,7 @@ namespace ValroVex.Forms
                 m_config.Dispose();
         }
 
-        private string ServerId => cmbServer.GetValue<string>();
+        private string ServerId => cmbServer.GetValue("");
 
         private void RefreshServers()
         {

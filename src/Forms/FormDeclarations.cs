@@ -1,21 +1,13 @@
 namespace ValroVex.Forms {
-	using ValroVex.Diagnostics;
 	using System;
 	using System.Runtime;
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 	using System.Web;
 	using System.Data;
-	using ValroVex.Win32;
-	using ValroVex.Collections;
-	using ValroVex.Security.Cryptography;
-	using ValroVex.Drawing;
 	using ValroVex.Interop;
-	using ValroVex.IO;
 	using Data = ValroVex.Data;
-	using Web = ValroVex.Web;
 	using OS = ValroVex.OS;
-	using EDM = ValroVex.EDM;
 
 	/// <summary>
 	/// Callback that decides whether the given shell selection is accepted. Returning false keeps
@@ -28,6 +20,12 @@ namespace ValroVex.Forms {
 	internal delegate void RowsetFormOpenHandler(System.Data.DataRow row);
 
 	/// <summary>
+	/// Returns the icon of a tree item kind in the small (16x16) or large (24x24) size; null keeps
+	/// the control's default icon.
+	/// </summary>
+	internal delegate System.Drawing.Image ItemCustomIconHandler(ItemIconType type, bool large);
+
+	/// <summary>
 	/// Exposed to COM, so callers may hold these values as plain integers. Append new members at
 	/// the end rather than reordering existing ones.
 	/// </summary>
@@ -38,6 +36,16 @@ namespace ValroVex.Forms {
 		SetAuto,
 		Support
 	}
+
+	/// <summary>
+	/// Zero is TextBox, the default of AnyControl.ControlType.
+	/// </summary>
+	internal enum InputControlType { TextBox, ComboBox, TreeView }
+
+	/// <summary>
+	/// Zero is RadioButton, the default of AnyControl.BooleanInputType.
+	/// </summary>
+	internal enum BooleanInputType { RadioButton, CheckBox }
 
 	internal enum JobFormCanceling {
 		DoNotSuspend,

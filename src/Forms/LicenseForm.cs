@@ -7,6 +7,7 @@ using System.ComponentModel;
 using ValroVex.Data;
 using ValroVex.OS;
 using ValroVex.Security;
+using ValroVex.Quamezo;
 
 namespace ValroVex.Forms
 {

@@ -1,4 +1,5 @@
 using ValroVex.Properties;
+using ValroVex.Quamezo;
 using System;
 using System.ComponentModel;
 using System.Drawing;

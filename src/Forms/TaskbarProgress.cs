@@ -47,23 +47,37 @@ internal sealed partial class TaskbarProgress
   }
 
   /// <summary>
-  /// Version 6.1 or later is required; on earlier systems Update records nothing and makes no COM
-  /// call.
+  /// Windows 6.1 or later is required; on earlier or other systems Update records nothing and
+  /// makes no COM call.
   /// </summary>
   private bool IsSupported => (bool)(s_isSupported ??=
-                               (Environment.OSVersion.Version >= new Version(6, 1)));
+                               (Environment.OSVersion.Platform == PlatformID.Win32NT &&
+                                Environment.OSVersion.Version >= new Version(6, 1)));
 
   /// <summary>
-  /// One COM instance is created on first use and shared by every TaskbarProgress.
+  /// One COM instance is created on first use and shared by every TaskbarProgress; the shell
+  /// requires HrInit before any other call.
   /// </summary>
-  private ITaskbarList3 TBL => s_tbl ??= (ITaskbarList3)new TaskbarInstance();
+  private ITaskbarList3 TBL
+  {
+    get
+    {
+      if (s_tbl == null)
+      {
+        ITaskbarList3 _TBL = (ITaskbarList3)new TaskbarInstance();
+        _TBL.HrInit();
+        s_tbl = _TBL;
+      }
+      return s_tbl;
+    }
+  }
 
   public void Update(TaskbarProgressState state, int percent = -1)
   {
     bool _State = (state != m_state);
-    // Indeterminate and NoProgress carry no position, so no value is sent for them.
+    // Indeterminate and None carry no position, so no value is sent for them.
     bool _Pos   = (state != TaskbarProgressState.Indeterminate &&
-                   state != TaskbarProgressState.NoProgress);
+                   state != TaskbarProgressState.None);
     if (_Pos && percent >= 0)
     {
       if (percent > 100)
@@ -76,7 +90,9 @@ internal sealed partial class TaskbarProgress
     }
     else
     {
+      // A negative percent sends no position.
       percent = -1;
+      _Pos    = false;
     }
     // Nothing is sent without a window handle; the state is then left unchanged, so a later call
     // tries again.

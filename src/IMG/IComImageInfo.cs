@@ -3,7 +3,6 @@ namespace ValroVex.IMG {
 	using ValroVex.Interop;
 	using System.Runtime.InteropServices;
 	using System.Security;
-	using IF = ValroVex.IO.File;
 
 	/// <summary>
 	/// IUnknown-based COM interface, where member order fixes the vtable layout. Reordering or

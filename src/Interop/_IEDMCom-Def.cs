@@ -38,7 +38,7 @@ namespace ValroVex.Interop {
 		/// Encryption defaults to None, so a value is stored unencrypted unless the caller requests
 		/// otherwise.
 		/// </summary>
-		bool SetSetting(string section, string key, object value, EDM.DataEncrypt encryption = DataEncrypt.None);
+		bool SetSetting(string section, string key, object value, DataEncrypt encryption = DataEncrypt.None);
 		string LastSharedPath { get; set; }
 		string FindDbPath(string dbSeriale);
 		string NewId(object guid = null);

@@ -49,7 +49,7 @@ namespace ValroVex.Mail {
     /// </remarks>
     internal static class SecureStringHelper {
         /// <summary>Convert a string into a SecureString</summary>
-        internal static SecureString ToSecureString(string strPassword) {
+        internal static SecureString ToSecureString(this string strPassword) {
             var secstr = new SecureString();
             // A null or empty input gives an empty SecureString rather than an exception.
             if(!strPassword.IsNullOrEmpty()) {
@@ -61,7 +61,7 @@ namespace ValroVex.Mail {
         }
 
         /// <summary>Convert a SecureString to a string</summary>
-        internal static string FromSecureString(SecureString secstrPassword) {
+        internal static string FromSecureString(this SecureString secstrPassword) {
             IntPtr valuePtr = IntPtr.Zero;
             try {
                 valuePtr = System.Runtime.InteropServices.Marshal.SecureStringToGlobalAllocUnicode(secstrPassword);

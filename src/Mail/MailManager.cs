@@ -8,12 +8,12 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using ValroVex.DB;
 using ValroVex.Data;
-using ValroVex.Extensions;
 using ValroVex.Imap;
 using ValroVex.OS;
 using ValroVex.Threading;
 using MsgReader;
 using MsgReader.Outlook;
+using MimeKit;
 
 namespace ValroVex.Mail
 {
@@ -114,6 +114,9 @@ namespace ValroVex.Mail
 			_sqlAccounts = "SELECT * FROM Mail_Accounts";
 			_sqlAccounts += " WHERE " + (string)(Query)new QueryCondition().SetColumn("AccEnabled", QueryOperator.Equal, 1);
 			_sqlAccounts += " ORDER BY [AccOrder] ASC ";
+
+			_jobMailManager.Completed += JobMailManagerOnCompleted;
+			_jobMailManager.Updated += JobMailManagerOnUpdated;
 		}
 
 		/// <summary>
@@ -121,7 +124,7 @@ namespace ValroVex.Mail
 		/// </summary>
 		public void SyncStart()
 		{
-			if (_dbCnString == null)
+			if (_dbCnString.IsNullOrEmpty())
 				throw new Exception("Impossibile avviare il servizio la proprietà DbConnectionString non è stata impostata.");
 
 			if (_state == State.Started)
@@ -130,8 +133,6 @@ namespace ValroVex.Mail
 			_jobMailManager.IsCancellable = true;
 			_jobMailManager.IsBackground = true;
 
-			_jobMailManager.Completed += JobMailManagerOnCompleted;
-			_jobMailManager.Updated += JobMailManagerOnUpdated;
 			_jobMailManager.Start(MailManagerJob);
 		}
 
@@ -547,6 +548,9 @@ namespace ValroVex.Mail
 								rs.MoveNext();
 							}
 						}
+						else
+							// A failed login waits before the next attempt.
+							Thread.Sleep(10000);
 					}
 
 					mc.ImapLogout();
@@ -579,7 +583,7 @@ namespace ValroVex.Mail
 									new QueryCondition().SetColumn("EventFldId", QueryOperator.Equal, folderGuid.ToAny()),
 									new QueryCondition().SetColumn("EventMsgId", QueryOperator.Equal, messageGuid.ToAny()),
 									new QueryCondition().SetColumn("EventMsgUid", QueryOperator.Equal, messageUid.ToAny()),
-									new QueryCondition().SetColumn("EventDateTime", QueryOperator.Today, DateTime.Now.AddMinutes(15))
+									new QueryCondition().SetColumn("EventDateTime", QueryOperator.GreaterOrEqual, DateTime.Today)
 								};
 								var sql = "SELECT * FROM [Mail_EventLog] WHERE " + (string)(Query)qe;
 								if (rs.Open(sql))
@@ -631,16 +635,40 @@ namespace ValroVex.Mail
 			}
 		}
 
+		/// <summary>
+		///     Converte un messaggio Outlook (.msg) in un file .eml
+		/// </summary>
 		public bool MsgToEml(string fileMsg, string fileEml)
 		{
-			Storage.Message msg;
-			using (var fs = new FileStream(fileMsg, FileMode.Open, FileAccess.Read))
+			try
 			{
-				msg = new Storage.Message(fs, FileAccess.Read);
+				using (Fault.ActionThrow(SeverityLevel.Warning))
+				{
+					using (var fs = new FileStream(fileMsg, FileMode.Open, FileAccess.Read))
+					using (var msg = new Storage.Message(fs, FileAccess.Read))
+					{
+						var eml = new MimeMessage();
+						if (msg.Sender != null)
+							eml.From.Add(new MailboxAddress(msg.Sender.DisplayName, msg.Sender.Email));
+						foreach (var r in msg.Recipients)
+							(r.Type == RecipientType.Cc ? eml.Cc : r.Type == RecipientType.Bcc ? eml.Bcc : eml.To).Add(new MailboxAddress(r.DisplayName, r.Email));
+						eml.Subject = msg.Subject ?? "";
+						if (msg.SentOn.HasValue)
+							eml.Date = msg.SentOn.Value;
+
+						var body = new BodyBuilder { TextBody = msg.BodyText, HtmlBody = msg.BodyHtml };
+						foreach (var a in msg.Attachments.OfType<Storage.Attachment>())
+							body.Attachments.Add(a.FileName, a.Data);
+						eml.Body = body.ToMessageBody();
+						eml.WriteTo(fileEml);
+					}
+					return true;
+				}
 			}
-
-			var eml = (string)msg.Headers.UnknownHeaders.GetKey(0);
-
+			catch (Exception exc)
+			{
+				Fault.Catch(exc);
+			}
 			return false;
 		}
 

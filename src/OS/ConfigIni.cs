@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
+using ValroVex.Interop;
 
 namespace ValroVex.OS
 {
@@ -300,7 +301,7 @@ namespace ValroVex.OS
 						lfp.LocalPath.CreateParentDirectory();
 
 						// Crea il file di tutte le righe salvate
-						using (StreamWriter writer = new StreamWriter(lfp, false, Encoding.ASCII))
+						using (StreamWriter writer = new StreamWriter(lfp, false, Encoding.UTF8))
 							foreach (string s in m_params.Lines)
 								writer.WriteLine(s);
 

@@ -4,7 +4,6 @@ using System.Security;
 using Microsoft.Win32;
 
 using ValroVex.Interop;
-using static ValroVex.Interop.ComFunctions;
 
 namespace ValroVex.OS
 {

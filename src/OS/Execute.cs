@@ -45,8 +45,17 @@ namespace ValroVex.OS
 		/// </summary>
 		public DataStore Environment
 		{
-			get; set;
+			get { return m_environment; }
+			set
+			{
+				m_environment = value;
+				// Process variables can only be passed without the shell, so setting them turns
+				// UseShell off, as capture does.
+				if (m_environment != null) m_useShell = false;
+			}
 		}
+
+		private DataStore m_environment;
 
 		
 		/// <summary>

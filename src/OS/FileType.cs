@@ -27,7 +27,7 @@ namespace ValroVex.OS
 			Extensions  = extensions.ValidTrimmedString("unknown").ToLower();
 			// Without a description the text is built from the extensions, for example "bmp,dib"
 			// gives "File BMP,DIB".
-			Description = description.ValidTrimmedString() ?? "File " + Extensions.ToUpper();
+			Description = description.ValidTrimmedString(null) ?? "File " + Extensions.ToUpper();
 			Kinds       = kinds;
 			// Types with no MIME fall back to the generic binary type.
 			MIME        = mime.ValidTrimmedString("application/octet-stream");
@@ -174,7 +174,7 @@ namespace ValroVex.OS
 		public bool CheckExtension(string extension)
 		{
 
-			extension = extension.ValidTrimmedString();
+			extension = extension.ValidTrimmedString(null);
 			// Null or blank input never matches.
 			if(Extensions == null || extension == null) return false;
 
@@ -200,7 +200,7 @@ namespace ValroVex.OS
 				// Blank entries are skipped, so "txt,,log" gives "*.txt;*.log".
 				if(Extensions != null) foreach(string x in Extensions.ToLower().Split(','))
 				{
-					string y = x.ValidTrimmedString();
+					string y = x.ValidTrimmedString(null);
 					if(y != null) pcol.Add("*." + y);
 				}
 

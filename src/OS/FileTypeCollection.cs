@@ -106,7 +106,7 @@ namespace ValroVex.OS
       new FileType("Time Stamp Response", "tsr", FileTypeKinds.TimeStamp, "application/timestamp-reply"),
       new FileType("Time Stamp Token", "tst", FileTypeKinds.TimeStamp, "application/vnd.etsi.timestamp-token"),
       new FileType("Time Stamp Data", "tsd", FileTypeKinds.TimeStamp, "application/timestamped-data"),
-      new FileType("Sorgente C#", "cs", FileTypeKinds.TimeStamp, "text/plain")
+      new FileType("Sorgente C#", "cs", FileTypeKinds.System, "text/plain")
     };
     public static FileType DefaultType(string extension, bool newType = false)
     {

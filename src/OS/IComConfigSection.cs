@@ -1,6 +1,5 @@
 namespace ValroVex.OS {
 	using System.Runtime.InteropServices;
-	using ValroVex.Security.Cryptography;
 	using Interop;
 
 	/// <summary>
@@ -21,14 +20,14 @@ namespace ValroVex.OS {
 		/// <summary>
 		/// A null value is allowed by the default, and encryption defaults to None.
 		/// </summary>
-		bool SetValue(string key, object value = null, EDM.DataEncrypt encryption = EDM.DataEncrypt.None);
+		bool SetValue(string key, object value = null, DataEncrypt encryption = DataEncrypt.None);
 	}
 
 	/// <summary>
 	/// Managed counterpart of IComConfigSection. It has no default parameter values, so callers
 	/// pass the encryption choice explicitly.
 	/// </summary>
-	public interface IConfigSection : ValroVex.Collections.IValuesStore {
+	public interface IConfigSection : IValuesStore {
 		ConfigKind Kind { get; }
 		string Name { get; }
 		string[] GetSectionNames();
@@ -36,6 +35,6 @@ namespace ValroVex.OS {
 		IConfigSection Section(string name);
 		bool RemoveSection(string name);
 		bool ValueExists(string key);
-		bool SetValue(string key, object value, EDM.DataEncrypt encryption);
+		bool SetValue(string key, object value, DataEncrypt encryption);
 	}
 }

@@ -3,9 +3,7 @@ namespace ValroVex.OS {
 	using System.IO;
 	using System.Runtime.InteropServices;
 	using System.Web;
-	using EDM;
 	using Interop;
-	using ValroVex.Security.Cryptography;
 
 	[ComVisible(true)]
 	public enum ConfigKind {

@@ -5,10 +5,6 @@ namespace ValroVex.OS {
 	using System.Runtime;
 	using System.Runtime.ConstrainedExecution;
 	using Forms = System.Windows.Forms;
-	using ValroVex.Reflection;
-	using Drawing;
-	using IF = IO.File;
-	using IO;
 
 	internal interface IIconFormat {
 		int Width { get; }

@@ -49,7 +49,7 @@ namespace ValroVex.OS
         /// <summary>
         /// Owns a loaded resource handle and frees it once, either on Dispose or in the finalizer.
         /// </summary>
-        private class _Resource : IDisposable
+        private partial class _Resource : IDisposable
         {
             ~_Resource() => Dispose(false);
 

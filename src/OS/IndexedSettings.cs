@@ -20,7 +20,7 @@ protected IndexedSettings(IConfigSection section, string prefix) {
 }
 
 // metodi di impostazione valori
-private string Key(int index, string postfix = "") { return "{0}{1}{2}".FormatString(Prefix, index, postfix); }
+private string Key(int index, string postfix = "") { return string.Format("{0}{1}{2}", Prefix, index, postfix); }
 protected Any GetKey(int index) { return Section?.GetValue(Key(index)) ?? Any.Null; }
 protected T GetKey<T>(int index, T defKey) { return Section == null ? defKey : Section.GetValue(Key(index), defKey); }
 protected Any GetSubValue(int index, string postfix) { return Section?.GetValue(Key(index, postfix)) ?? Any.Null; }

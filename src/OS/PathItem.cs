@@ -105,7 +105,6 @@ namespace ValroVex.OS {
 		bool? m_isRemote;
 		string m_remoteId;
 		string m_local;
-		string m_remote;
 		bool? m_isUNC;
 		string m_UNC;
 		string m_localUNC;
@@ -114,11 +113,10 @@ namespace ValroVex.OS {
 		void Init(string path) {
 			// A blank or whitespace-only input is treated as unset (IsSet false). Every derived
 			// value is cleared so it is recomputed from the new path.
-			m_value = path.ValidTrimmedString();
+			m_value = path.ValidTrimmedString(null);
 			m_isRemote = null;
 			m_remoteId = null;
 			m_local = null;
-			m_remote = null;
 			m_isUNC = null;
 			m_UNC = null;
 			m_localUNC = null;
@@ -204,18 +202,14 @@ namespace ValroVex.OS {
 		#region Remote
 
 		string _Remote(string remoteId) {
-			// The result is cached on the first call whatever remoteId is given, so a later call
-			// with a different id returns the first result.
-			if (m_remote != null) return m_remote;
-			m_remote = _Valid;
-			if (!IsSet) return m_remote;
+			// The result depends on remoteId, so it is computed on each call and not cached.
+			if (!IsSet) return _Valid;
 			var path = _Local();
-			remoteId = remoteId.ValidTrimmedString();
+			remoteId = remoteId.ValidTrimmedString(null);
 			// The identifier goes through ToIdentifier before it is placed between the prefix and
 			// ';', so the stored id can differ from the argument. A null or blank id gives the
 			// plain local path.
-			m_remote = remoteId == null ? path : RemotePrefix + remoteId.ToIdentifier(IdentifierFlags.NumericStart) + ';' + path;
-			return m_remote;
+			return remoteId == null ? path : RemotePrefix + remoteId.ToIdentifier(IdentifierFlags.NumericStart) + ';' + path;
 		}
 		/// <summary>Converts this instance to a remote path using the given remote identifier.</summary>
 		/// <param name="remoteId">The remote identifier to come out as a remote path, or an empty or <b>null</b> string to generate a local path that is equivalent to <see cref="ToLocal"/>.</param>
@@ -419,7 +413,7 @@ namespace ValroVex.OS {
 		/// <param name="extension">If false, the new name gets the current filetype extension.</param>
 		public PathItem NewName(string name, bool extension = true) {
 			var parent = RemoveName();
-			name = name.ValidTrimmedString();
+			name = name.ValidTrimmedString(null);
 			if (name == null) return parent;
 			// The old extension is copied onto the new name; an empty extension leaves the name
 			// unchanged.
@@ -496,7 +490,7 @@ namespace ValroVex.OS {
 		/// <param name="extension">The new filetype extension to replace. Surrounding spaces will be removed. If this argument is <see cref="String.IsNullOrEmpty(System.String)">null or empty</see> no operation will be applied (empty objects will remain empty).</param>
 		/// <param name="append">If true, the extension is appended instead of replacing the last one.</param>
 		public PathItem NewExtension(string extension, bool append = false) {
-			extension = extension.ValidTrimmedString();
+			extension = extension.ValidTrimmedString(null);
 			if (extension == null) return this;
 			try {
 				var remoteId = RemoteId;

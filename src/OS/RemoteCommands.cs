@@ -3,9 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 
 using ValroVex.Interop;
-using static ValroVex.Interop.ComFunctions;
 
-using static ValroVex.NativeMethods;
 
 using SmartAssembly.Attributes;
 
@@ -58,8 +56,6 @@ namespace ValroVex.OS
     public PathItem Path { get; set; }
     public string Content { get; set; }
   }
-
-#if(IncludeServer)
 
   // RemoteFileSystems functions
 
@@ -120,7 +116,7 @@ namespace ValroVex.OS
     public PathItem Path { get; set; }
     public PathItemKind Kind { get; set; }
     public bool Forced { get; set; }
+    public bool Tree { get; set; }
   }
 
-#endif
 }

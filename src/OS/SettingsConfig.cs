@@ -3,7 +3,6 @@ using SmartAssembly.Attributes;
 
 namespace ValroVex.OS
 {
-#if(IncludeSettings)
 #if(TSApp)
   [DoNotObfuscateType]
 #else
@@ -51,5 +50,4 @@ namespace ValroVex.OS
       return _IsSet && m_config.Save();
     }
   }
-#endif
 }

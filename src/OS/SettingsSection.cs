@@ -2,7 +2,6 @@ using SmartAssembly.Attributes;
 
 namespace ValroVex.OS
 {
-#if(IncludeSettings)
 #if(TSApp)
   [DoNotObfuscateType]
 #else
@@ -48,5 +47,4 @@ namespace ValroVex.OS
 
     #endregion
   }
-#endif
 }

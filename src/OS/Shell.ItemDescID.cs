@@ -1,5 +1,4 @@
 namespace ValroVex.OS {
-	using ValroVex.Reflection;
 
 	/// <summary>
 	/// The values are the Windows shell item description IDs and are declared out of numeric order.

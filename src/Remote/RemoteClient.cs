@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Runtime.InteropServices;
@@ -178,7 +179,7 @@ namespace ValroVex.Remote
 
     private static string CheckUrl(string serverUrl)
     {
-      serverUrl = serverUrl.ValidTrimmedString();
+      serverUrl = serverUrl.ValidTrimmedString(null);
 
       if(serverUrl == null)
         throw new ArgumentException(@"Url del server non specificato", nameof(serverUrl));
@@ -307,7 +308,7 @@ namespace ValroVex.Remote
 
     private static RemoteClient InternalGet(ref string id, bool fail = true)
     {
-      id = id.ValidTrimmedString();
+      id = id.ValidTrimmedString(null);
 
       if(id == null)
         if(fail)

@@ -42,7 +42,7 @@ namespace ValroVex.Remote
 
       set
       {
-        m_title = value.ValidTrimmedString();
+        m_title = value.ValidTrimmedString(null);
       }
     }
 
@@ -68,7 +68,7 @@ namespace ValroVex.Remote
 
       set
       {
-        m_applicationUrl = value.ValidTrimmedString();
+        m_applicationUrl = value.ValidTrimmedString(null);
       }
     }
 

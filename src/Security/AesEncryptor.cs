@@ -1,5 +1,4 @@
 namespace ValroVex.Security {
-    using Encoders;
     using System.IO;
     using System.Security.Cryptography;
     using System.Text;

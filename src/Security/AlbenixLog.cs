@@ -6,14 +6,8 @@ using System.IO.Compression;
 using System.Text;
 using System.Xml.Serialization;
 
-using ValroVex.Compat;
-using ValroVex.Convert;
-using ValroVex.DotNet;
-using ValroVex.Runtime;
 using ValroVex.Security;
-using ValroVex.Serialization;
 using ValroVex.Threading;
-using ValroVex.Xml.Serialization;
 
 namespace ValroVex.Security
 {
@@ -37,7 +31,7 @@ namespace ValroVex.Security
         protected AlbenixLog(string app, ILicense license, bool stage = false)
         {
             m_endpoint = stage ? _Stage : _Endpoint;
-            m_app = app.ValidTrimmedString()!;
+            m_app = app.ValidTrimmedString(null)!;
             m_license = license;
         }
 
@@ -109,7 +103,7 @@ namespace ValroVex.Security
                             throw new AlbenixLogException(AlbenixLogExceptionCode.InvalidData);
                         alLog.Data.Add(new _ALLogData
                         {
-                            TeamsystemID = adata.Tsid ?? "",
+                            SolradexID = adata.Tsid ?? "",
                             LocalUser = adata.User ?? "",
                             Client = adata.Host ?? "",
                             TimeStamp = adata.Timestamp,
@@ -145,7 +139,7 @@ namespace ValroVex.Security
                     using (var sr = new StreamReader(hresponse.GetResponseStream()))
                         response = Encoding.UTF8.Deserialize<_ALLogResponse>(sr.ReadToEnd());
                     // A blank or whitespace-only message counts as no alert.
-                    compromisedMessage = compromisedMessage.ValidTrimmedString();
+                    compromisedMessage = compromisedMessage.ValidTrimmedString(null);
                     if (compromisedMessage == null)
                         return response.Uuid;
                     // A failed alert is only written to debug output. The log itself has already

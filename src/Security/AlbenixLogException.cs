@@ -3,9 +3,6 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 
-using ValroVex.Compat;
-using ValroVex.Serialization;
-using ValroVex.Xml.Serialization;
 
 namespace ValroVex.Security
 {

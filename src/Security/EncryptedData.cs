@@ -1,6 +1,4 @@
-using ValroVex.Converters;
 using ValroVex.Security.Cryptography;
-using ValroVex.Structs;
 using System;
 
 namespace ValroVex.Security
@@ -19,6 +17,8 @@ namespace ValroVex.Security
 			switch (encryption) {
 				case DataEncrypt.Default:
 					return new RijndaelEncryptor(Passcode);
+				case DataEncrypt.DESBase64:
+					return new DESBase64Encryptor(Passcode);
 				case DataEncrypt.CAPICOM:
 					return new CAPICOMEncryptor(Passcode);
 			}

@@ -3,11 +3,8 @@ using System;
 using System.Globalization;
 using System.Text;
 
-using ValroVex.Converters;
-using ValroVex.IO;
 using ValroVex.OS;
 using ValroVex.Security.Cryptography;
-using ValroVex.Structs;
 
 namespace ValroVex.Security
 {
@@ -35,7 +32,7 @@ namespace ValroVex.Security
 		#endregion
 
 		#region Constructor
-		public Lic(String app, Int32 rel)
+		public Lic(String app, Int32 rel = 0)
 		{
 			using(Fault.ActionNone())
 			Init(app, rel);
@@ -177,7 +174,7 @@ namespace ValroVex.Security
 		#region Properties
 		public LicType Type { get; set; }
 
-		public String TypeDescription => Type.FirstStringOf();
+		public String TypeDescription => EnumStringAttribute.FirstStringOf(Type);
 
 		public Boolean IsExpiry => Type == LicType.Expiry;
 
@@ -254,7 +251,7 @@ namespace ValroVex.Security
 
 		public Int32 Modules {
 			get {
-				return (m_modules == null || ((Int32)Type).Belong((Int32)LicType.Demo, (Int32)LicType.Enterprice) == false ? 0 : m_modules.Length);
+				return (m_modules == null || (Type >= LicType.Entry && Type <= LicType.Demo) == false ? 0 : m_modules.Length);
 			}
 		}
 

@@ -8,13 +8,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-using ValroVex.Collections;
-using ValroVex.Compat;
-using ValroVex.DotNet;
-using ValroVex.Linq;
 using ValroVex.OS;
-using ValroVex.Resources;
-using ValroVex.Xml.Serialization;
 
 namespace ValroVex.Security
 {
@@ -122,7 +116,7 @@ namespace ValroVex.Security
             /// </summary>
             public Any Parse(string? value)
             {
-                value = value.ValidTrimmedString();
+                value = value.ValidTrimmedString(null);
                 if (value == null)
                     return Any.Null;
                 switch (m_type)

@@ -5,9 +5,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-using ValroVex.Compat;
-using ValroVex.DotNet;
-using ValroVex.Xml.Serialization;
 
 namespace ValroVex.Security
 {

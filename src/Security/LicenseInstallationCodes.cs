@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
 
-using ValroVex.DotNet;
-using ValroVex.Xml.Serialization;
 
 namespace ValroVex.Security
 {

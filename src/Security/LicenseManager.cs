@@ -4,7 +4,7 @@ using System.IO;
 
 using ValroVex.OS;
 
-using SCDiag;
+using SCDiag = ValroVex;
 
 // ========================================================================
 namespace ValroVex.Security
@@ -145,13 +145,13 @@ namespace ValroVex.Security
     protected LicenseManager(Args args)
     {
       m_stage = args?.Stage ?? false;
-      m_caller = args?.Caller.ValidTrimmedString();
+      m_caller = args?.Caller.ValidTrimmedString(null);
       m_password = args?.Password;
       m_aes = args == null ? new AesEncryptor(default(Passcode), default(Passcode)) : new AesEncryptor(args.AesPasscode, args.AesIv);
       m_envType = args?.EnvironmentType ?? LicenseEnvironmentType.SaaS;
       m_serviceLicense = args?.ServiceLicense ?? 0;
-      m_contractProduct = args?.ContractProduct.ValidTrimmedString();
-      m_contractName = args?.ContractName.ValidTrimmedString();
+      m_contractProduct = args?.ContractProduct.ValidTrimmedString(null);
+      m_contractName = args?.ContractName.ValidTrimmedString(null);
       Path = PathItem.Empty;
     }
     #endregion
@@ -319,7 +319,7 @@ namespace ValroVex.Security
                 using(ICSharpCode.SharpZipLib.Zip.ZipInputStream zip = new(mem)) {
                   ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
                   while((entry = zip.GetNextEntry()) != null) {
-                    license.ImportFrom(new StreamReader(zip), entry.Name);
+                    license.ImportFrom(new StreamReader(zip, System.Text.Encoding.Default), entry.Name);
                   }
                 }
               }
@@ -327,7 +327,7 @@ namespace ValroVex.Security
             }
             case "txt": {
               using(MemoryStream mem = _GetContent()) {
-                using(StreamReader reader = new(mem)) {
+                using(StreamReader reader = new(mem, System.Text.Encoding.Default)) {
                   license.ImportFrom(reader, file.FileName);
                 }
               }
@@ -348,7 +348,7 @@ namespace ValroVex.Security
       using(SCDiag.Fault.ActionDebug(SeverityLevel.Information)) {
         foreach(LicenseEntry entry in license) {
           // Perdita stato nonostante messaggio di errore
-          string[] nameParts = ((PathItem)entry.Name).NameOf(false).Split('_');
+          string[] nameParts = ((PathItem)entry.Name).Name(false).Split('_');
           if(nameParts.Length != 2) {
             SCDiag.Fault.DebugWrite($"Invalid license name: '{entry.Name}'", SeverityLevel.Information);
             return;
@@ -364,13 +364,13 @@ namespace ValroVex.Security
           if(entry.InvalidContent.Length > 0) {
             using(MemoryStream mem = new()) {
               using(ICSharpCode.SharpZipLib.Zip.ZipOutputStream zip = new(mem)) {
-                zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry(((PathItem)entry.Name).NewExtensionFor("log", false)));
+                zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry(((PathItem)entry.Name).NewExtension("log", false)));
                 zip.WriteBytes(System.Text.Encoding.UTF8.GetBytesSafe(entry.InvalidContent));
                 zip.Finish();
                 mem.Position = 0;
                 status.StatusId = -1;
-                status.LogFileName = ((PathItem)entry.Name).NewExtensionFor("zip", false);
-                status.LogFileBase64Content = mem.GetBuffer().ToBase64();
+                status.LogFileName = ((PathItem)entry.Name).NewExtension("zip", false);
+                status.LogFileBase64Content = Convert.ToBase64String(mem.ToArray());
               }
             }
           }
@@ -384,7 +384,7 @@ namespace ValroVex.Security
       lock(m_lock) {
         try {
           using(SCDiag.Fault.ActionThrow(SeverityLevel.Warning)) {
-            vatCode = vatCode.ValidTrimmedString() ?? throw (new LicenseException(LicenseExceptionCode.MissingVatCode));
+            vatCode = vatCode.ValidTrimmedString(null) ?? throw (new LicenseException(LicenseExceptionCode.MissingVatCode));
             License license = TSLDownload(vatCode);
             Analyze(license);
             return license;
@@ -482,7 +482,7 @@ namespace ValroVex.Security
         Analyze();
         try {
           m_lic.CreateParentDirectory();
-          m_lic.InitDestinationFile(PathOverwrite.Forced);
+          PathManager.InitDestinationFile(m_lic, PathOverwrite.Forced);
           File.WriteAllBytes(m_lic, BinaryData.Serialize(Encryptor, m_license));
         }
         catch(Exception exc) {
@@ -514,7 +514,7 @@ namespace ValroVex.Security
                 return false; // Nessuna licenza o non corrisponde a una licenza acquistata
             }
 
-            if(!forced && (m_license.LastCheck.ElapsedUtcTime() < m_updateInterval))
+            if(!forced && (DateTime.UtcNow - m_license.LastCheck < m_updateInterval))
               return true; // Non necessaria
 
             try {
@@ -581,7 +581,7 @@ namespace ValroVex.Security
                 Alias = (m_contractProduct ?? throw new LicenseException(LicenseExceptionCode.InvalidContractProduct)),
                 Environment = new _TSCEnvironment {
                   Identifier = m_license.InstallationId,
-                  Type = m_envType.FirstStringOf()
+                  Type = EnumStringAttribute.FirstStringOf(m_envType)
                 }
               },
               Company = new _TSCompany {
@@ -761,7 +761,7 @@ namespace ValroVex.Security
 
     public override string Message {
       get {
-        string msg = Code.FirstStringOf();
+        string msg = EnumStringAttribute.FirstStringOf(Code);
         if(!Details.IsNullOrEmpty()) {
           if(Code == LicenseExceptionCode.Undefined)
             msg = Details;

@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
 
-using ValroVex.Compat;
-using ValroVex.DotNet;
 
 namespace ValroVex.Security
 {

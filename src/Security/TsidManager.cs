@@ -2,12 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 
-using ValroVex.Collections;
-using ValroVex.IO;
-using ValroVex.Reflection;
-using ValroVex.Services;
-using ValroVex.Web;
-using ValroVex.Xml.Serialization;
 
 namespace ValroVex.Security
 {

@@ -16,7 +16,7 @@ namespace ValroVex.Threading {
             // array. Running jobs add themselves to the global collection when their thread starts
             // and remove themselves when it ends, which would otherwise change the list during a
             // long wait.
-            lock (this) {
+            lock (SyncRoot) {
                 // An empty collection gives an empty array. The bulk operations then return at
                 // once, and WaitFor and Abort report true.
                 return Items.ToArray();

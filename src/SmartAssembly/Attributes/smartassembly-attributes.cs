@@ -68,4 +68,44 @@ namespace SmartAssembly.Attributes
 	internal sealed class NoSAInstrumentationAttribute : Attribute
 	{
 	}
+	/// <summary>
+	/// Markers that keep names and members out of obfuscation and pruning; they may be placed on
+	/// any kind of member, with or without parentheses.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class DoNotObfuscateAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class DoNotObfuscateTypeAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class DoNotPruneAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class DoNotPruneTypeAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class DoNotMangleAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class SmartAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class ObfuscationByInheritanceAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class HandleProcessCorruptedStateAttribute : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	internal sealed class PreserveStackAttribute : Attribute
+	{
+	}
 }
