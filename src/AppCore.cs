@@ -49,7 +49,7 @@ namespace ValroVex
         {
             CultureInfo culture = null;
 
-            name = name.ValidTrimmedString();
+            name = name.ValidTrimmedString(null);
             if (name != null)
             {
                 try
@@ -255,7 +255,7 @@ namespace ValroVex
 
         // titolo dell'applicazione (di default principale)
         private static string s_title = null;
-        public static string Title { get => s_title ?? MainInfo.Title; set => s_title = value.ValidTrimmedString(); }
+        public static string Title { get => s_title ?? MainInfo.Title; set => s_title = value.ValidTrimmedString(null); }
 
         public static DataStore Cache { get; } = new DataStore();
 
@@ -293,7 +293,7 @@ namespace ValroVex
                 {
                     IntPtr hToken = IntPtr.Zero, hNewToken = IntPtr.Zero;
 
-                    user = user.ValidTrimmedString() ?? throw new ArgumentException("Utente non specificato");
+                    user = user.ValidTrimmedString(null) ?? throw new ArgumentException("Utente non specificato");
                     // A user given in UPN form, such as name@domain, must be passed with a null
                     // domain; otherwise an empty domain falls back to ".", the local account
                     // database.

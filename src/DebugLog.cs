@@ -34,7 +34,7 @@ namespace ValroVex {
         /// </summary>
         public String NullLine {
             get { return m_nullLine ?? (m_nullLine = new String('*', 80)); }
-            set { m_nullLine = value.ValidTrimmedString(); }
+            set { m_nullLine = value.ValidTrimmedString(null); }
             }
 
         /// <summary>

@@ -242,9 +242,9 @@ namespace ValroVex
 
           var str = Str.Substring(io, eo - io);
           var tok = new ParserToken(io, tt, str, ds);
-          // With Discarded, spaces are skipped and never stored, so the next token is returned in
-          // their place.
-          if (tt == ParserTokenType.Space && SpacesUsage == ParserSpacesUsage.Discarded)
+          // With DiscardedDelimiters, spaces are skipped and never stored, so the next token is
+          // returned in their place.
+          if (tt == ParserTokenType.Space && SpacesUsage == ParserSpacesUsage.DiscardedDelimiters)
             return NextTo(tok);
           m_hist.Add(tok);
           return true;

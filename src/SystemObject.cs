@@ -82,7 +82,7 @@ namespace ValroVex
                 Clear();
 
                 //  l'obiettivo specificato non può essere invalido
-                TargetName = targetName.ValidTrimmedString();
+                TargetName = targetName.ValidTrimmedString(null);
                 if (TargetName == null)
                     throw new ArgumentException("Nome dell'oggetto non specificato");
 
@@ -158,7 +158,7 @@ namespace ValroVex
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))
                 {
-                    targetName = targetName.ValidTrimmedString();
+                    targetName = targetName.ValidTrimmedString(null);
                     if (targetName == null)
                         throw new ArgumentException("Nome dell'oggetto non specificato");
 

@@ -252,7 +252,7 @@ namespace ValroVex
             // "Dark" alone picks base Dark with its first interface and first selection;
             // "Dark_Wide_Blue" picks all three. Parts after the third are ignored, and a level
             // name containing '_' cannot be reached this way.
-            fullName = fullName.ValidTrimmedString();
+            fullName = fullName.ValidTrimmedString(null);
             if (fullName == null)
                 return false;
 
@@ -655,7 +655,7 @@ namespace ValroVex
                 {
                     foreach (string n in value)
                     {
-                        string name = n.ValidTrimmedString();
+                        string name = n.ValidTrimmedString(null);
                         if (name != null)
                             lNames.Add(name);
                     }

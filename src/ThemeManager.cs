@@ -121,7 +121,7 @@ namespace ValroVex
 		public ThemeSelection[] GetAllowedSelections( string interfaceName )
 		{
 			// A null or blank name yields an empty array rather than an exception.
-			interfaceName = interfaceName.ValidTrimmedString( );
+			interfaceName = interfaceName.ValidTrimmedString( null );
 			if(interfaceName == null) return new ThemeSelection[0];
 			ThemeBaseAllowed allowed;
 			// Looked up with the same identifier key that Allow stores under, so any spelling

@@ -263,7 +263,6 @@ namespace ValroVex
     public enum ParserSpacesUsage
     {
         DiscardedDelimiters,
-        Discarded,
         Preserved,
     }
 

@@ -132,7 +132,7 @@ namespace ValroVex.Tests
         [Fact]
         public void SplitsTextDelimitersAndBlocks()
         {
-            var parser = new StringParser { SpacesUsage = ParserSpacesUsage.Discarded };
+            var parser = new StringParser();
             parser.Delimiters.Add(",");
             parser.Delimiters.AddBlock("(", ")");
             parser.Delimiters.AddBlock("'");

@@ -14,6 +14,9 @@ using Xunit;
 
 namespace ValroVex.Tests
 {
+    // Mono can fail to load PdfPig when two test classes load it at once ("Method has zero
+    // rva"): the classes that read PDFs run one after the other.
+    [Collection("PdfPig")]
     public class DigiDocTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "digidoc_" + Guid.NewGuid().ToString("N"));

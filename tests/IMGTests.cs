@@ -6,6 +6,9 @@ using Xunit;
 
 namespace ValroVex.Tests
 {
+    // Mono can fail to load PdfPig when two test classes load it at once ("Method has zero
+    // rva"): the classes that read PDFs run one after the other.
+    [Collection("PdfPig")]
     public class IMGTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "img_" + Guid.NewGuid().ToString("N"));

@@ -142,6 +142,13 @@ namespace ValroVex.Tests
                     Assert.Equal(new[] { "BeginSession", "Echo", "EndSession" }, server.Calls);
                 }
                 Assert.Null(RemoteClient.Get("auto"));
+
+                // Without a server no session begins.
+                using (RemoteClient none = RemoteClient.Register("nessuno", "http://127.0.0.1:9/app"))
+                {
+                    Assert.False(none.BeginSession(false));
+                    Assert.False(none.IsActive);
+                }
             }
         }
 

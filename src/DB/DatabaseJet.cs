@@ -113,11 +113,13 @@ namespace ValroVex.DB
 
         protected override void      OnFromString(string connectionString)
         {
-            var csb = new System.Data.OleDb.OleDbConnectionStringBuilder(connectionString);
+            // The base builder reads the same keys as the OLE DB one, also where OLE DB is missing.
+            var csb = new DbConnectionStringBuilder { ConnectionString = connectionString };
 
             // Only the data source and the password are read back; mode, locking and engine type
             // are dropped because ToString always writes them again.
-            Path = (PathItem)csb.DataSource;
+            csb.TryGetValue("Data Source", out object source);
+            Path = (PathItem)(string)new Any(source);
 
             csb.TryGetValue(Param(OleDbParams.DatabasePassword), out object password);
             Password = (string)new Any(password);
@@ -141,10 +143,12 @@ namespace ValroVex.DB
 
             try
             {
-                var csb = new System.Data.OleDb.OleDbConnectionStringBuilder();
+                // The base builder writes the same text as the OLE DB one, also where OLE DB is
+                // missing.
+                var csb = new DbConnectionStringBuilder();
 
-                csb.Provider = Param(OleDbParams.Provider);
-                csb.DataSource = (string)Path;
+                csb.Add("Provider", Param(OleDbParams.Provider));
+                csb.Add("Data Source", (string)Path);
 
                 // Row-level locking is always requested, whatever the mode.
                 csb.Add(Param(OleDbParams.DatabaseLockingMode), (int)OleDbLockingMode.RowLevel);

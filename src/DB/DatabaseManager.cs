@@ -190,7 +190,11 @@ namespace ValroVex.DB
 		private TableSchema ReadTable(string name, SchemaElements elements)
 		{
 			var table = new TableSchema(name);
-			if (elements.HasFlag(SchemaElements.TableColumns)) OnReadColumns(table);
+			if (elements.HasFlag(SchemaElements.TableColumns))
+			{
+				OnReadColumns(table);
+				foreach (TableColumn column in table.Columns) column.IsStored = true;
+			}
 			if (elements.HasFlag(SchemaElements.TableKeys)) OnReadKeys(table);
 			if (elements.HasFlag(SchemaElements.TableTriggers)) OnReadTriggers(table);
 			if (elements.HasFlag(SchemaElements.TableRelations)) OnReadRelations(table);

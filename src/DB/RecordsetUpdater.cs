@@ -406,8 +406,9 @@ namespace ValroVex.DB
 		{
 			if (e.StatementType == StatementType.Insert && e.Status == UpdateStatus.Continue)
 			{
-				DataColumn identity = m_schema.Identity == null || m_schema.Identity.IsHidden ? null :
-					e.Row.Table.GetColumn(m_schema.Identity.ColumnName);
+				DataColumnCollection columns = e.Row.Table.Columns;
+				DataColumn identity = m_schema.Identity != null && columns.Contains(m_schema.Identity.ColumnName) ?
+					columns[m_schema.Identity.ColumnName] : null;
 				bool identityset = identity != null && !e.Row.GetValue(identity).IsDBNull;
 				e.Command = BuildInsert(e.Row, identityset);
 				PreInsert(e, identityset);

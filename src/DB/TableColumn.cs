@@ -403,6 +403,12 @@ namespace ValroVex.DB
             (m_nullable != IsNullable || m_defFN != DefaultFunction || m_default != Default);
 
         /// <summary>
+        /// Indica se colonna letta dal database (stato memorizzato)
+        /// </summary>
+
+        internal bool IsStored { get; set; }
+
+        /// <summary>
         /// Commento libero
         /// </summary>
 

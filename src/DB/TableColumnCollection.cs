@@ -155,7 +155,7 @@ namespace ValroVex.DB
         {
             // A boolean column stored without its fixed NOT NULL and default is rewritten, even
             // when the normalized properties compare equal.
-            bool dirty = Y.IsBooleanDirty;
+            bool dirty = Y.IsStored && Y.IsBooleanDirty;
             Name = !X.Name.EqualsCase(Y.Name);
             Attributes = dirty ||
                          X.Type != Y.Type ||

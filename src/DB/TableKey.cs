@@ -136,8 +136,8 @@ public sealed class TableKeyColumnCollection : NamedCollection<TableKeyColumn>
 }
 //==========================================================================
 /// <summary>
-/// Differenze tra due chiavi; il nome non conta, così due chiavi sulle stesse colonne risultano
-/// uguali (duplicati)
+/// Differenze tra due chiavi; nome e commento non contano, così due chiavi sulle stesse colonne
+/// risultano uguali (duplicati)
 /// </summary>
 public sealed class TableKeyChanges : ItemChanges<TableKey, TableKeyChanges>
 {
@@ -151,7 +151,7 @@ public sealed class TableKeyChanges : ItemChanges<TableKey, TableKeyChanges>
             if(!X.Columns[i].Name.EqualsNoCase(Y.Columns[i].Name) ||
                X.Columns[i].Direction != Y.Columns[i].Direction)
                 return false;
-        return X.Comment.EqualsCase(Y.Comment);
+        return true;
     }
 }
 //==========================================================================

@@ -146,8 +146,8 @@ public sealed class TableRelationColumnCollection : NamedCollection<TableRelatio
 }
 //==========================================================================
 /// <summary>
-/// Differenze tra due relazioni; il nome non conta, così due relazioni uguali con nomi diversi
-/// risultano duplicate
+/// Differenze tra due relazioni; nome e commento non contano, così due relazioni uguali con nomi
+/// diversi risultano duplicate
 /// </summary>
 public sealed class TableRelationChanges : ItemChanges<TableRelation, TableRelationChanges>
 {
@@ -162,7 +162,7 @@ public sealed class TableRelationChanges : ItemChanges<TableRelation, TableRelat
             if(!X.Columns[i].Name.EqualsNoCase(Y.Columns[i].Name) ||
                !X.Columns[i].ForeignName.EqualsNoCase(Y.Columns[i].ForeignName))
                 return false;
-        return X.Comment.EqualsCase(Y.Comment);
+        return true;
     }
 }
 //==========================================================================

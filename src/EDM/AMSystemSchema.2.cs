@@ -4,7 +4,7 @@ using ValroVex.DB;
 
 namespace ValroVex.EDM
 {
-	internal static class AMSystemSchema
+	internal static partial class AMSystemSchema
 	{
 		/// <summary>
 		/// Each schema method takes an optional table name so the same layout can be created under

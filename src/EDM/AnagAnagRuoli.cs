@@ -30,6 +30,16 @@ namespace ValroVex.EDM
         /// Nome della tabella mappata al recordset
         /// </summary>
         public const string _TABLE_ = "Anag_AnagRuoli";
+
+        /// <summary>
+        /// Nomi delle colonne usati nei filtri
+        /// </summary>
+        public static class Fields
+        {
+            public const string GUID_Anag = AnagAnagruoliRecord._GUID_Anag_;
+            public const string GUID_AnagPadre = AnagAnagruoliRecord._GUID_AnagPadre_;
+            public const string GUID_Ruolo = AnagAnagruoliRecord._GUID_Ruolo_;
+        }
         #endregion
         /// <summary>
         /// Logga le modifiche all'anagrafica

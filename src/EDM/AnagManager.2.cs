@@ -26,7 +26,7 @@ namespace ValroVex.EDM
         /// </summary>
         public Rowset AnagImportAM()
         {
-            Rowset rsRet = this.RowsetInit();
+            Rowset rsRet = RowsetInit();
             try
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))
@@ -56,7 +56,7 @@ namespace ValroVex.EDM
                                         // the first returns false.
                                         Func<string[], bool> _findNatGiu = (parts) =>
                                         {
-                                            Guid guidNatGiu = this.FindNatGiu(parts);
+                                            Guid guidNatGiu = FindNatGiu(parts);
                                             if (guidNatGiu.IsEmpty())
                                                 return false;
 
@@ -115,7 +115,7 @@ namespace ValroVex.EDM
                                                 }
                                                 else
                                                 {
-                                                    this.ParseCFDenom(sDenom, sCodFisc, out sCognome, out sNome);
+                                                    this.ParseCFDenom(sDenom, sCodFisc, ref sCognome, ref sNome);
                                                 }
                                                 string sAlias = (sCognome + " " + sNome).Trim();
                                                 if (sAlias.Length > 0)
@@ -131,7 +131,7 @@ namespace ValroVex.EDM
                                                 // record with the one derived from the tax code, so
                                                 // for natural persons the source value is never
                                                 // used.
-                                                this.ParseCFNascita(sCodFisc, out sSesso, out dtNascita, out sCodComuneNascita);
+                                                this.ParseCFNascita(sCodFisc, ref sSesso, ref dtNascita, ref sCodComuneNascita);
 
                                                 // MinValue means the birth date could not be read
                                                 // from the tax code; the source record's date is
@@ -217,7 +217,7 @@ namespace ValroVex.EDM
                                             // ref and comes back as the street name only.
                                             string sRisVia = contrib.Contribuente.Residenza.Indirizzo.Trim() + " " + contrib.Contribuente.Residenza.NumCivico.Trim();
                                             string sRisNumeroCivico = "";
-                                            this.ParseIndirizzo(ref sRisVia, out sRisStrada, out sRisNumeroCivico);
+                                            this.ParseIndirizzo(ref sRisVia, ref sRisStrada, ref sRisNumeroCivico);
                                             if (sRisStrada.Length > 0)
                                                 dictFields.Add("ResStrada", sRisStrada.ToUpper());
                                             if (sRisVia.Length > 0)
@@ -239,7 +239,7 @@ namespace ValroVex.EDM
                                             sRisStrada = "";
                                             sRisVia = contrib.Contribuente.SedeLeg.Indirizzo.Trim() + " " + contrib.Contribuente.SedeLeg.NumCivico.Trim();
                                             sRisNumeroCivico = "";
-                                            this.ParseIndirizzo(ref sRisVia, out sRisStrada, out sRisNumeroCivico);
+                                            this.ParseIndirizzo(ref sRisVia, ref sRisStrada, ref sRisNumeroCivico);
                                             if (sRisStrada.Length > 0)
                                                 dictFields.Add("LegStrada", sRisStrada.ToUpper());
                                             if (sRisVia.Length > 0)
@@ -259,7 +259,7 @@ namespace ValroVex.EDM
                                             sRisStrada = "";
                                             sRisVia = contrib.Contribuente.DomFisc.Indirizzo.Trim() + " " + contrib.Contribuente.DomFisc.NumCivico.Trim();
                                             sRisNumeroCivico = "";
-                                            this.ParseIndirizzo(ref sRisVia, out sRisStrada, out sRisNumeroCivico);
+                                            this.ParseIndirizzo(ref sRisVia, ref sRisStrada, ref sRisNumeroCivico);
                                             if (sRisStrada.Length > 0)
                                                 dictFields.Add("FiscStrada", sRisStrada.ToUpper());
                                             if (sRisVia.Length > 0)
@@ -299,7 +299,7 @@ namespace ValroVex.EDM
                                                 sRisStrada = "";
                                                 sRisVia = contrib.Rappresentante.Indirizzo.Trim();
                                                 sRisNumeroCivico = "";
-                                                this.ParseIndirizzo(ref sRisVia, out sRisStrada, out sRisNumeroCivico);
+                                                this.ParseIndirizzo(ref sRisVia, ref sRisStrada, ref sRisNumeroCivico);
                                                 if (sRisStrada.Length > 0)
                                                     dictFields.Add("RappresentanteStrada", sRisStrada);
                                                 if (sRisVia.Length > 0)
@@ -410,11 +410,11 @@ namespace ValroVex.EDM
                                         string strCodComuneNascita = "";
                                         string sSesso = "";
                                         DateTime dtNascita = DateTime.MinValue;
-                                        ParseCFDenom(strDenom, sCodFisc, out strCognome, out strNome);
+                                        ParseCFDenom(strDenom, sCodFisc, ref strCognome, ref strNome);
                                         dataRow.SetValue("Cognome", strCognome);
                                         dataRow.SetValue("Nome", strNome);
                                         dataRow.SetValue("Alias", strCognome + " " + strNome);
-                                        ParseCFNascita(sCodFisc, out sSesso, out dtNascita, out strCodComuneNascita);
+                                        ParseCFNascita(sCodFisc, ref sSesso, ref dtNascita, ref strCodComuneNascita);
                                         dataRow.SetValue("Sesso", sSesso);
                                         dataRow.SetValue("DataNascita", dtNascita);
                                         dataRow.SetValue("CodComuneNascita", strCodComuneNascita);
@@ -442,7 +442,7 @@ namespace ValroVex.EDM
                                         string sRisNumeroCivico = "";
                                         string sRisCap = (string)srcRow.GetValue("Cap");
                                         string sRisCitta = srcRow.GetValue<string>("Citta", "").ToUpper();
-                                        ParseIndirizzo(ref sRisVia, out sRisStrada, out sRisNumeroCivico);
+                                        ParseIndirizzo(ref sRisVia, ref sRisStrada, ref sRisNumeroCivico);
 
                                         // The source has a single address, stored as residence for
                                         // natural persons and as registered office for companies.
@@ -597,7 +597,7 @@ namespace ValroVex.EDM
         /// </summary>
         public Rowset AnagImportXml(PathItem piFile)
         {
-            Rowset rsRet = this.RowsetInit();
+            Rowset rsRet = RowsetInit();
             try
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))

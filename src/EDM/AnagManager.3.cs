@@ -329,8 +329,8 @@ namespace ValroVex.EDM {
                       DataRow[] rows2;
 
                       if (anagTipo != AnagTipo.AnagClienti && anagTipo != AnagTipo.AnagFornitori) {
-                        rows2 = m_rsAnagAttCod.Where(atCode => anagTipo
-                                   .EnumEquals(atCode.GetValue<int>("GUID_TipoAnagrafica"))
+                        rows2 = m_rsAnagAttCod.Where(atCode => (int)anagTipo
+                                   == atCode.GetValue<int>("GUID_TipoAnagrafica")
                                && atCode.GetValue<string>("Codice",
                                     "All")
                                .Equals(drAnagImp
@@ -574,6 +574,92 @@ namespace ValroVex.EDM {
                     m_rsAnagCod.Update();
                   }
                 }
+              }
+
+              // Completes an Italian address that has a town but no cadastral code. The town is
+              // looked up by name, or else as a hamlet of its postal code: then the hamlet moves
+              // to Frazione, when that is empty, and the town it belongs to takes its place.
+              void PrepareIndir(string prefix) {
+                if (drAnagImp.GetValue<bool>(prefix + "Estero", false)) {
+                  return;
+                }
+
+                string comune = drAnagImp.GetValue<string>(prefix + "Comune", "");
+
+                if (comune.Length == 0 || drAnagImp.GetValue<string>(prefix + "CodComune", "").Length != 0) {
+                  return;
+                }
+
+                // Lookups are cached by town name, so each town is searched once per import.
+                if (!m_localita.TryGetValue(comune, out var localita)) {
+                  if (!GetCodCatasto(drAnagImp.GetValue<string>(prefix + "Cap", ""), comune)) {
+                    return;
+                  }
+
+                  localita = m_localita[comune];
+                }
+
+                if (localita.CodCatasto.IsNullOrEmpty()) {
+                  return;
+                }
+
+                drAnagImp.SetValue(prefix + "CodComune", localita.CodCatasto);
+
+                if (!localita.NomeComune.IsNullOrEmpty()) {
+                  drAnagImp.SetValue(prefix + "Comune", localita.NomeComune);
+
+                  if (drAnagImp.GetValue<string>(prefix + "Frazione", "").Length == 0) {
+                    drAnagImp.SetValue(prefix + "Frazione", localita.NomeFrazione);
+                  }
+                }
+              }
+
+              // Saves one of the base addresses under the current activity.
+              void SaveIndir(string prefix, IndirizzoRuolo ruolo) {
+                var recIndir = new AnagIndirizziRecord {
+                  GUID_Anag     = guidAnag,
+                  GUID_Attivita = guidAtt,
+                  GUID_Ruolo    = EnumGuidAttribute.GuidOf<IndirizzoRuolo>(ruolo),
+                  Strada        = drAnagImp.GetValue<string>(prefix + "Strada", ""),
+                  Via           = drAnagImp.GetValue<string>(prefix + "Via", ""),
+                  NumeroCivico  = drAnagImp.GetValue<string>(prefix + "NumeroCivico", ""),
+                  Cap           = drAnagImp.GetValue<string>(prefix + "Cap", ""),
+                  Cod_Comune    = drAnagImp.GetValue<string>(prefix + "CodComune", ""),
+                  Comune        = drAnagImp.GetValue<string>(prefix + "Comune", ""),
+                  Frazione      = drAnagImp.GetValue<string>(prefix + "Frazione", "")
+                };
+
+                AnagIndirizzoSave(recIndir, drAnagImp.GetValue<bool>(prefix + "Estero", false));
+              }
+
+              // Saves the branch with the given code and the Filiale address columns under the
+              // current activity. When the record already has that branch under another activity,
+              // that activity becomes the current one.
+              void AnagFilialeSave(int nCodFiliale, string sDescFiliale, ref Guid guidAttFiliale) {
+                var guidRuolo = EnumGuidAttribute.GuidOf<IndirizzoRuolo>(IndirizzoRuolo.Filiale);
+                var filiali   = m_rsAnagInd.Select(
+                  $"GUID_Anag = '{guidAnag}' and GUID_Ruolo = '{guidRuolo}' and CodiceFiliale = {nCodFiliale}",
+                  null, DataViewRowState.CurrentRows);
+
+                if (filiali.Length != 0) {
+                  guidAttFiliale = filiali[0].GUID_Attivita;
+                }
+
+                var address = new AnagIndirizziRecord {
+                  Strada        = drAnagImp.GetValue<string>("FilialeStrada", ""),
+                  Via           = drAnagImp.GetValue<string>("FilialeVia", ""),
+                  NumeroCivico  = drAnagImp.GetValue<string>("FilialeNumeroCivico", ""),
+                  Cap           = drAnagImp.GetValue<string>("FilialeCap", ""),
+                  Cod_Comune    = drAnagImp.GetValue<string>("FilialeCodComune", ""),
+                  Comune        = drAnagImp.GetValue<string>("FilialeComune", ""),
+                  Frazione      = drAnagImp.GetValue<string>("FilialeFrazione", ""),
+                  CodiceIPA     = drAnagImp.GetValue<string>("CodiceIPA", ""),
+                  CodiceAOO     = drAnagImp.GetValue<string>("CodiceAOO", ""),
+                  MatricolaINPS = drAnagImp.GetValue<int>("MatricolaINPS", 0),
+                  PosINAIL      = drAnagImp.GetValue<string>("PosINAIL", "")
+                };
+
+                this.AnagFilialeSave(guidAnag, guidAttFiliale, guidRuolo, nCodFiliale, sDescFiliale ?? "", address);
               }
             }
             else {

@@ -11,7 +11,6 @@ using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.Threading;
 
-using Trace = ValroVex.Diagnostics.Debug;
 
 
 namespace ValroVex.EDM
@@ -136,7 +135,7 @@ namespace ValroVex.EDM
 			}
 		}
 
-		private static Guid FindNatGiu(string[] parts)
+		internal static Guid FindNatGiu(string[] parts)
 		{
 			// prima prova a vedere se ci sono sigle note.
 			// sono verifiche stringenti per non avere crash
@@ -752,8 +751,8 @@ namespace ValroVex.EDM
 					{
 						// non ha il codice ditta allora abbina all'anag di TS
 						sSql = string.Format("{0} = '{1}' AND {2} = '{3}'",
-							"CodFisc", Convert.ToString(drAnagImp.GetValue("Azie_Cod_Fisc")).Replace("'", "''"),
-							"PIva", Convert.ToString(drAnagImp.GetValue("Azie_P_Iva")).Replace("'", "''"));
+							"CodFisc", drAnagImp.GetValue<string>("Azie_Cod_Fisc", "").Replace("'", "''"),
+							"PIva", drAnagImp.GetValue<string>("Azie_P_Iva", "").Replace("'", "''"));
 
 						var rowAnagCore = m_rsAnagCore.SelectRow(sSql);
 						if (rowAnagCore != null)

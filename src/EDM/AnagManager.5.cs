@@ -283,5 +283,30 @@ namespace ValroVex.EDM {
 				Fault.CatchAndDebug(e);
 			}
 		}
+
+		/// <summary>
+		/// Serve per salvare un ruolo dell'anagrafica; un ruolo gi&agrave; presente non viene duplicato
+		/// </summary>
+		/// <param name="guidAnag">Guid dell'anagrafica</param>
+		/// <param name="guidRuolo">Guid del ruolo</param>
+		private void AnagRuoloSave(Guid guidAnag, Guid guidRuolo) {
+			try {
+				using (Fault.ActionThrow()) {
+					AnagAnagruoliRecord anagRuolo = m_rsAnagRuoli.SelectRow(
+						string.Format("GUID_Anag = '{0}' and GUID_Ruolo = '{1}'", guidAnag, guidRuolo)
+					);
+
+					if (anagRuolo == null) {
+						anagRuolo = m_rsAnagRuoli.NewRow();
+						anagRuolo.GUID_Anag = guidAnag;
+						anagRuolo.GUID_Ruolo = guidRuolo;
+						m_rsAnagRuoli.Add(anagRuolo);
+						m_rsAnagRuoli.Update();
+					}
+				}
+			} catch(Exception e) {
+				Fault.CatchAndDebug(e);
+			}
+		}
 	}
 }

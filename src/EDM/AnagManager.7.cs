@@ -116,7 +116,7 @@ namespace ValroVex.EDM
           sValue = anag.Matricola_INPS;
           nValue = sValue.To<int>(0);
           if(nValue != 0)
-            rwAnag.SetValue("Matricola_INPS", nValue);
+            rwAnag.SetValue("MatricolaINPS", nValue);
 
           rwAnag.SetValue("PosINAIL", anag.Pos_INAIL);
 
@@ -648,7 +648,7 @@ namespace ValroVex.EDM
     /// becomes '3'. Positions outside the string are skipped. The input is returned unchanged when
     /// nothing is replaced.
     /// </summary>
-    private static string ParseCFOmocodia(string sCF)
+    internal static string ParseCFOmocodia(string sCF)
     {
       bool bOk = false;
       string sCFFormat = sCF;
@@ -673,7 +673,7 @@ namespace ValroVex.EDM
     }
 
     // Parsa tipo strada e numero civico dall'indirizzo
-    private void ParseIndirizzo(ref string sIndirizzo, ref string sTipoStrada, ref string sNumero)
+    internal void ParseIndirizzo(ref string sIndirizzo, ref string sTipoStrada, ref string sNumero)
     {
       if(0 != sIndirizzo.Length)
       {

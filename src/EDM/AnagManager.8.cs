@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Linq.Expressions;
-using ClosedXML.Excel;
 using System.Windows.Forms;
 using ValroVex.Data;
 

@@ -144,7 +144,7 @@ namespace ValroVex.EDM
             // current configuration read at construction.
             if (cfg != null)
                 m_cfg = cfg;
-            this.Stats = this.StatsInit();
+            this.Stats = StatsInit();
             // This default applies to every instance, including those created for COM calls.
             this.CaptiDbName = "CaptiClient";
         }

@@ -13,6 +13,15 @@ namespace ValroVex.EDM
 
         public const string _TABLE_ = "Anag_ProcCodici";
 
+        /// <summary>
+        /// Nomi delle colonne usati nei filtri
+        /// </summary>
+        public static class Fields
+        {
+            public const string Codice = AnagProccodiciRecord._Codice_;
+            public const string GUID_Procedura = AnagProccodiciRecord._GUID_Procedura_;
+        }
+
         public AnagProccodici(EDMConfig config = null)
             : base(config, "Anag_ProcCodici")
 		{

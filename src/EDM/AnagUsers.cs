@@ -184,7 +184,7 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
         rs.Sequential = true;
         rs.Sort = "Name";
         if (type != AuthUsersType.All)
-            rs.Filter = new QueryCondition().SetColumn("Is_Admin", type == AuthUsersType.Admins ? QueryOperator.Equal : QueryOperator.Different, true).ToString();
+            rs.Filter = new QueryCondition().SetColumn("Is_Admin", type == AuthUsersType.Admins ? QueryOperator.Equal : QueryOperator.NotEqual, true).ToString();
         // When Open fails, the result is an empty array, never null.
         return rs.Open() ? rs.ToArray() : new AnagUsersRecord[0];
     }

@@ -502,14 +502,14 @@ namespace ValroVex.EDM
             foreach (var condition in def)
             {
                 if (condition is IAuthCondition<AuthUsersAttr> cond &&
-                    cond.Attribute == AuthUsersAttr.GUID &&
+                    cond.Attribute == AuthUsersAttr.Utente &&
                     cond.B.Equals((Any)Guid))
                 {
                     return; // skip existing
                 }
             }
 
-            def.Or(def.NewCondition().Set(AuthUsersAttr.GUID, QueryOperator.Equal, Guid));
+            def.Or(def.NewCondition().Set(AuthUsersAttr.Utente, QueryOperator.Equal, Guid));
             rule.UsersDef = def.ToString();
         }
 

@@ -4,6 +4,7 @@ using System.Data;
 
 using ValroVex;
 using ValroVex.Data;
+using ValroVex.DB;
 using ValroVex.Threading;
 
 namespace ValroVex.EDM

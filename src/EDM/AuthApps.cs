@@ -67,7 +67,7 @@ sealed class AuthApps : AuthDefinition<AuthApps, AuthAppsAttr>
 		// The filtered path is taken only when there is exactly one condition of the form Modulo
 		// In list.
 		var first = (Count == 1 ? this[0] as IAuthCondition<AuthAppsAttr> : null);
-		if (collect == AuthDefCollect.OnlyEmpty && first != null && first.Attribute == AuthAppsAttr.Modulo &&
+		if (collect == AuthDefCollect.Defined && first != null && first.Attribute == AuthAppsAttr.Modulo &&
 			first.Operator == QueryOperator.In)
 		{
 			// Titles are split on commas and compared without regard to case, so the joined title

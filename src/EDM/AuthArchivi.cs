@@ -150,7 +150,7 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 			prm.Add(Query.FormatName("ARCHIVIO"));
 			prm.Add(Query.FormatName("GUID_Area"));
 			db.SourceParams = (string)prm;
-			if (collect == AuthDefCollect.OnlyEmpty)
+			if (collect == AuthDefCollect.Defined)
 				db.Filter = (string)(Query)ToElementsFilter();
 			db.Sort = "ARCHIVIO";
 			db.Open();

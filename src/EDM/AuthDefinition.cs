@@ -226,7 +226,7 @@ namespace ValroVex.EDM
                 }
             }
 
-            IQueryExpressionItem IQueryExpressionItem.Clone() { return Clone(); }
+            IQueryExpressionItem IQueryExpressionItem.Clone() { return (AuthCondition)Clone(); }
 
             bool IQueryExpressionItem.IsExpression { get { return false; } }
 
@@ -238,7 +238,7 @@ namespace ValroVex.EDM
             /// </summary>
             public string ToString(QueryView view)
             {
-                if (view == QueryView.Query) return m_condition.ToString(view);
+                if (view == QueryView.Syntax) return m_condition.ToString(view);
                 var formatted = m_condition.Clone();
                 formatted.A.Value = Params.Description;
                 formatted.B.Value = FormatAttributeValue(formatted.B.Value);

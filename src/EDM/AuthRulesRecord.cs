@@ -168,7 +168,7 @@ namespace ValroVex.EDM
     public IItemData CollectElements(AuthElementsType elementsType,
                            AuthDefCollect collect = AuthDefCollect.Defined)
     {
-      var elements = (elementsType == AuthElementsType.Utenti ?
+      var elements = (elementsType == AuthElementsType.Users ?
                               (IAuthDefinition)ParseUsersDef() :
                               ParseObjectsDef());
       if (elements == null) return null;

@@ -500,7 +500,7 @@ namespace ValroVex.EDM
 		private string RecordFilter(DB.Database database, DbElencoRecord info)
 		{
 			// On any engine other than SqlServer, no per-record filter is applied at all.
-			if (database.Engine != DB.DatabaseEngine.SqlServer)
+			if (database.Engine != DB.DatabaseEngine.Sql)
 				return "";
 
 			using (TaskControl task = new TaskControl("Verifica filtro documenti"))

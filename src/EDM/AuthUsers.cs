@@ -56,21 +56,21 @@ namespace ValroVex.EDM
             {
                 // User names come from the complete user list, not only the users the rules
                 // select.
-                case AuthUsersAttr.Name:
+                case AuthUsersAttr.Utente:
                     return OnCollectElements(config, AuthDefCollect.All);
-                // Each attribute selects its own role type: Gruppo selects groups, Ruolo generic
-                // roles, Gruppo2 activities.
+                // Each attribute selects its own role type: Gruppo selects groups, Ruolo registry
+                // roles, Conservazione conservation roles.
                 case AuthUsersAttr.Gruppo:
                 case AuthUsersAttr.Ruolo:
-                case AuthUsersAttr.Gruppo2:
+                case AuthUsersAttr.Conservazione:
                     using (var query = new AnagRuoli(config))
                     {
                         query.Sequential = true;
-                        query.SourceParams = new ParamCollection().Add(Query.FormatName("GUID")).Add(Query.FormatName("Ruolo"));
+                        query.SourceParams = new ParamCollection { Query.FormatName("GUID"), Query.FormatName("Ruolo") };
                         query.Filter = new QueryCondition().SetColumn("GUID_TipoRuolo", QueryOperator.Equal,
-                            AnagManager.TipoRuoloGuid(attribute == AuthUsersAttr.Gruppo ? AnagTipoRuolo.Gruppo
-                                : attribute == AuthUsersAttr.Ruolo ? AnagTipoRuolo.Generico
-                                : AnagTipoRuolo.Attivita));
+                            AnagManager.TipoRuoloGuid(attribute == AuthUsersAttr.Gruppo ? AnagTipoRuolo.Gruppi
+                                : attribute == AuthUsersAttr.Ruolo ? AnagTipoRuolo.Anagrafica
+                                : AnagTipoRuolo.Conservazione));
                         query.Sort = Query.FormatName("Ruolo");
                         query.Open();
                         while (query.MoveNext())
@@ -96,8 +96,8 @@ namespace ValroVex.EDM
             using (var query = new AnagUsers(config))
             {
                 query.Sequential = true;
-                var @params = new ParamCollection().Add("u." + Query.FormatName("GUID")).Add("u." + Query.FormatName("Name"))
-                    .Add("a." + Query.FormatName("Alias"));
+                var @params = new ParamCollection { "u." + Query.FormatName("GUID"), "u." + Query.FormatName("Name"),
+                    "a." + Query.FormatName("Alias") };
                 var intoAnagDefined = "(" + Query.FormatName("Anag_01_Anagrafica") + " AS a INNER JOIN " 
                     + Query.FormatName("Anag_Users") + " AS u ON a." + Query.FormatName("GUID") + " = u." + Query.FormatName("GUID_Anag") + ")";
                 // Defined mode joins the roles and filters by this definition. DISTINCT removes
@@ -136,7 +136,7 @@ namespace ValroVex.EDM
         /// <returns>Icona</returns>
         protected override Image OnCustomIcon(AuthUsersAttr attribute, ItemIconType type, bool large)
         {
-            return attribute == AuthUsersAttr.Name ? CustomIcon(type, large) : null;
+            return attribute == AuthUsersAttr.Utente ? CustomIcon(type, large) : null;
         }
     }
 }

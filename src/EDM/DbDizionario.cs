@@ -90,7 +90,7 @@ namespace ValroVex.EDM
                 // m_tabella starts null, so the first read always works out the type.
                 if (!m_tabella.EqualsNoCase(tabella))
                     using (Fault.ActionNone())
-                        m_type = (m_tabella = tabella).FirstItemWithString(DizionarioType.Custom, true);
+                        m_type = EnumStringAttribute.FirstItemWithString(m_tabella = tabella, DizionarioType.Custom, true);
                 return m_type;
             }
         }
@@ -117,7 +117,7 @@ namespace ValroVex.EDM
                             throw new InvalidOperationException("Nome tabella mancante");
                         id = tabella;
                     }
-                    else id = type.FirstStringOf();
+                    else id = EnumStringAttribute.FirstStringOf(type);
 
                     // The cache key is per table or per built-in type, for example
                     // "GetDizionario_" + table name, so rows naming the same table share one

@@ -3,7 +3,6 @@ using ValroVex.DB;
 using ValroVex.OS;
 
 
-using m = VelvaLix.Properties.Resources;
 
 namespace ValroVex.EDM
 {

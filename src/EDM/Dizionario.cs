@@ -5,23 +5,6 @@ using ValroVex.Threading;
 
 namespace ValroVex.EDM {
   /// <summary>
-  /// Non-generic access to any dictionary, for code that does not know the concrete record type.
-  /// </summary>
-  public interface IDizionario {
-    ValroVex.Data.Rowset Rowset { get; }
-
-    IDizionarioEntry this[DataRow row] { get; }
-    IDizionarioEntry this[int index] { get; }
-
-    IDizionarioEntry SelectEntryByColumn(string column, Any value);
-    IDizionarioEntry[] SelectEntriesByColumn(string column, Any value);
-  }
-
-  public interface IDizionarioEntry {
-    string[] GetColumnsNames();
-  }
-
-  /// <summary>
   /// Base for lookup tables. Adds a column-restricted "filtered" open, an age measure since
   /// opening, and single-column lookups.
   /// </summary>
@@ -124,7 +107,7 @@ namespace ValroVex.EDM {
     /// the query.
     /// </summary>
     private QueryCondition ColumnCondition(string column, Any value) {
-      var col = GetColumn(column);
+      var col = Table.GetColumn(column);
       // An empty value never matches anything, and an unknown column is never sent to the query.
       if(col == null || value.IsEmpty)
         return null;

@@ -11,6 +11,13 @@ namespace ValroVex.EDM {
   public sealed class FiscoAnagrafiche : Dizionario<FiscoAnagrafiche, FiscoAnagraficheRecord> {
     public const string _TABLE_ = "FISCO_ANAGRAFICHE";
 
+    /// <summary>
+    /// Nomi delle colonne usati nei filtri
+    /// </summary>
+    public static class Fields {
+      public const string ContribuenteCodice = FiscoAnagraficheRecord._ContribuenteCodice_;
+    }
+
     public FiscoAnagrafiche(EDMConfig config) : base(_TABLE_, config) {
       // Record lookups by id go through ContribuenteCodice, the same column Contribuente.Codice
       // reads.
@@ -41,7 +48,7 @@ namespace ValroVex.EDM {
       if(Filtered) {
         // A client counts as active when AnagraficaDisattivata is null or anything other than "S".
         var notDeleted = new QueryExpression(null);
-        notDeleted.And(new QueryCondition(null).SetColumn(FiscoAnagraficheRecord._AnagraficaDisattivata_, QueryOperator.IsNull, null));
+        notDeleted.And(new QueryCondition(null).SetColumn(FiscoAnagraficheRecord._AnagraficaDisattivata_, QueryOperator.IsNull, default(Any)));
         notDeleted.Or(new QueryCondition(null).SetColumn(FiscoAnagraficheRecord._AnagraficaDisattivata_, QueryOperator.NotEqual, "S"));
         // The active-client condition goes in front of the existing filter and is joined to it
         // with And.

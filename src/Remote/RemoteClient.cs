@@ -723,7 +723,9 @@ namespace ValroVex.Remote
 
       try
       {
+        // The session is opened before the arguments are serialized, since RSA needs its keys.
         using(Fault.ActionThrow(SeverityLevel.Warning))
+        using(IsActive ? null : AutoSession())
         {
           RemoteMethod method = NewMethod(handler);
           method.SerializeArgs(args);
@@ -749,7 +751,9 @@ namespace ValroVex.Remote
 
       try
       {
+        // The session is opened before the arguments are serialized, since RSA needs its keys.
         using(Fault.ActionThrow(SeverityLevel.Warning))
+        using(IsActive ? null : AutoSession())
         {
           RemoteMethod method = NewMethod(handler);
           method.SerializeArgs(args);

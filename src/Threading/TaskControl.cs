@@ -303,7 +303,7 @@ namespace ValroVex.Threading {
             }
             if (status != null) {
                 // Only a non-blank new status is stored and logged, at this control's level.
-                if ((m_status = status.ValidTrimmedString()) != null) {
+                if ((m_status = status.ValidTrimmedString(null)) != null) {
                     Job.Log(m_level, m_status);
                 }
             }

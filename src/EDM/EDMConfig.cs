@@ -1,0 +1,8 @@
+using System;
+
+namespace ValroVex.EDM
+{
+	public sealed class EDMConfig
+	{
+	}
+}
