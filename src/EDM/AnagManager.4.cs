@@ -433,7 +433,7 @@ namespace ValroVex.EDM
 								// completa o taglia a 3 poszioni se necessario
 								sCodChk = sCodChk.Length >= 3 ? sCodChk.Substring(0, 3) : sCodChk.PadRight(3, 'X');
 
-								nLtPreN = nLastCognomeIdx;
+								nLtPreN = nFirstNomeIdx;
 								nLastCognomeIdx += 1;
 
 								// confronta con CF

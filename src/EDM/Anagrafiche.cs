@@ -9,8 +9,17 @@ namespace ValroVex.EDM
     [XmlRoot("Anagrafiche")]
     public sealed class Anagrafiche
     {
+        Anagrafica[] m_anagrafica = new Anagrafica[0];
+
+        /// <summary>
+        /// Never null: a file with no records gives an empty array.
+        /// </summary>
         [XmlElement("Anagrafica")]
-        public Anagrafica[] Anagrafica = new Anagrafica[0];
+        public Anagrafica[] Anagrafica
+        {
+            get { return m_anagrafica; }
+            set { m_anagrafica = value ?? new Anagrafica[0]; }
+        }
     }
 
     /// <summary>
@@ -50,8 +59,17 @@ namespace ValroVex.EDM
         public string Azie_Cod_Fisc = "";
         public string Azie_P_Iva = "";
 
+        Indirizzo[] m_indirizzo = new Indirizzo[0];
+
+        /// <summary>
+        /// Never null: a record with no addresses gives an empty array.
+        /// </summary>
         [XmlElement("Indirizzo")]
-        public Indirizzo[] Indirizzo = new Indirizzo[0];
+        public Indirizzo[] Indirizzo
+        {
+            get { return m_indirizzo; }
+            set { m_indirizzo = value ?? new Indirizzo[0]; }
+        }
     }
 
     /// <summary>

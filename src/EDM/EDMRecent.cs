@@ -59,12 +59,12 @@ public PathItem SharedPath { get; set; } // percorso principale
 public string RemoteId { get; set; } // identificativo remoto | se non impostato, il percorso condiviso č disponibile localmente, altrimenti il percorso condiviso č disponibile presso il database remoto indentificato da RemoteId
 public string Descrizione { // descrizione leggibile opzionale (se non impostata la descrizione č il DbSeriale)
 	get { return m_desc ?? DbSeriale; }
-	set { m_desc = value.ValidTrimmedString(); }
+	set { m_desc = value.ValidTrimmedString(null); }
 }
 [XmlIgnore]
 public string Utente { // utente di default sul client (TSID)
 	get { return m_utente ?? ""; }
-	set { m_utente = value.ValidTrimmedString(); }
+	set { m_utente = value.ValidTrimmedString(null); }
 }
 [XmlIgnore]
 public PathItem AnagraficheSource { get; set; } // database anagrafici ITNews
@@ -190,7 +190,7 @@ public static EDMRecent GetRecent(PathItem sharedPath) {
 	return null;
 }
 public static EDMRecent GetRecentBySeriale(string dbSeriale) {
-	dbSeriale = dbSeriale.ValidTrimmedString();
+	dbSeriale = dbSeriale.ValidTrimmedString(null);
 	if (dbSeriale != null) using (Fault.ActionNone())
 		foreach (var R in Enumerate()) if (R.DbSeriale.EqualsNoCase(dbSeriale)) return R;
 	return null;
@@ -213,7 +213,7 @@ public static bool Update(EDMConfig config, EDMRecent previous = null) {
 		using (Fault.ActionThrow()) {
 			var R = GetRecent(previous?.SharedPath ?? config.SharedPath) ?? new EDMRecent();
 			R.SharedPath = config.SharedPath;
-			R.RemoteId = config.IsRemote ? null : config.RemoteId;
+			R.RemoteId = config.IsRemote ? config.RemoteId : null;
 			R.DbSeriale = config.DbSeriale;
 			R.Descrizione = config.Descrizione;
 			R.Update();

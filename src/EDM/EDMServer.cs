@@ -20,7 +20,7 @@ namespace ValroVex.EDM
         /// </summary>
         public EDMServer(string id = null)
         {
-            Id = id.ValidTrimmedString() ?? NewId();
+            Id = id.ValidTrimmedString(null) ?? NewId();
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace ValroVex.EDM
         /// </summary>
         private static string NewId()
         {
-            return Rnd.NextId();
+            return Rnd.NextId(20);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace ValroVex.EDM
         public string Name
         {
             get => m_name ?? "";
-            set => m_name = value.ValidTrimmedString();
+            set => m_name = value.ValidTrimmedString(null);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace ValroVex.EDM
         public string Url
         {
             get => m_url ?? "";
-            set => m_url = value.ValidTrimmedString();
+            set => m_url = value.ValidTrimmedString(null);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace ValroVex.EDM
         /// </summary>
         private static EDMServer Load(IConfigSection root, string id)
         {
-            id = id.ValidTrimmedString();
+            id = id.ValidTrimmedString(null);
             if (root == null || id == null || !root.SectionExists(id))
                 return null;
             
@@ -139,7 +139,7 @@ namespace ValroVex.EDM
             using (Fault.ActionNone())
             {
                 var server = GetServer(id);
-                return (server?.Name.ValidTrimmedString() ?? server?.Url.ValidTrimmedString()) ?? id;
+                return (server?.Name.ValidTrimmedString(null) ?? server?.Url.ValidTrimmedString(null)) ?? id;
             }
         }
 
@@ -167,7 +167,7 @@ namespace ValroVex.EDM
         /// </summary>
         public static EDMServer FindServer(string url)
         {
-            url = url.ValidTrimmedString();
+            url = url.ValidTrimmedString(null);
             if (url == null)
                 return null;
 

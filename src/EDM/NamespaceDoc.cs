@@ -51,7 +51,7 @@ namespace ValroVex.EDM
 		/// </summary>
 		public static EDMModule FindModule(string title)
 		{
-			title = title.ValidTrimmedString();
+			title = title.ValidTrimmedString(null);
 			if (title == null) return EDMModule.Quamezo;
 
 			foreach (var column in EDMCore.EnumerateModules())
@@ -113,7 +113,7 @@ namespace ValroVex.EDM
 
 		public static string ProductId(string name)
 		{
-			name = name.ValidTrimmedString();
+			name = name.ValidTrimmedString(null);
 			// Example: "  Foo Bar " is trimmed and lowered before conversion to an identifier;
 			// null or blank input returns null.
 			return name == null ? null : name.ToLower().ToIdentifier(IdentifierFlags.NumericStart);
@@ -474,7 +474,7 @@ namespace ValroVex.EDM
 			{
 				rs.Sequential = true;
 				rs.Sort = "UTENTE";
-				if (type != AuthUsersType.All) rs.Filter = new QueryCondition().SetColumn("ADMIN", type == AuthUsersType.Admins ? QueryOperator.Equal : QueryOperator.Different, true);
+				if (type != AuthUsersType.All) rs.Filter = new QueryCondition().SetColumn("ADMIN", type == AuthUsersType.Admins ? QueryOperator.Equal : QueryOperator.NotEqual, true);
 
 				// A recordset that fails to open gives an empty array, not null.
 				return rs.Open() ? rs.ToArray() : new UtentiRecord[0];

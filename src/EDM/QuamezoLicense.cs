@@ -262,8 +262,8 @@ namespace ValroVex.EDM
                     }
 
                     m.Status = !isOk
-                        ? LicenseModuleStatus.NotUsed
-                        : _isExpired ? LicenseModuleStatus.Expired : LicenseModuleStatus.Ok;
+                        ? LicenseModuleStatus.Unused
+                        : _isExpired ? LicenseModuleStatus.Expired : LicenseModuleStatus.Valid;
                 }
             }
 
@@ -340,9 +340,9 @@ namespace ValroVex.EDM
                     switch (lic.Type)
                     {
                         case LicType.Demo:
-                        case LicType.Base:
-                        case LicType.Advanced:
-                        case LicType.Full:
+                        case LicType.Entry:
+                        case LicType.Professional:
+                        case LicType.Enterprice:
                             break;
                         default:
                             throw new LicException(LicExceptionCode.InvalidType);
@@ -355,7 +355,7 @@ namespace ValroVex.EDM
                     {
                         try
                         {
-                            scan = new Lic("ArchiScan");
+                            scan = new Lic("ArchiScan", 900);
                             scan.Load(scanFile);
                             scan.Check(true);
                             if (!lic.PartitaIVA.EqualsCase(scan.PartitaIVA) ||

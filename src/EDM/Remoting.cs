@@ -1,8 +1,5 @@
 using System;
-using System.Net.Mime;
 using System.Runtime.InteropServices;
-using System.Runtime.Serialization.Json;
-using System.Security.Cryptography;
 
 using ValroVex.Data;
 using ValroVex.Security;
