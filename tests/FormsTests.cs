@@ -25,11 +25,14 @@ namespace ValroVex.Tests
         private static System.Windows.Forms.Timer Respond(Func<Form, bool> match, Action<Form> act)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            var done = false;
             timer.Tick += (_s, _e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
+                // Mono may tick again after Stop when the tick opened a nested dialog.
+                var form = done ? null : Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
                 if (form == null)
                     return;
+                done = true;
                 timer.Stop();
                 act(form);
             };
@@ -39,8 +42,14 @@ namespace ValroVex.Tests
 
         private static bool IsMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
 
-        private static void Press(Form f, DialogResult button) =>
-            f.Controls.OfType<Button>().First(b => b.DialogResult == button).PerformClick();
+        /// <summary>
+        /// Presses the accept or the cancel button (No or Cancel in a box). The click is posted:
+        /// Mono's modal loop checks whether its dialog has closed only after a posted message.
+        /// </summary>
+        private static void Press(Form f, bool accept) => Press((Button) (accept ? f.AcceptButton : f.CancelButton));
+
+        private static void Press(Button button) =>
+            button.FindForm().BeginInvoke(new Action(button.PerformClick));
 
         //--------------------------------------------------------------------------------
         // Msg
@@ -49,7 +58,7 @@ namespace ValroVex.Tests
         public void FaultMessagePolicy_ShowsBoxWithAppTitle()
         {
             string caption = null;
-            using (Respond(IsMessageBox, f => { caption = f.Text; Press(f, DialogResult.OK); }))
+            using (Respond(IsMessageBox, f => { caption = f.Text; Press(f, true); }))
             using (Fault.ActionMessage(SeverityLevel.Warning))
                 Fault.Catch(new InvalidOperationException("Errore di prova"));
 
@@ -59,11 +68,11 @@ namespace ValroVex.Tests
         [Fact]
         public void Question_ReturnsPressedButton_AndHonoursDefault()
         {
-            using (Respond(IsMessageBox, f => Press(f, DialogResult.No)))
+            using (Respond(IsMessageBox, f => Press(f, false)))
                 Assert.Equal(DialogResult.No, Msg.Question("Continuare?"));
 
-            // The default button is the accept button: Btn2 of YesNo is No.
-            using (Respond(IsMessageBox, f => ((Button) f.AcceptButton).PerformClick()))
+            // The default button has the focus: Btn2 of YesNo is No.
+            using (Respond(IsMessageBox, f => Press((Button) f.ActiveControl)))
                 Assert.Equal(DialogResult.No, Msg.Question("Eliminare?", MsgButton.YesNo, MsgDefault.Btn2));
         }
 
@@ -153,7 +162,7 @@ namespace ValroVex.Tests
                     if (!form.Visible || percent < 10)
                         return;
                     timer.Stop();
-                    ((Button) form.CancelButton).PerformClick();
+                    Press(form, false);
                 };
                 timer.Start();
 
@@ -179,14 +188,19 @@ namespace ValroVex.Tests
         }
 
         [Fact]
-        public void JobForm_RefusedCancelMessageLetsTheSuspendedJobFinish()
+        public void JobForm_ConfirmedCancelMessageCancelsTheSuspendedJob()
         {
+            var asked = false;
             using (Fault.ActionNone())
             using (var job = new Job("Prova"))
             using (var form = new JobForm(JobFormCanceling.Suspend) { CancelMessage = "Annullare l'operazione?" })
             using (Respond(f => f is JobForm, f => ((Button) f.CancelButton).PerformClick()))
-            using (Respond(IsMessageBox, f => Press(f, DialogResult.No)))
-                Assert.True(RunCounting(job, form, 30));
+            using (Respond(IsMessageBox, f => { asked = true; Press(f, true); }))
+            {
+                Assert.False(RunCounting(job, form, 100));
+                Assert.True(asked);
+                Assert.True(job.Canceled);
+            }
         }
 
         [Fact]
@@ -217,7 +231,7 @@ namespace ValroVex.Tests
                 using (Fault.ActionNone())
                 {
                     var dlg = new PathDirectoryDialog(new PathItem(good), "Prova", "segno.txt");
-                    using (Respond(f => f is ShellForm, f => ((Button) f.AcceptButton).PerformClick()))
+                    using (Respond(f => f is ShellForm, f => Press(f, true)))
                         Assert.Equal(DialogResult.OK, dlg.ShowDialog());
                     Assert.Equal(new PathItem(good), dlg.Path);
 
@@ -226,8 +240,8 @@ namespace ValroVex.Tests
                     using (Respond(f => f is ShellForm, f =>
                     {
                         okEnabled = ((Button) f.AcceptButton).Enabled;
-                        ((Button) f.AcceptButton).PerformClick();
-                        ((Button) f.CancelButton).PerformClick();
+                        Press(f, true);
+                        Press(f, false);
                     }))
                         Assert.Equal(DialogResult.Cancel, dlg.ShowDialog());
                     Assert.False(okEnabled);
@@ -273,6 +287,17 @@ namespace ValroVex.Tests
                 Assert.NotNull(f.Icon);
                 Assert.Equal(1, f.Controls.OfType<ListView>().Single(l => l.Name == "lstModules").Items.Count);
             }
+        }
+
+        [Theory]
+        [InlineData(typeof(AuthLogForm))]
+        [InlineData(typeof(AuthUsersForm))]
+        [InlineData(typeof(EDMConfigForm))]
+        [InlineData(typeof(LicenseForm))]
+        public void FormResources_HoldTheIconTheFormsRead(Type form)
+        {
+            var resources = new System.ComponentModel.ComponentResourceManager(form);
+            Assert.IsType<Icon>(resources.GetObject("$this.Icon"));
         }
 
         //--------------------------------------------------------------------------------

@@ -63,8 +63,9 @@ namespace ValroVex.Interop {
     public string UserDataPath { get { return EDMCore.UserDataPath; } }
 
     /// <summary>
-    /// Walks a backslash-separated path from the root, e.g. "A\B" gives Root, then A, then B. A
-    /// missing segment yields null through the null-conditional chain instead of an exception.
+    /// Walks a backslash-separated path from the root, e.g. "A\B" gives Root, then A, then B; an
+    /// empty path gives Root itself. A missing segment yields null through the null-conditional
+    /// chain instead of an exception.
     /// </summary>
     IConfigSection SettingsSection(EDMSettings settings, string path) {
 
@@ -73,9 +74,7 @@ namespace ValroVex.Interop {
       if(section == null)
         return null;
 
-      string [] a = path.ValidTrimmedString("").Split('\\');
-      if(a.Length == 0)
-        return null;
+      string [] a = path.ValidTrimmedString("").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
 
       foreach(string x in a)
         section = section?.Section(x);
