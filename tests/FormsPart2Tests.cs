@@ -10,7 +10,7 @@ namespace ValroVex.Tests
 {
     /// <summary>
     /// The EDM dialogs that open without a database, run under Xvfb. As in FormsTests, a WinForms
-    /// timer acts on the dialog from inside its modal loop.
+    /// timer acts on the dialog from inside its modal loop; it takes only forms of its own thread.
     /// </summary>
     [Collection("EDMSettings")]
     public class FormsPart2Tests
@@ -20,7 +20,7 @@ namespace ValroVex.Tests
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (_s, _e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => !f.InvokeRequired && f.Visible && match(f));
                 if (form == null)
                     return;
                 timer.Stop();

@@ -128,8 +128,9 @@ namespace ValroVex.OS
 				{
 					// Codes that Environment.SpecialFolder does not define (virtual folders) throw
 					// or give "", and the next code is tried.
+					// Mono gives the path without creating it, so it is created here.
 					string path = Environment.GetFolderPath((Environment.SpecialFolder)(int)(ShellItemIDs)value.Value, Environment.SpecialFolderOption.Create);
-					if (path.Length > 0 && Directory.Exists(path)) return path;
+					if (path.Length > 0 && Directory.CreateDirectory(path).Exists) return path;
 				}
 				catch
 				{
