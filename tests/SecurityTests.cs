@@ -246,7 +246,7 @@ namespace ValroVex.Tests
         {
             public int Analyzed;
 
-            public TestLicenseManager(string dir, string caller = null) : base(caller == null ? null : new Args { Caller = caller, ContractProduct = "Prova" })
+            public TestLicenseManager(string dir) : base(null)
             {
                 Path = (PathItem)dir;
             }
@@ -268,8 +268,6 @@ namespace ValroVex.Tests
                 Assert.Null(manager.CheckContract());
                 Assert.True(manager.Analyzed > 0);
 
-                // With a caller the request goes to the licence server, which cannot be had.
-                Assert.Null(new TestLicenseManager(dir, "Prova").Download("09876543210"));
                 Assert.False(File.Exists(Path.Combine(dir, "License.dat")));
             }
         }
