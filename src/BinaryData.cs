@@ -55,7 +55,7 @@ namespace ValroVex
             // Blank, null or malformed Base64 leaves an empty buffer instead of throwing.
             try
             {
-                base64data = base64data.ValidTrimmedString();
+                base64data = base64data.ValidTrimmedString(null);
                 if (base64data != null)
                 {
                     return Set(Convert.FromBase64String(base64data));

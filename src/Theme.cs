@@ -636,7 +636,7 @@ namespace ValroVex
             }
             private set
             {
-                m_interfaceName = value.ValidTrimmedString();
+                m_interfaceName = value.ValidTrimmedString(null);
             }
         }
 

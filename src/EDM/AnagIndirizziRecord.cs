@@ -255,9 +255,9 @@ namespace ValroVex.EDM
                 // Strada and NumeroCivico are null when blank, so they add no stray space; Via
                 // falls back to "" and is always present. Example: Strada "Via", Via "Roma",
                 // NumeroCivico "12" gives "Via Roma 12"; with no NumeroCivico it gives "Via Roma".
-                string strada = Strada.ValidTrimmedString();
+                string strada = Strada.ValidTrimmedString(null);
                 string via = Via.ValidTrimmedString("");
-                string cc = NumeroCivico.ValidTrimmedString();
+                string cc = NumeroCivico.ValidTrimmedString(null);
                 return ((strada == null) ? "" : strada + " ") +
                         via +
                         ((cc == null) ? "" : " " + cc);
@@ -273,7 +273,7 @@ namespace ValroVex.EDM
             {
                 // With no Frazione the result is just the town; otherwise "Frazione di Comune",
                 // e.g. "Pila di Gressan".
-                string frazione = Frazione.ValidTrimmedString();
+                string frazione = Frazione.ValidTrimmedString(null);
                 string comune = Comune.ValidTrimmedString("");
                 return (frazione == null) ? comune : frazione + " di " + comune;
             }

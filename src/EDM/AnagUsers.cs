@@ -162,7 +162,7 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
             case AnagUsersRecord user:
                 return _Row(rs.OpenRowByName(user.Name), user.Tsid);
             case ITsid tsid:
-                var secretToken = tsid.Token.ValidTrimmedString();
+                var secretToken = tsid.Token.ValidTrimmedString(null);
                 // TSID lookup needs both a user code and a token that is non-empty after trimming.
                 if (tsid.UserCode.IsEmpty() || secretToken == null)
                     return null;

@@ -760,7 +760,7 @@ namespace ValroVex.EDM
                         SysUtente = user;
                         queryValues.Add((string)new QueryAssignment().SetDataValue(_SYS_UTENTE_, user));
                         var name = m_file.Name(true);
-                        if (name.Length > 0 && SysOrigine.ValidTrimmedString() == null)
+                        if (name.Length > 0 && SysOrigine.ValidTrimmedString(null) == null)
                         {
                             SysOrigine = name;
                             queryValues.Add((string)new QueryAssignment().SetDataValue(_SYS_ORIGINE_, name));

@@ -187,7 +187,7 @@ namespace ValroVex.EDM
         public AuthUserSettingsArchivio Archivio(string seriale)
         {
             // A blank or whitespace serial gives a section with no backing configuration.
-            seriale = seriale.ValidTrimmedString();
+            seriale = seriale.ValidTrimmedString(null);
             return new AuthUserSettingsArchivio(seriale != null ? _Section(seriale) : null);
         }
     }

@@ -21,7 +21,7 @@ namespace ValroVex.EDM
         /// </summary>
         public static PathItem GetPath(EDMConfig config, string seriale)
         {
-            if ((seriale = seriale.ValidTrimmedString()) == null) return PathItem.Empty;
+            if ((seriale = seriale.ValidTrimmedString(null)) == null) return PathItem.Empty;
 
             try
             {

@@ -60,7 +60,7 @@ namespace ValroVex.EDM
                                      bool sortByUser = false)
     {
       // Blank or whitespace serials are treated as absent.
-      seriale = seriale.ValidTrimmedString();
+      seriale = seriale.ValidTrimmedString(null);
       bool serialCondition = (seriale != null);
       string PERMESSI = Query.FormatName(_TABLE_);
       string ID_PERMESSO = Query.FormatName("ID_PERMESSO");

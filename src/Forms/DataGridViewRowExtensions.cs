@@ -47,7 +47,7 @@ internal static class DataGridViewRowExtensions
   public static int CellIndex(this DataGridViewRow row, string name)
   {
     // A null or blank name ends as null here, so only real names reach the column loop.
-    name = name.ValidTrimmedString();
+    name = name.ValidTrimmedString(null);
     if (row == null || name == null)
     {
       return -1;

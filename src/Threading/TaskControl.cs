@@ -134,7 +134,7 @@ namespace ValroVex.Threading {
             // its place. If an override status is given, the new control shows it instead of its
             // own status texts.
             m_parent.Nested = null;
-            m_parent.m_nestedStatus = status.ValidTrimmedString();
+            m_parent.m_nestedStatus = status.ValidTrimmedString(null);
             // Disposing the returned object makes this control the nested one again and drops the
             // override status.
             return Fault.TryOnDispose(() => {
