@@ -5,7 +5,7 @@ namespace ValroVex
     /// <summary>
     /// Estensioni per <see cref="DateTime"/>.
     /// </summary>
-    public static partial class DateTimeExtensions
+    public static class DateTimeExtensions
     {
         /// <summary>
         /// The date truncated to the unit: Minutes drops seconds and fractions, Days keeps the date
@@ -22,6 +22,15 @@ namespace ValroVex
                 default: unit = TimeSpan.TicksPerDay; break;
             }
             return new DateTime(value.Ticks - value.Ticks % unit, value.Kind);
+        }
+
+        /// <summary>
+        /// Whole days gone from the date to now: a date 36 hours ago gives 1, a future date a
+        /// negative count.
+        /// </summary>
+        public static int ElapsedDays(this DateTime value)
+        {
+            return (DateTime.Now - value).Days;
         }
     }
 }
