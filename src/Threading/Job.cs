@@ -281,8 +281,12 @@ namespace ValroVex.Threading {
             }
             Fault.Invoke(Updated, this, new JobUpdatedEventArgs(ts));
             // Each notification pushes the timer back to 1 s, so it fires only after 1 s without
-            // notifications.
-            m_timer?.Change(TimeSpan.FromSeconds(1), TimeSpan.Zero);
+            // notifications. A Cancel may reach this while the ending run disposes the timer.
+            try {
+                m_timer?.Change(TimeSpan.FromSeconds(1), TimeSpan.Zero);
+            }
+            catch (ObjectDisposedException) {
+            }
         }
 
         private bool IsInThread {
