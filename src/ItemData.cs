@@ -142,7 +142,7 @@ namespace ValroVex
         /// </summary>
         public ItemData this[int index]
         {
-            get { return m_items != null && index >= 0 && index < m_items.Count ? m_items[index] : null; }
+            get { return m_items.IsValidIndex(index) ? m_items[index] : null; }
         }
         #endregion
 
@@ -175,7 +175,7 @@ namespace ValroVex
 
         public void RemoveAt(int index)
         {
-            if (m_items != null && index >= 0 && index < m_items.Count)
+            if (m_items.IsValidIndex(index))
                 m_items.RemoveAt(index);
         }
 
@@ -319,7 +319,6 @@ namespace ValroVex
         private static bool ValueEquals(Any stored, object value)
         {
             object current = stored.Value;
-            value = Unwrap(value);
             if (IsNullValue(current) || IsNullValue(value))
                 return false;
             if (current.Equals(value))

@@ -82,7 +82,7 @@ namespace ADODB
 
         protected int GetInt(string name) => Convert.ToInt32(Get(name));
 
-        protected string GetString(string name) => Get(name) as string ?? Convert.ToString(Get(name));
+        protected string GetString(string name) => Convert.ToString(Get(name));
     }
 
     internal enum CommandTypeEnum

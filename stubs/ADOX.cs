@@ -111,7 +111,7 @@ namespace ADOX
             set { Set("ActiveConnection", value); }
         }
 
-        public void let_ActiveConnection(object connection) => Let("ActiveConnection", Unwrap(connection));
+        public void let_ActiveConnection(object connection) => Let("ActiveConnection", connection);
 
         public object Create(string connectString) => Connection.From(Call("Create", connectString));
 
@@ -227,7 +227,7 @@ namespace ADOX
 
         public Properties Properties => new Properties(Get("Properties"));
 
-        public void let_ParentCatalog(Catalog catalog) => Let("ParentCatalog", Unwrap(catalog));
+        public void let_ParentCatalog(Catalog catalog) => Let("ParentCatalog", catalog);
     }
 
     internal sealed class Indexes : DispatchCollection<Index>

@@ -136,11 +136,7 @@ namespace ValroVex.DB
 		{
 			if (IsDisposed) return;
 			IsDisposed = true;
-			if (m_connection != null)
-			{
-				m_connection.Dispose();
-				m_connection = null;
-			}
+			Any.DisposeAndNull(ref m_connection);
 		}
 	}
 }

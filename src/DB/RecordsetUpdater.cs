@@ -186,8 +186,8 @@ namespace ValroVex.DB
 
 		private RecordsetColumn[] ChooseKey()
 		{
-			RecordsetColumn[] version = m_schema.Version != null ? Visible(m_schema.Version) : new RecordsetColumn[0];
-			RecordsetColumn[] identity = m_schema.Identity != null ? Visible(m_schema.Identity) : new RecordsetColumn[0];
+			RecordsetColumn[] version = Visible(m_schema.Version);
+			RecordsetColumn[] identity = Visible(m_schema.Identity);
 			RecordsetColumn[] primary = Visible(m_schema.PrimaryKey);
 			m_versionKey = false;
 			switch (m_key)
@@ -438,11 +438,7 @@ namespace ValroVex.DB
 				Adapter.Dispose();
 				Adapter = null;
 			}
-			if (m_connection != null)
-			{
-				m_connection.Dispose();
-				m_connection = null;
-			}
+			Any.DisposeAndNull(ref m_connection);
 			m_connectionOpen = 0;
 			m_schema = null;
 			m_table = null;

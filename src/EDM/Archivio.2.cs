@@ -98,10 +98,7 @@ namespace ValroVex.EDM
             // The extension before the last one counts only when the last one is a sign or
             // timestamp extension of the other kind.
             if (type != ArchivioFileType.Main && exts.Length > 1)
-            {
-                var type2 = _TypeOf(exts[0]);
-                if (type2 != type) type |= type2;
-            }
+                type |= _TypeOf(exts[0]);
             return type;
         }
     }

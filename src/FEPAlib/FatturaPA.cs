@@ -707,8 +707,7 @@ namespace ValroVex.FEPAlib
                     strmXsd = Assembly.GetAssembly(typeof(FatturaPAxsd10.FatturaElettronicaType)).GetManifestResourceStream("Quamezo.FEPA.FatturaPA.xmldsig-core-schema.xsd");
                     if (strmXsd != null)
                     {
-                        // The W3C schema file has a DOCTYPE, which the default settings reject.
-                        rdrXsd = XmlReader.Create(strmXsd, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore });
+                        rdrXsd = XmlReader.Create(strmXsd);
                     }
                     XmlReaderSettings settings = new XmlReaderSettings();
                     if (rdrXsd != null)

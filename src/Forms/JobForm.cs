@@ -211,7 +211,7 @@ namespace ValroVex.Forms
             }
             else
             {
-                var percent = Math.Max(0, Math.Min(100, state.Percent));
+                var percent = Any.InRange(state.Percent, 0, 100);
                 prgProgress.Style = ProgressBarStyle.Continuous;
                 prgProgress.Value = percent;
                 m_taskbar?.Update(TaskbarProgressState.Normal, percent);

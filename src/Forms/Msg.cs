@@ -21,11 +21,9 @@ namespace ValroVex.Forms
         public static DialogResult Box(string text, MsgType type, MsgButton buttons, MsgDefault defaultButton)
         {
             // The active form of the application, if any, owns the box, so it stays in front of it.
-            var owner = Form.ActiveForm;
+            // A null owner is the same as the overload without one.
             // The enums hold the MessageBox values, so they are cast directly.
-            return owner != null
-                ? MessageBox.Show(owner, text ?? "", AppCore.Title, (MessageBoxButtons) buttons, (MessageBoxIcon) type, (MessageBoxDefaultButton) defaultButton)
-                : MessageBox.Show(text ?? "", AppCore.Title, (MessageBoxButtons) buttons, (MessageBoxIcon) type, (MessageBoxDefaultButton) defaultButton);
+            return MessageBox.Show(Form.ActiveForm, text ?? "", AppCore.Title, (MessageBoxButtons) buttons, (MessageBoxIcon) type, (MessageBoxDefaultButton) defaultButton);
         }
 
         public static DialogResult Question(string text, MsgButton buttons = MsgButton.YesNo, MsgDefault defaultButton = MsgDefault.Btn1)

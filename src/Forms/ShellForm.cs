@@ -80,7 +80,7 @@ namespace ValroVex.Forms
         private void CheckItem()
         {
             var scd = treeShell.GetItemData();
-            var path = (scd?.Item != null) ? (PathItem) scd.Item : PathItem.Empty;
+            PathItem path = scd?.Item;
             // Items outside the file system have no path and show their name.
             txtPath.Text = path.IsSet ? path.ToString() : (scd?.Info.DisplayName ?? "");
             txtPath.Modified = false;

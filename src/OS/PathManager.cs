@@ -715,7 +715,7 @@ namespace ValroVex.OS
 					if (path.IsRemote)
 					{
 						PathItemInfo info = GetInfoOf(path, true);
-						if (info?.Kind != PathItemKind.File) throw new FileNotFoundException("File '" + path + "' non trovato", path);
+						if (info?.Kind != PathItemKind.File) _NotFound(path, PathItemKind.File);
 						return info.FileSize;
 					}
 					return new FileInfo(path).Length;
@@ -837,7 +837,7 @@ namespace ValroVex.OS
 						using (LocalFilePath to = destination)
 						{
 							if (!destination.IsRemote) InitDestinationFile(destination, overwrite);
-							if (!from.Pull()) throw new FileNotFoundException("File '" + source + "' non trovato", source);
+							if (!from.Pull()) _NotFound(source, PathItemKind.File);
 							if (from.LocalPath != to.LocalPath) File.Copy(from.LocalPath, to.LocalPath, true);
 							if (!to.Push(overwrite)) return false;
 						}

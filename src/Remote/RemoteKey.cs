@@ -142,12 +142,8 @@ namespace ValroVex.Remote
       try
       {
         var header = new byte[Rsa.KeySize / 8];
-        int read = 0, count;
 
-        while(read < header.Length && (count = source.Read(header, read, header.Length - read)) > 0)
-          read += count;
-
-        if(read < header.Length)
+        if(!Encryptor.ReadFully(source, header))
           return null;
 
         EncryptorStream stream = NewAes(Rsa.Decrypt(header, true)).DecryptStream(source);

@@ -135,6 +135,14 @@ namespace ValroVex.Security {
             return new EncryptorStream(header, new CryptoStream(source, transform, CryptoStreamMode.Read, true), total, transform, sa);
         }
 
+        /// <summary>Riempie il buffer dal flusso; riporta false se il flusso finisce prima.</summary>
+        internal static bool ReadFully(Stream source, byte[] buffer) {
+            int read = 0, count;
+            while (read < buffer.Length && (count = source.Read(buffer, read, buffer.Length - read)) > 0)
+                read += count;
+            return read == buffer.Length;
+        }
+
         public virtual EncryptorStream DecryptStream(Stream source) {
             if (source == null)
                 return null;
@@ -144,10 +152,7 @@ namespace ValroVex.Security {
                 var probe = NewArgs(sa);
                 InitKey(sa, probe);
                 byte[] header = new byte[Build(probe)?.Length ?? 0];
-                int read = 0, count;
-                while (read < header.Length && (count = source.Read(header, read, header.Length - read)) > 0)
-                    read += count;
-                if (read < header.Length)
+                if (!ReadFully(source, header))
                     return null;
                 var args = Parse(header);
                 if (args == null)

@@ -348,7 +348,7 @@ namespace ValroVex.Security
       using(SCDiag.Fault.ActionDebug(SeverityLevel.Information)) {
         foreach(LicenseEntry entry in license) {
           // Perdita stato nonostante messaggio di errore
-          string[] nameParts = ((PathItem)entry.Name).Name(false).Split('_');
+          string[] nameParts = ((PathItem)entry.Name).NameOf(false).Split('_');
           if(nameParts.Length != 2) {
             SCDiag.Fault.DebugWrite($"Invalid license name: '{entry.Name}'", SeverityLevel.Information);
             return;
@@ -364,12 +364,12 @@ namespace ValroVex.Security
           if(entry.InvalidContent.Length > 0) {
             using(MemoryStream mem = new()) {
               using(ICSharpCode.SharpZipLib.Zip.ZipOutputStream zip = new(mem)) {
-                zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry(((PathItem)entry.Name).NewExtension("log", false)));
+                zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry(((PathItem)entry.Name).NewExtensionFor("log", false)));
                 zip.WriteBytes(System.Text.Encoding.UTF8.GetBytesSafe(entry.InvalidContent));
                 zip.Finish();
                 mem.Position = 0;
                 status.StatusId = -1;
-                status.LogFileName = ((PathItem)entry.Name).NewExtension("zip", false);
+                status.LogFileName = ((PathItem)entry.Name).NewExtensionFor("zip", false);
                 status.LogFileBase64Content = Convert.ToBase64String(mem.ToArray());
               }
             }
@@ -482,7 +482,7 @@ namespace ValroVex.Security
         Analyze();
         try {
           m_lic.CreateParentDirectory();
-          PathManager.InitDestinationFile(m_lic, PathOverwrite.Forced);
+          m_lic.InitDestinationFile(PathOverwrite.Forced);
           File.WriteAllBytes(m_lic, BinaryData.Serialize(Encryptor, m_license));
         }
         catch(Exception exc) {
