@@ -255,8 +255,7 @@ namespace ValroVex.Tests
         public void SavedThemesLoadBackAndApplyToTemplates()
         {
             Fault.DefaultActions = FaultActions.None;
-            var root = Path.Combine(Path.GetTempPath(), "themes-" + Guid.NewGuid().ToString("N"));
-            try
+            using (var root = new TempFolder())
             {
                 ThemeManager.Bases.Clear();
                 ThemeManager.Interfaces.Clear();
@@ -264,26 +263,21 @@ namespace ValroVex.Tests
                 ThemeManager.Bases.Add(new ThemeBase { Name = "Verde", Header = Color.FromArgb(0x11, 0x22, 0x33) }.Allow("Chiara", "Normale"));
                 ThemeManager.Interfaces.Add(new ThemeInterface { Name = "Chiara" });
                 ThemeManager.Selections.Add(new ThemeSelection { Name = "Normale" });
-                Assert.True(ThemeManager.Save(new PathItem(Path.Combine(root, "themes"))));
+                Assert.True(ThemeManager.Save(new PathItem(Path.Combine(root.Path, "themes"))));
 
                 ThemeManager.Bases.Clear();
-                Assert.True(ThemeManager.Load(new PathItem(Path.Combine(root, "themes"))));
+                Assert.True(ThemeManager.Load(new PathItem(Path.Combine(root.Path, "themes"))));
                 Assert.Equal(Color.FromArgb(0x11, 0x22, 0x33).ToArgb(), ThemeManager.Bases["Verde"].Header.ToArgb());
 
-                var templates = Path.Combine(root, "templates");
+                var templates = Path.Combine(root.Path, "templates");
                 Directory.CreateDirectory(templates);
                 File.WriteAllText(Path.Combine(templates, "site.css"), "h1 { color: /*theme.base.header*/#000000/**/; }");
-                var output = Path.Combine(root, "out");
+                var output = Path.Combine(root.Path, "out");
                 Assert.True(ThemeManager.ApplyToTemplates(new PathItem(templates), new PathItem(output)));
 
                 var theme = Assert.Single(ThemeManager.Enumerator);
                 var css = File.ReadAllText(Path.Combine(output, theme.Name, "site.css"));
                 Assert.Contains("#112233", css, StringComparison.OrdinalIgnoreCase);
-            }
-            finally
-            {
-                if (Directory.Exists(root))
-                    Directory.Delete(root, true);
             }
         }
     }

@@ -19,12 +19,12 @@ namespace ValroVex.Tests
     [Collection("PdfPig")]
     public class DigiDocTests : IDisposable
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "digidoc_" + Guid.NewGuid().ToString("N"));
+        readonly TempFolder tmp = new TempFolder();
+        string dir => tmp.Path;
         readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 
         public DigiDocTests()
         {
-            Directory.CreateDirectory(dir);
             // The engine parses dates and amounts with the current culture (Italian invoices).
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
         }
@@ -32,7 +32,7 @@ namespace ValroVex.Tests
         public void Dispose()
         {
             Thread.CurrentThread.CurrentCulture = culture;
-            try { Directory.Delete(dir, true); } catch { }
+            tmp.Dispose();
         }
 
         /// <summary>

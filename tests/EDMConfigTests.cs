@@ -35,7 +35,7 @@ namespace ValroVex.Tests
     [Collection("EDMSettings")]
     public class EDMConfigTests
     {
-        private static EDMConfig Open(PathItem sharedPath)
+        internal static EDMConfig Open(PathItem sharedPath)
         {
             var config = new EDMConfig();
             Assert.True(config.Init(sharedPath, EDMConfigMode.SkipDb));

@@ -13,10 +13,10 @@ namespace ValroVex.Tests
         const string Ns12 = "http://ivaservizi.agenziaentrate.gov.it/docs/xsd/fatture/v1.2";
         const string Ns11 = "http://www.fatturapa.gov.it/sdi/fatturapa/v1.1";
 
-        readonly string dir = Path.Combine(Path.GetTempPath(), "fepa_" + Guid.NewGuid().ToString("N"));
+        readonly TempFolder tmp = new TempFolder();
+        string dir => tmp.Path;
 
-        public FEPAlibTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
+        public void Dispose() { tmp.Dispose(); }
 
         static string Body(string tipo, string numero, string allegato = "")
         {
@@ -68,6 +68,7 @@ namespace ValroVex.Tests
 
         string PrivateTD16() { return Write("td16.xml", Invoice(Ns12, "FPR12", "FPR12", "ABC1234", "", Body("TD16", "FT/16", Allegato))); }
         string PaTD01() { return Write("pa.xml", Invoice(Ns12, "FPA12", "FPA12", "UFABCD", "<PECDestinatario>uff@pec.it</PECDestinatario>", Body("TD01", "12"))); }
+        string Signed() { return Write("signed.xml", Invoice(Ns12, "FPR12", "FPR12", "ABC1234", "", Body("TD01", "1"), Signature)); }
 
         [Fact]
         public void ReadFile_PrivateInvoiceWithTD16_IsVersion121WithAllFields()
@@ -138,8 +139,7 @@ namespace ValroVex.Tests
         public void IsSignedFile_TellsASignatureFromNone()
         {
             var f = new FatturaPA();
-            string signed = Write("signed.xml", Invoice(Ns12, "FPR12", "FPR12", "ABC1234", "", Body("TD01", "1"), Signature));
-            Assert.True(f.IsSignedFile(signed), f.ValidateFileResult);
+            Assert.True(f.IsSignedFile(Signed()), f.ValidateFileResult);
             Assert.False(f.IsSignedFile(PaTD01()));
 
             // A ds:Signature that breaks the XML-DSig schema (no SignedInfo) does not count.
@@ -156,8 +156,8 @@ namespace ValroVex.Tests
             Assert.True(f.ValidateFile(PrivateTD16()), f.ValidateFileResult);
             Assert.Equal(FatturaPAversione.v121, f.Versione);
 
-            string signed = Write("signed.xml", Invoice(Ns12, "FPR12", "FPR12", "ABC1234", "", Body("TD01", "1"), Signature));
-            Assert.True(new FatturaPA().ValidateFile(signed), f.ValidateFileResult);
+            var signed = new FatturaPA();
+            Assert.True(signed.ValidateFile(Signed()), signed.ValidateFileResult);
 
             // Numero missing, and a document type that no version has.
             string invalid = Write("invalid.xml", Invoice(Ns12, "FPR12", "FPR12", "ABC1234", "", Body("TD99", "").Replace("<Numero></Numero>", "")));

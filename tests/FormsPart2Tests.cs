@@ -9,29 +9,12 @@ using Xunit;
 namespace ValroVex.Tests
 {
     /// <summary>
-    /// The EDM dialogs that open without a database, run under Xvfb. As in FormsTests, a WinForms
-    /// timer acts on the dialog from inside its modal loop; it takes only forms of its own thread.
+    /// The EDM dialogs that open without a database, run under Xvfb. FormsTests.Respond acts on the
+    /// dialog from inside its modal loop; it takes only forms of its own thread.
     /// </summary>
     [Collection("EDMSettings")]
     public class FormsPart2Tests
     {
-        private static System.Windows.Forms.Timer Respond(Func<Form, bool> match, Action<Form> act)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (_s, _e) =>
-            {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => !f.InvokeRequired && f.Visible && match(f));
-                if (form == null)
-                    return;
-                timer.Stop();
-                act(form);
-            };
-            timer.Start();
-            return timer;
-        }
-
-        private static bool IsMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
-
         /// <summary>
         /// The text of a Mono message box, which draws it without a label.
         /// </summary>
@@ -53,7 +36,7 @@ namespace ValroVex.Tests
                 {
                     string[] listed = null;
                     using (var form = new EDMRecentForm())
-                    using (Respond(f => f is EDMRecentForm, f =>
+                    using (FormsTests.Respond(f => f is EDMRecentForm, f =>
                     {
                         var list = Find<ListView>(f, "lstRecents");
                         listed = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
@@ -81,7 +64,7 @@ namespace ValroVex.Tests
             const string url = "https://edm.example/quamezo";
             bool added = false, removed = false;
             using (var form = new EDMServerForm())
-            using (Respond(f => f is EDMServerForm, f =>
+            using (FormsTests.Respond(f => f is EDMServerForm, f =>
             {
                 Find<TextBox>(f, "txtName").Text = "Sede";
                 Find<TextBox>(f, "txtUrl").Text = url;
@@ -89,7 +72,7 @@ namespace ValroVex.Tests
                 added = EDMServer.GetServers().Any(s => s.Url == url && s.Name == "Sede");
 
                 // The new server is selected in the list; its removal is confirmed.
-                using (Respond(IsMessageBox, m => ((Button)m.AcceptButton).PerformClick()))
+                using (FormsTests.Respond(FormsTests.IsMessageBox, m => ((Button)m.AcceptButton).PerformClick()))
                     Find<Button>(f, "btnRemove").PerformClick();
                 removed = EDMServer.GetServers().All(s => s.Url != url);
                 f.Close();
@@ -109,7 +92,7 @@ namespace ValroVex.Tests
             try
             {
                 using (var form = new LoginForm())
-                using (Respond(IsMessageBox, m => { text = BoxText(m); ((Button)m.AcceptButton).PerformClick(); }))
+                using (FormsTests.Respond(FormsTests.IsMessageBox, m => { text = BoxText(m); ((Button)m.AcceptButton).PerformClick(); }))
                     Assert.Equal(DialogResult.Cancel, form.ShowProperDialog(LoginFormType.Login));
             }
             finally

@@ -20,16 +20,16 @@ namespace ValroVex.Tests
     public class FormsTests
     {
         /// <summary>
-        /// Calls act once on the first visible form that matches, then stops.
+        /// Calls act once on the first visible form of this thread that matches, then stops.
         /// </summary>
-        private static System.Windows.Forms.Timer Respond(Func<Form, bool> match, Action<Form> act)
+        internal static System.Windows.Forms.Timer Respond(Func<Form, bool> match, Action<Form> act)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             var done = false;
             timer.Tick += (_s, _e) =>
             {
                 // Mono may tick again after Stop when the tick opened a nested dialog.
-                var form = done ? null : Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
+                var form = done ? null : Application.OpenForms.Cast<Form>().LastOrDefault(f => !f.InvokeRequired && f.Visible && match(f));
                 if (form == null)
                     return;
                 done = true;
@@ -40,7 +40,7 @@ namespace ValroVex.Tests
             return timer;
         }
 
-        private static bool IsMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
+        internal static bool IsMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
 
         /// <summary>
         /// Presses the accept or the cancel button (No or Cancel in a box). The click is posted:
@@ -222,12 +222,11 @@ namespace ValroVex.Tests
         [Fact]
         public void PathDirectoryDialog_ReturnsFolderThatPassesItsValidator_AndRefusesOthers()
         {
-            var root = Path.Combine(Path.GetTempPath(), "vvx-shell-" + Guid.NewGuid().ToString("N"));
-            var good = Directory.CreateDirectory(Path.Combine(root, "buona")).FullName;
-            var bad = Directory.CreateDirectory(Path.Combine(root, "cattiva")).FullName;
-            File.WriteAllText(Path.Combine(good, "segno.txt"), "");
-            try
+            using (var root = new TempFolder())
             {
+                var good = Directory.CreateDirectory(root.Path.Append("buona")).FullName;
+                var bad = Directory.CreateDirectory(root.Path.Append("cattiva")).FullName;
+                File.WriteAllText(Path.Combine(good, "segno.txt"), "");
                 using (Fault.ActionNone())
                 {
                     var dlg = new PathDirectoryDialog(new PathItem(good), "Prova", "segno.txt");
@@ -247,10 +246,6 @@ namespace ValroVex.Tests
                     Assert.False(okEnabled);
                     Assert.Equal(new PathItem(bad), dlg.Path);
                 }
-            }
-            finally
-            {
-                Directory.Delete(root, true);
             }
         }
 

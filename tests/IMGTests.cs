@@ -11,16 +11,16 @@ namespace ValroVex.Tests
     [Collection("PdfPig")]
     public class IMGTests : IDisposable
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "img_" + Guid.NewGuid().ToString("N"));
+        readonly TempFolder tmp = new TempFolder();
+        string dir => tmp.Path;
 
-        public IMGTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
+        public void Dispose() { tmp.Dispose(); }
 
         /// <summary>
         /// An uncompressed 8-bit grey TIFF with one page per width x height pair, at the given dpi
         /// (libgdiplus can read multi-page TIFFs but not write them).
         /// </summary>
-        static void WriteTiff(string path, int dpi, params int[] sizes)
+        internal static void WriteTiff(string path, int dpi, params int[] sizes)
         {
             using (var w = new BinaryWriter(File.Create(path)))
             {

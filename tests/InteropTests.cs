@@ -66,9 +66,8 @@ namespace ValroVex.Tests
             using (var tmp = new TempFolder())
             {
                 // The shared configuration, as the create dialog saves it; its SQL Server can't be reached.
-                using (var config = new EDMConfig())
+                using (var config = EDMConfigTests.Open(tmp.Path))
                 {
-                    Assert.True(config.Init(tmp.Path, EDMConfigMode.SkipDb));
                     config.Descrizione = "Archivio prova";
                     config.Sql.Server = "localhost,1";
                     config.Sql.Name = "QUAMEZO";
@@ -123,34 +122,13 @@ namespace ValroVex.Tests
             }
         }
 
-        /// <summary>A one-page uncompressed 8-bit grey TIFF at the given dpi (libgdiplus writes no resolution).</summary>
-        private static void WriteTiff(string path, int width, int height, int dpi)
-        {
-            using (var w = new BinaryWriter(File.Create(path)))
-            {
-                w.Write(new byte[] { (byte)'I', (byte)'I', 42, 0 }); w.Write(8u);
-                var tags = new (ushort tag, ushort type, uint value)[] {
-                    (256, 4, (uint)width), (257, 4, (uint)height), (258, 3, 8), (259, 3, 1), (262, 3, 1), (273, 4, 8 + 2 + 10 * 12 + 4 + 8),
-                    (278, 4, (uint)height), (279, 4, (uint)(width * height)), (282, 5, 8 + 2 + 10 * 12 + 4), (283, 5, 8 + 2 + 10 * 12 + 4) };
-                w.Write((ushort)tags.Length);
-                foreach (var t in tags)
-                {
-                    w.Write(t.tag); w.Write(t.type); w.Write(1u);
-                    if (t.type == 3) { w.Write((ushort)t.value); w.Write((ushort)0); } else w.Write(t.value);
-                }
-                w.Write(0u);
-                w.Write((uint)dpi); w.Write(1u);
-                w.Write(new byte[width * height]);
-            }
-        }
-
         [Fact]
         public void Image_GetInfoOfTiff_GivesPageSizesInMillimetres()
         {
             using (var tmp = new TempFolder())
             {
                 string path = tmp.Path.Append("scan.tif");
-                WriteTiff(path, 300, 600, 150);
+                IMGTests.WriteTiff(path, 150, 300, 600);
 
                 var info = Host().Image.GetInfo(path, true);
                 Assert.Equal(1, info.Pages);
@@ -178,7 +156,7 @@ namespace ValroVex.Tests
 
         /// <summary>
         /// Each dialog opens under Xvfb and is closed by a WinForms timer, which ticks inside its modal loop.
-        /// Only this thread's forms are closed: other test classes show forms at the same time. (The login
+        /// Only this thread's forms are closed. (The login
         /// dialog is left out: without a database it stops at a message box, which FormsTests answer.)
         /// </summary>
         [Fact]
