@@ -1,7 +1,9 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.Linq;
+using Mono.Data.Sqlite;
 using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.OS;
@@ -568,6 +570,7 @@ namespace ValroVex.Tests
                 Assert.Null(rs.SelectRowById(9));
 
                 DataRow row = rs.NewRow();
+                Assert.NotEqual(Guid.Empty, (Guid)row["GUID"]);
                 row["ID"] = 4;
                 row["NAME"] = "d";
                 Assert.True(rs.Add(row));
@@ -733,6 +736,81 @@ namespace ValroVex.Tests
                 rs.EnableLayout();
                 Assert.True(rs.HasLayout);
                 Assert.Equal(1, rs.Layout["GUID"].Position);
+            }
+        }
+    }
+
+    public class RecordsetUpdaterTests
+    {
+        /// <summary>
+        /// An engine on a SQLite file (Mono.Data.Sqlite), so that the updater's commands run
+        /// without a server.
+        /// </summary>
+        private sealed class SqliteDatabase : Database
+        {
+            private readonly string m_file;
+            public SqliteDatabase(string file) { m_file = file; }
+            public override DatabaseEngine Engine => DatabaseEngine.Sql;
+            public override string BitwiseAnd => "&";
+            public override string BitwiseOr => "|";
+            public override string BitwiseNot => "~";
+            public override string BitwiseXor => "^";
+            public override string Name { get; set; }
+            public override void Clear() { }
+            protected override void OnFromString(string connectionString) { }
+            public override Database Clone() => new SqliteDatabase(m_file);
+            public override bool IsSet => true;
+            protected override string OnToString(DataAccess access) => "Data Source=" + m_file;
+            public override string Description => m_file;
+            protected override void OnLoadFromConfig(IConfigSection section) { }
+            protected override void OnSaveToConfig(IConfigSection section) { }
+            public override DbConnection NewDbConnection(string connectionString = null) => new SqliteConnection(connectionString);
+            public override DbCommand NewDbCommand(string commandText = null, DbConnection conn = null) => new SqliteCommand(commandText, (SqliteConnection)conn);
+            public override DbDataAdapter NewDbDataAdapter(string commandText = null, DbConnection conn = null) => new SqliteDataAdapter(commandText, (SqliteConnection)conn);
+            public override RecordsetUpdater NewRecordsetUpdater(string selectCommand = null) => new SqliteUpdater(this, selectCommand);
+            public override DatabaseManager NewDatabaseManager(DataAccess access = DataAccess.Read) => throw new NotSupportedException();
+            public override void ReleasePool() { }
+            protected override bool OnCheckExists() => System.IO.File.Exists(m_file);
+            protected override void OnCreate() { }
+            protected override void OnDrop() { }
+            protected override float OnGetSize() => 0;
+        }
+
+        private sealed class SqliteUpdater : RecordsetUpdater
+        {
+            public SqliteUpdater(Database database, string select) : base(database, select) { }
+            protected override void SetParameterType(DbParameter param, RecordsetColumn rsc) { }
+            protected override RecordsetException ToRecordsetException(DbException ex) => new RecordsetException(ex);
+            protected override void AttachAdapter() => ((SqliteDataAdapter)Adapter).RowUpdating += OnRowUpdating;
+            protected override void DetachAdapter() => ((SqliteDataAdapter)Adapter).RowUpdating -= OnRowUpdating;
+        }
+
+        [Fact]
+        public void Recordset_InsertsNewRowLeavingItsUnsetColumnsToTheDatabase()
+        {
+            using (var folder = new TempFolder())
+            {
+                var db = new SqliteDatabase(folder.File("t.db"));
+                using (var conn = db.NewDbConnection(DataAccess.Updatable))
+                {
+                    conn.Open();
+                    db.NewDbCommand("CREATE TABLE T (ID INTEGER PRIMARY KEY AUTOINCREMENT, GUID TEXT NOT NULL, Name TEXT, Enabled INTEGER NOT NULL DEFAULT 7)", conn).ExecuteNonQuery();
+                }
+                string insert = null;
+                using (var rs = new Recordset(db, "T") { Access = DataAccess.Updatable, GuidColumn = "GUID" })
+                using (Fault.ActionThrow())
+                {
+                    Assert.True(rs.Open());
+                    rs.Updater.RowUpdating += (s, e) => insert = e.Command.CommandText;
+                    DataRow row = rs.NewRow();
+                    row["Name"] = "a";
+                    Assert.True(rs.Add(row));
+                    Assert.True(rs.Update());
+                    Assert.True(rs.Reload());
+                    Assert.Equal(7L, rs[0]["Enabled"]);
+                    Assert.True(Guid.TryParse((string)rs[0]["GUID"], out _));
+                }
+                Assert.Equal("INSERT INTO [T] ([GUID], [Name]) VALUES (@p1, @p2)", insert);
             }
         }
     }

@@ -312,7 +312,8 @@ namespace ValroVex.DB
 		/// <summary>
 		/// The INSERT of the writable columns, plus the identity when identityset. With a row the
 		/// parameters take its values, since a command given during RowUpdating is not filled by
-		/// the adapter.
+		/// the adapter, and the columns it leaves unset are left out, so that the database fills
+		/// their defaults.
 		/// </summary>
 		private DbCommand BuildInsert(DataRow row, bool identityset)
 		{
@@ -323,8 +324,10 @@ namespace ValroVex.DB
 			if (identityset) columns.Insert(0, m_schema.Identity);
 			foreach (RecordsetColumn column in columns)
 			{
+				Any value = row != null ? row.GetValue(column.ColumnName) : Any.Null;
+				if (row != null && value.IsDBNull) continue;
 				names.Add(Query.FormatName(column.BaseColumnName));
-				values.Add(AddParameter(cmd, column, row != null ? row.GetValue(column.ColumnName) : Any.Null, DataRowVersion.Current, false));
+				values.Add(AddParameter(cmd, column, value, DataRowVersion.Current, false));
 			}
 			cmd.CommandText = $"INSERT INTO {m_table} ({names}) VALUES ({values})";
 			return cmd;

@@ -343,8 +343,12 @@ namespace ValroVex.Data
         {
         }
 
+        /// <summary>
+        /// A new row starts with a new Guid in the GuidColumn, when the table has it.
+        /// </summary>
         protected virtual void OnRowCreating(DataTableNewRowEventArgs e)
         {
+            if (GuidColumn != null && Columns.Contains(GuidColumn)) e.Row.SetValue(GuidColumn, Guid.NewGuid());
         }
 
         /// <summary>
