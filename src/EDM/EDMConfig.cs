@@ -544,7 +544,7 @@ namespace ValroVex.EDM
 					throw new InvalidOperationException("Creazione di un database remoto non consentita");
 				var db = InternalGetDatabase(true);
 				tc.Begin("Creazione schema database");
-				if (!db.Create(AMSystemSchema.Schema(), SchemaOptions.IncludeComments))
+				if (!db.Alter(AMSystemSchema.Schema(), SchemaOptions.IncludeComments))
 					throw new InvalidOperationException("Creazione database fallita");
 				m_exists = null;
 				if (!Save())
