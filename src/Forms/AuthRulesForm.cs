@@ -250,7 +250,7 @@ namespace ValroVex.Forms
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))
                 {
-                    var rule = m_rules.AddNewRow(new AuthRulesRecord { Name = "Nuova regola", UsersDef = "", ObjectsDef = "", Tags = new string[0] });
+                    var rule = m_rules.AddNewRow(new AuthRulesRecord { Name = "Nuova regola", UsersDef = "", ObjectsDef = "", Tags = new string[0], Permissions = 0 });
                     lstRules.SelectedItems.Clear();
                     AddRuleItem(rule, true);
                     txtName.Focus();
