@@ -37,10 +37,7 @@ namespace ValroVex.Forms
                     // The registry is opened here and closed by the caller after saving, so each
                     // opening lists the persons added in the meantime.
                     if (!m_anagrafica.IsOpen)
-                    {
-                        m_anagrafica.Filter = new QueryCondition().SetColumn(Anag01AnagraficaRecord._Disattivata_, QueryOperator.NotEqual, true);
                         m_anagrafica.Open();
-                    }
                     foreach (var anag in m_anagrafica)
                         cmbAnagrafica.AddData(anag.GUID, anag.Alias.ValidTrimmedString("-") + (anag.CodFisc.IsNullOrEmpty() ? "" : " (" + anag.CodFisc + ")"));
                     cmbAnagrafica.SelectData(m_user.GuidAnag);
