@@ -68,7 +68,7 @@ namespace ValroVex.Tests
                 lock (Calls)
                     Calls.Add(name);
                 // Every call proves it knows the key of its mode.
-                RemoteMode mode = (name == "Echo") ? RemoteMode.RSA : RemoteMode.Basic;
+                RemoteMode mode = (name == "Echo" || name.EndsWith("File")) ? RemoteMode.RSA : RemoteMode.Basic;
                 if (DecryptString(mode, headers[_Check_]) != _Check_)
                     throw new InvalidDataException("check");
                 switch (name)
@@ -88,6 +88,15 @@ namespace ValroVex.Tests
                     case "Echo":
                         string args = Deserialize<string>(RemoteMode.RSA, headers[_Args_]);
                         response.Headers[_Result_] = Serialize(RemoteMode.RSA, "eco: " + args);
+                        break;
+                    case "PullFile":
+                        PathItem source = Deserialize<PathItem>(mode, headers[_Args_]);
+                        WriteStream(mode, source, _length => { response.ContentLength64 = _length; return response.OutputStream; }, false, response.Headers);
+                        break;
+                    case "PushFile":
+                        var copy = Deserialize<RemoteCopyFileArgs>(mode, headers[_Args_]);
+                        PathItem destination = copy.Destination;
+                        response.Headers[_Result_] = Serialize(mode, ReadStream(mode, request.InputStream, ref destination, headers, copy.Overwrite));
                         break;
                     case "Fail":
                         response.Headers[_Exception_] = Serialize(RemoteMode.Basic, new ExceptionData { Message = "Errore del server" });
@@ -149,6 +158,27 @@ namespace ValroVex.Tests
                     Assert.False(none.BeginSession(false));
                     Assert.False(none.IsActive);
                 }
+            }
+        }
+
+        [Fact]
+        public void PathManager_PushesAndPullsAFileOfARemotePath_WithNoSessionOpen()
+        {
+            using (var server = new TestServer())
+            using (var folder = new TempFolder())
+            using (RemoteClient client = RemoteClient.Register("file", server.Url))
+            using (Fault.ActionThrow())
+            {
+                PathItem local = folder.File("locale.txt", "contenuto");
+                PathItem remote = folder.File("remoto.txt").ToRemote("file");
+                Assert.True(PathManager.PushFile(local, remote, PathOverwrite.Allow));
+                Assert.Equal("contenuto", File.ReadAllText(folder.File("remoto.txt")));
+                Assert.False(client.IsActive);
+
+                PathItem back = folder.File("ritorno.txt");
+                Assert.True(PathManager.PullFile(remote, back));
+                Assert.Equal("contenuto", File.ReadAllText(back));
+                Assert.Equal(new[] { "BeginSession", "PushFile", "EndSession", "BeginSession", "PullFile", "EndSession" }, server.Calls);
             }
         }
 

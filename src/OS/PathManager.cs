@@ -263,6 +263,8 @@ namespace ValroVex.OS
 				{
 					var method = RemoteClient.NewMethod(remote.RemoteId, _PullFile);
 					if (method == null) return false;
+					// The session is opened before the arguments are serialized, since RSA needs its keys.
+					using var session = method.Manager.IsActive ? null : method.Manager.AutoSession();
 					bool read = false;
 					method.SerializeArgs(remote.ToLocal());
 					method.OnResponse = _response => read = method.ReadResponseStream(_response, ref local, PathOverwrite.Allow);
@@ -287,6 +289,7 @@ namespace ValroVex.OS
 				{
 					var method = RemoteClient.NewMethod(remote.RemoteId, _PushFile);
 					if (method == null) return false;
+					using var session = method.Manager.IsActive ? null : method.Manager.AutoSession();
 					method.SerializeArgs(new RemoteCopyFileArgs { Destination = remote.ToLocal(), Overwrite = overwrite });
 					method.OnRequest = _request => method.WriteRequestStream(local, _request, RemoteContentType.Stream);
 					return method.Invoke() && method.DeserializeResult<bool>();
