@@ -245,6 +245,18 @@ namespace ValroVex.Tests
                         Assert.Equal(DialogResult.Cancel, dlg.ShowDialog());
                     Assert.False(okEnabled);
                     Assert.Equal(new PathItem(bad), dlg.Path);
+
+                    // A path typed in the box is confirmed with OK.
+                    dlg = new PathDirectoryDialog(new PathItem(bad), "Prova", "segno.txt");
+                    using (Respond(f => f is ShellForm, f =>
+                    {
+                        var box = (TextBox) f.Controls["txtPath"];
+                        box.Text = good;
+                        box.Modified = true;
+                        Press(f, ((Button) f.AcceptButton).Enabled);
+                    }))
+                        Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+                    Assert.Equal(new PathItem(good), dlg.Path);
                 }
             }
         }

@@ -29,6 +29,7 @@ namespace ValroVex.Forms
             this.txtPath.Name = "txtPath";
             this.txtPath.Size = new System.Drawing.Size(336, 20);
             this.txtPath.TabIndex = 0;
+            this.txtPath.ModifiedChanged += new System.EventHandler(this.txtPath_ModifiedChanged);
             // 
             // treeShell
             // 

@@ -92,6 +92,14 @@ namespace ValroVex.Forms
             CheckItem();
         }
 
+        /// <summary>
+        /// A path typed in the box can be confirmed: OK looks it up.
+        /// </summary>
+        private void txtPath_ModifiedChanged(object sender, EventArgs e)
+        {
+            if (txtPath.Modified) btnOK.Enabled = true;
+        }
+
         private void btnOK_Click(object sender, EventArgs e)
         {
             // A path typed in the box is looked up first.
