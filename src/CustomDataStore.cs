@@ -215,11 +215,14 @@ namespace ValroVex
 				{
 					// Any stored value that is not a T is replaced by onInit's result. With a null
 					// onInit the existing value is converted as it is.
-					object value = this[key];
+					lock (m_lock)
+					{
+						object value = this[key];
 
-					if (!(value is T) && onInit != null) this[key] = value = onInit();
+						if (!(value is T) && onInit != null) this[key] = value = onInit();
 
-					return value.To<T>();
+						return value.To<T>();
+					}
 				}
 			}
 			catch (Exception xc) { Fault.Catch(xc); return default(T); }
