@@ -359,7 +359,7 @@ namespace ValroVex.DB
 				{
 					DataRow row = rs.Row;
 					// The column is created as Int, and the real type is applied below. Types not
-					// in the switch, such as Xml, keep that type and only set their flag.
+					// in the switch keep that type.
 					TableColumn column = columns.Add((string)row.GetValue("Name"), QueryValueType.Int);
 
 					column.IsIdentity = (bool)row.GetValue("IsIdentity");
@@ -480,6 +480,7 @@ namespace ValroVex.DB
 								column.Type = QueryValueType.Object;
 								break;
 							case SqlDbType.Xml:
+								column.Type = QueryValueType.String;
 								column.ContainsXml = true;
 								break;
 						}
@@ -510,6 +511,8 @@ namespace ValroVex.DB
 											if (size == unlimited)
 												size = 0;
 										}
+										else if (size < 0)
+											size = 0;
 										break;
 									case SqlDbType.Text:
 									case SqlDbType.Image:
@@ -1357,7 +1360,7 @@ namespace ValroVex.DB
 			}
 
 			// Dimensioni
-			if (size >= 0)
+			if (size >= 0 && column.SizeKind != TableColumnSize.Long)
 			{
 				if (size > 0 && size < limit)
 					args.Add(size);
@@ -1730,6 +1733,11 @@ namespace ValroVex.DB
 					Job.Log("Creazione trigger per la relazione ciclica '" + relation.Name + "' della tabella '" + table + "': aggiornamento in cascata " + (relation.UpdateAction == TableRelationAction.Cascade ? "rimosso" : "non presente"), SeverityLevel.Information);
 
 					OnExecute(command + _CascadeArgs(TableRelationAction.NoAction, TableRelationAction.NoAction));
+					if (relation.DeleteAction != TableRelationAction.Cascade)
+					{
+						AddComment(relation.Comment, "TABLE", table, "CONSTRAINT", name);
+						return;
+					}
 
 					// Generazione 'AND' dove: t.NomeColonna = d.NomeColonnaEsterna
 					ParamCollection joins = new ParamCollection(" AND ");
