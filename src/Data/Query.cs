@@ -326,7 +326,10 @@ namespace ValroVex.Data
 					// Numbers are written in invariant culture, so the decimal separator is always
 					// a dot whatever the UI culture is.
 					value = value.TryConvertTo(GetType(type)).ToInvariant();
-					return (string)value;
+					if (!value.IsNull)
+						return (string)value;
+
+					break;
 
 				case QueryValueType.Boolean:
 					value = value.TryConvertTo(typeof(bool)).ToInvariant();
