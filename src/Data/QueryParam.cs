@@ -138,6 +138,7 @@ namespace ValroVex.Data
       if (!sp.Next()) return;
 
       string rt = ParamText(sp);
+      if (rt == null) return;
 
       // Brackets or dots mark a quoted or qualified name; anything else is tried as a literal and
       // falls back to custom text when it does not parse.
