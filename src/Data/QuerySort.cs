@@ -160,7 +160,7 @@ public sealed class QuerySort : Query, IEnumerable<QuerySortItem>
         {
             string val = item.Column;
             // Items with an empty column are skipped.
-            if (val.Length > 0)
+            if (!string.IsNullOrEmpty(val))
             {
                 val = FormatName(val, null);
                 // ASC is written only in the descriptive view; otherwise it is left implicit.
