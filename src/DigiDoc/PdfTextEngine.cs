@@ -45,6 +45,7 @@ namespace ValroVex.DigiDoc
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))
                 {
+                    _pdfTextDocument = null;
                     // Keeps the PdfText instance because WriteDebugPdf needs it later.
                     _pdfText = new PdfText();
                     _tokens = _pdfText.TextExtract(fileBytes);
@@ -63,6 +64,7 @@ namespace ValroVex.DigiDoc
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))
                 {
+                    _pdfTextDocument = null;
                     _pdfText = new PdfText();
                     _tokens = _pdfText.TextExtract(fileName);
                     _pdfTextDocument = _pdfText.ToPdfTextDocument(_tokens);
@@ -1024,7 +1026,7 @@ namespace ValroVex.DigiDoc
                     {
                         if (vYear > 2000)
                         {
-                            result = DateTime.TryParse(String.Format("{0}/{1}/{2}", vDay, vMonth, vYear), out date);
+                            result = DateTime.TryParseExact(String.Format("{0}/{1}/{2}", vDay, vMonth, vYear), "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                             if (result)
                             {
                                 // On success the month word's box is widened from the day's left
