@@ -323,9 +323,9 @@ namespace ValroVex.EDM
             cs.AddInt("RuoliID_Ruolo").IsNullable = false;
 
             TableKeyCollection ks = schema.Keys;
-            // The primary key is the message GUID on its own. The unique key on the message plus
-            // role pair is declared next to it.
-            ks.AddPrimary("PK_Mail_Ruoli", "MessageMsgID");
+            // The primary key is the message plus role pair. The unique key on the same pair is
+            // declared next to it.
+            ks.AddPrimary("PK_Mail_Ruoli", "MessageMsgID,RuoliID_Ruolo");
             ks.AddUnique("IDX_Mail_Ruoli_Unique", "MessageMsgID,RuoliID_Ruolo");
 
             TableRelationCollection rs = schema.Relations;
