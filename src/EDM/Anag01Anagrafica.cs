@@ -422,10 +422,9 @@ namespace ValroVex.EDM
         string IAuthUserAnagrafica.Localita => Residenza?.Localita;
 
         /// <summary>
-        /// A null Residenza gives null here, but a residence whose Provincia is null would throw on
-        /// Sigla.
+        /// A null Residenza, or a residence whose Provincia is null, gives null here.
         /// </summary>
-        string IAuthUserAnagrafica.Provincia => Residenza?.Provincia.Sigla;
+        string IAuthUserAnagrafica.Provincia => Residenza?.Provincia?.Sigla;
 
         string IAuthUserAnagrafica.Cap => Residenza?.Cap;
     }
