@@ -62,11 +62,11 @@ namespace ValroVex.EDM
                 AnagRuoliRecord role = AnagRuoli.GetRuolo(config, record.GUID_Ruolo);
                 // A role GUID that is not found skips the log without an error.
                 if (role == null) return;
-                // A role type that is not found gives null, which would throw on Descrizione.
+                // A role type that is not found gives null, and the type description is left empty.
                 AnagRuolitipiRecord roletyp = AnagRuolitipi.GetTipoRuolo(config, role.GUID_TipoRuolo);
                 // _ft is joined straight onto "'utente". For example, "all" becomes "all'utente"
                 // and "per l'" becomes "per l''utente".
-                _action = $"{_action} ruolo '{role.Ruolo}' di tipo '{roletyp.Descrizione}' {_ft}'utente";
+                _action = $"{_action} ruolo '{role.Ruolo}' di tipo '{roletyp?.Descrizione}' {_ft}'utente";
                 // Errors inside this block are caught at information level, so a logging failure
                 // does not break the save.
                 using (Fault.ActionDebug(SeverityLevel.Information))
