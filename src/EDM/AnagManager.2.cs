@@ -401,7 +401,7 @@ namespace ValroVex.EDM
                                     // A natural person is assumed when the tax code has 16
                                     // characters and differs from the VAT number; companies often
                                     // use their VAT number as tax code.
-                                    bool bPerFis = (sPIva != sCodFisc) && sCodFisc.Length == 16;
+                                    bool bPerFis = (sPIva != sCodFisc) && sCodFisc != null && sCodFisc.Length == 16;
                                     dataRow.SetValue("FlagPF", bPerFis);
                                     if (bPerFis)
                                     {
@@ -453,7 +453,7 @@ namespace ValroVex.EDM
                                             dataRow.SetValue(sPrefix + "Via", sRisVia);
                                         if (sRisNumeroCivico.Length > 0)
                                             dataRow.SetValue(sPrefix + "NumeroCivico", sRisNumeroCivico);
-                                        if (sRisCap.Length > 0)
+                                        if (!sRisCap.IsNullOrEmpty())
                                             dataRow.SetValue(sPrefix + "Cap", sRisCap);
                                         if (sRisCitta.Length > 0)
                                             dataRow.SetValue(sPrefix + "Comune", sRisCitta);
