@@ -281,11 +281,10 @@ namespace ValroVex.EDM {
                   var rows = m_rsAnagAtt.Table.Rows.ToArray<DataRow>()
                     .Where(row => attGUIDs.Contains(row.GetValue<Guid>("GUID")))
                     .OrderBy(row => row.GetValue("Cod_Attivita")).ToArray<DataRow>();
-                  // rows contains the activities referenced by this record's procedure codes. Max
-                  // and First throw when no row matches, and the catch block then turns that into
-                  // a false result.
-                  int nAttMax     = rows.Max<DataRow>(rec => rec.GetValue<int>("Cod_Attivita", 0));
-                  var recAttMax = rows.First<DataRow>(rec => rec.GetValue<int>("Codice", 0) == 1);
+                  // rows contains the activities referenced by this record's procedure codes. With
+                  // no rows nAttMax is 0, and with no row matching recAttMax is null.
+                  int nAttMax     = rows.Select(rec => rec.GetValue<int>("Cod_Attivita", 0)).DefaultIfEmpty(0).Max();
+                  var recAttMax = rows.FirstOrDefault<DataRow>(rec => rec.GetValue<int>("Codice", 0) == 1);
                   var bFoundAtt = recAttMax != null;
 
                   if (bFoundAtt) { guidAtt = recAttMax.GetValue("GUID"); }
