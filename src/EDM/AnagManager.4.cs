@@ -663,7 +663,7 @@ namespace ValroVex.EDM
 					if (rowCondPagamento != null)
 					{
 						// se la descrizione non corrisponde inseriscila
-						if (rowCondPagamento.CondPagamento.EqualsCase(sCP))
+						if (!rowCondPagamento.CondPagamento.EqualsCase(sCP))
 						{
 							rowCondPagamento.CondPagamento = sCP;
 							m_rsCondPag.Update();
