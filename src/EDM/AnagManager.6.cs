@@ -107,7 +107,7 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 							{
 								string dataAssunzioneText = xmlNode.InnerText.Trim();
 								// Only text of exactly eight characters is parsed as yyyyMMdd. The
-								// parse runs under Fault.ActionNone, so a bad date leaves
+								// parse does not throw, so a bad date leaves
 								// DateTime.MinValue, and the check below then skips it. The same
 								// pattern is used for the dismissal date.
 								if (dataAssunzioneText.Length == 8)
@@ -115,7 +115,7 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 									DateTime dataAssunzione = DateTime.MinValue;
 									using (Fault.ActionNone())
 									{
-										dataAssunzione = DateTime.ParseExact(dataAssunzioneText, "yyyyMMdd", CultureInfo.InvariantCulture);
+										DateTime.TryParseExact(dataAssunzioneText, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dataAssunzione);
 									}
 									if (dataAssunzione != DateTime.MinValue)
 									{
@@ -132,7 +132,7 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 									DateTime dataLicenziamento = DateTime.MinValue;
 									using (Fault.ActionNone())
 									{
-										dataLicenziamento = DateTime.ParseExact(dataLicenziamentoText, "yyyyMMdd", CultureInfo.InvariantCulture);
+										DateTime.TryParseExact(dataLicenziamentoText, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dataLicenziamento);
 									}
 									if (dataLicenziamento != DateTime.MinValue)
 									{
@@ -498,11 +498,10 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 							{
 								using (Fault.ActionNone())
 								{
-									// dataTrovata is set only if ParseExact did not throw. Under
-									// Fault.ActionNone a failure skips the assignment, and the
-									// note below is added instead.
-									dataNascita = DateTime.ParseExact(xmlNode.InnerText.Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
-									dataTrovata = true;
+									// dataTrovata is set only if the text parses as a date. A
+									// failure leaves it false, and the note below is added
+									// instead.
+									dataTrovata = DateTime.TryParseExact(xmlNode.InnerText.Trim(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dataNascita);
 								}
 								if (dataTrovata)
 								{
@@ -911,10 +910,9 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 							}
 						}
 						// When the address is split, the street type found here is added as
-						// RappresentanteStrada, and it can duplicate a key added from
-						// Tipologia_Indirizzo_del_rappre. The same applies to the house number,
-						// which can duplicate the separate tag read below. A duplicate throws and
-						// ends the whole record in the catch block.
+						// RappresentanteStrada only if Tipologia_Indirizzo_del_rappre did not
+						// already supply one. A house number found here is replaced by the
+						// separate tag read below when that tag is filled.
 						xmlNode = nodeAnag.SelectSingleNode("Indirizzo__anagr.") ?? nodeAnag.SelectSingleNode("Indirizzo_l.r.") ?? nodeAnag.SelectSingleNode("Indirizzo_residenza_del_rappre");
 						if (xmlNode != null)
 						{
@@ -925,7 +923,7 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 								string repCivico = "";
 								ParseIndirizzo(ref value, ref repStrada, ref repCivico);
 								dictionary.Add("RappresentanteIndirizzo", value);
-								if (repStrada.Length != 0)
+								if (repStrada.Length != 0 && !dictionary.ContainsKey("RappresentanteStrada"))
 								{
 									dictionary.Add("RappresentanteStrada", repStrada);
 								}
@@ -941,7 +939,7 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 							value = _trimUp(xmlNode.InnerText);
 							if (value.Length != 0)
 							{
-								dictionary.Add("RappresentanteNumeroCivico", value);
+								dictionary["RappresentanteNumeroCivico"] = value;
 							}
 						}
 						xmlNode = nodeAnag.SelectSingleNode("Cap__anagr._1") ?? nodeAnag.SelectSingleNode("Cap_l.r.") ?? nodeAnag.SelectSingleNode("Cod_avv_post_residenza_del_rap") ?? nodeAnag.SelectSingleNode("CAP_resid._rappresentante");
