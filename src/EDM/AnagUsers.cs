@@ -646,8 +646,8 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                     // number. _Escape doubles single quotes so values with apostrophes stay valid
                     // inside the filter literal.
                     var anagMale = rs4.SelectRowById((int)row8.IdAnag!); // Anag
-                    var anag01s = rs5.Select($"CodFisc = '{_Escape(anagMale.Contribuente.CodFisc)}' and PIva = '{_Escape(anagMale.Contribuente.ParIva)}'");
-                    if (anag01s.Length != 0) // Anag
+                    var anag01s = anagMale == null ? null : rs5.Select($"CodFisc = '{_Escape(anagMale.Contribuente.CodFisc)}' and PIva = '{_Escape(anagMale.Contribuente.ParIva)}'");
+                    if (anag01s != null && anag01s.Length != 0) // Anag
                     {
                         var user = rs7.SelectRowById((int)row8.IdUtente!);
                         if (user != null)
@@ -670,8 +670,8 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                 {
                     var row_anag_sezi = rs11.Row; // FISCO_ANAG_SEZIO
                     var anagMale = rs4.SelectRowById(row_anag_sezi.GetValue("ID_Anag")); // Anag
-                    var anag01s = rs5.Select($"CodFisc = '{_Escape(anagMale.Contribuente.CodFisc)}' and PIva = '{_Escape(anagMale.Contribuente.ParIva)}'");
-                    if (anag01s.Length != 0) // Anag
+                    var anag01s = anagMale == null ? null : rs5.Select($"CodFisc = '{_Escape(anagMale.Contribuente.CodFisc)}' and PIva = '{_Escape(anagMale.Contribuente.ParIva)}'");
+                    if (anag01s != null && anag01s.Length != 0) // Anag
                     {
                         // Only the first activity is used. This relies on every matched Anagrafica
                         // already having at least one activity.
