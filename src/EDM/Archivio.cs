@@ -103,7 +103,7 @@ namespace ValroVex.EDM
             {
                 InitColumnsDizionario();
                 // A copy is returned so callers cannot change the shared map entry.
-                return m_colsDiz.TryGetValue(ColumnKey(column), out var c) ? c.Copy() : null;
+                return m_colsDiz != null && m_colsDiz.TryGetValue(ColumnKey(column), out var c) ? c.Copy() : null;
             }
         }
 
