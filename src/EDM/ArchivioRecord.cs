@@ -679,15 +679,16 @@ namespace ValroVex.EDM
                     }
                     void _CopyExtra(PathItemCollection _extra, ArchivioGetFile _file)
                     {
-                        if (_extra == null)
+                        bool replaced = _file == ArchivioGetFile.File ? f : f2;
+                        if (_extra == null && !replaced)
                             return;
                         bool sign = false, timestamp = false;
                         // The extra files attach to the local main file as it stands after
                         // _UseFile, so the main copy must be done before this runs.
                         var mf = GetFilePath(_file, ArchivioGetFileLocation.Local);
-                        if (!mf.IsSet)
+                        if (_extra != null && !mf.IsSet)
                             throw new InvalidOperationException("Impossibile associare file extra senza un file principale");
-                        foreach (var item in _extra)
+                        foreach (var item in _extra ?? new PathItemCollection())
                         {
                             if (item.IsSet)
                             {
@@ -708,23 +709,23 @@ namespace ValroVex.EDM
                             }
                         }
                         bool main = _file == ArchivioGetFile.File;
-                        if (sign)
+                        if (sign || replaced)
                         {
                             if (main)
-                                SysFirma = true;
+                                SysFirma = sign;
                             else 
-                                SysFirma2 = true;
-                            // The flags are set to true only and never cleared here, both in the
-                            // row and in the UPDATE.
-                            queryValues.Add((string)new QueryAssignment().SetDataValue(main ? _SYS_FIRMA_ : _SYS_FIRMA2_, true));
+                                SysFirma2 = sign;
+                            // The flags are cleared only when the main file was replaced, both in
+                            // the row and in the UPDATE.
+                            queryValues.Add((string)new QueryAssignment().SetDataValue(main ? _SYS_FIRMA_ : _SYS_FIRMA2_, sign));
                         }
-                        if (timestamp)
+                        if (timestamp || replaced)
                         {
                             if (main)
-                                SysMarca = true;
+                                SysMarca = timestamp;
                             else
-                                SysMarca2 = true;
-                            queryValues.Add((string)new QueryAssignment().SetDataValue(main ? _SYS_MARCA_ : _SYS_MARCA2_, true));
+                                SysMarca2 = timestamp;
+                            queryValues.Add((string)new QueryAssignment().SetDataValue(main ? _SYS_MARCA_ : _SYS_MARCA2_, timestamp));
                         }
                     }
 
