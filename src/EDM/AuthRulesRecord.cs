@@ -86,8 +86,8 @@ namespace ValroVex.EDM
     {
       get
       {
-        // Assumes the Tags column is a non-null string, because the cast result is split directly.
-        return CleanTags(((string)GetValue(_Tags_)).Split(','));
+        // A null Tags column reads as an empty list.
+        return CleanTags(((string)GetValue(_Tags_) ?? "").Split(','));
       }
       set
       {
