@@ -424,15 +424,20 @@ namespace ValroVex.EDM
 
 				try
 				{
-					using (Fault.ActionNone())
-					{
-						return DB.Recordset.GetRecordCount(EDMConfigExtensions.GetDatabase(Config, true), OnIntermediariQuery(false), null) > 0;
-					}
+					return CheckIntermediari();
 				}
 				catch
 				{
 					return false;
 				}
+			}
+		}
+
+		private bool CheckIntermediari()
+		{
+			using (Fault.ActionNone())
+			{
+				return DB.Recordset.GetRecordCount(EDMConfigExtensions.GetDatabase(Config, true), OnIntermediariQuery(false), null) > 0;
 			}
 		}
 
@@ -595,7 +600,7 @@ namespace ValroVex.EDM
 					filter = SecretKeyFilter(database, info);
 				if (info.SysUserSecret)
 					filter = Data.QueryExpression.Concat(filter, SecretUserFilter(info), Data.QueryJunction.And);
-				if (info.SysFiltroInt && HasIntermediari)
+				if (info.SysFiltroInt && EDMConfigExtensions.CheckExists(Config) && CheckIntermediari())
 					filter = Data.QueryExpression.Concat(filter, IntermediariFilter(database, info), Data.QueryJunction.And);
 				return Data.QueryExpression.Concat(filter, RecordFilter(database, info), Data.QueryJunction.And);
 			});
