@@ -372,7 +372,7 @@ namespace ValroVex.Forms
                             if (m_config.GetDatabase().Exists())
                             {
                                 if (Msg.Question("Il database specificato esiste già\n\nUsare il database esistente?") != DialogResult.Yes) return false;
-                                m_config.Save();
+                                if (!m_config.Save()) return false;
                             }
                             else if (!job.Start(() => m_config.CreateDatabase()))
                                 return false;
