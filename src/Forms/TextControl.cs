@@ -139,7 +139,7 @@ namespace ValroVex.Forms
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            var rc = e.ClipRectangle;
+            var rc = ClientRectangle;
             ControlPaint.DrawBorder(e.Graphics, rc, m_border, ButtonBorderStyle.Solid);
 
             // The required marker is a two-pixel bar on the left edge, shown only while the
