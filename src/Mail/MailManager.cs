@@ -375,7 +375,8 @@ namespace ValroVex.Mail
 				using (var rs = new Recordset(db))
 				{
 					// At most 25 pending messages per pass. Saved rows drop out of the MsgEmlFile
-					// IS NULL set, so each Reload brings the next batch.
+					// IS NULL set, so each query brings the next batch. Rows that failed are left
+					// out until nothing else is pending.
 					var sql = "SELECT TOP (25) Mail_Messages.MsgAccId, Mail_Accounts.AccName, Mail_Accounts.AccPathDownload";
 					sql += ", Mail_Messages.MsgFldId, Mail_Folders.FldPath, Mail_Messages.MsgUid";
 					sql += ", Mail_Messages.MsgDateTime, Mail_Messages.MsgId, Mail_Messages.MsgEmlFile";
@@ -397,7 +398,8 @@ namespace ValroVex.Mail
 							sql += @" AND (Mail_Messages.MsgUid % 2 = 0)";
 							break;
 						}
-					sql += " ORDER BY Mail_Accounts.AccName, Mail_Folders.FldPath, Mail_Messages.MsgDateTime DESC";
+					var sqlOrder = " ORDER BY Mail_Accounts.AccName, Mail_Folders.FldPath, Mail_Messages.MsgDateTime DESC";
+					var failedIds = new HashSet<Guid>();
 
 					rs.Access = DataAccess.Read;
 					while (!tc.Canceled)
@@ -410,16 +412,21 @@ namespace ValroVex.Mail
 
 						if (mc.IsAuthenticated)
 						{
-							if (!rs.IsOpen)
-								rs.Open(sql, false);
-							else
-								rs.Reload();
+							var sqlPass = sql;
+							if (failedIds.Count > 0)
+								sqlPass += " AND (Mail_Messages.MsgId NOT IN ('" + string.Join("','", failedIds) + "'))";
+							if (rs.IsOpen)
+								rs.Close();
+							rs.Open(sqlPass + sqlOrder, false);
 
 							rs.MoveFirst();
 							// With nothing pending the job waits 10 seconds before querying again,
-							// rather than spinning.
+							// rather than spinning. Rows that failed are then tried again.
 							if (rs.IsEOF)
+							{
+								failedIds.Clear();
 								Thread.Sleep(10000);
+							}
 
 							while ((!rs.IsEOF) && (!tc.Canceled))
 							{
@@ -430,6 +437,7 @@ namespace ValroVex.Mail
 								var fldPath = (string)rs.Row.GetValue("FldPath");
 								if (fldPath.IsNullOrEmpty(false))
 								{
+									failedIds.Add((Guid)rs.Row.GetValue("MsgId"));
 									rs.MoveNext();
 									continue;
 								}
@@ -439,6 +447,7 @@ namespace ValroVex.Mail
 
 								var uid = (long)rs.Row.GetValue("MsgUid");
 								var msgId = (Guid)rs.Row.GetValue("MsgId");
+								var saved = false;
 								// The first two GUID characters name the subfolder. For a MsgId
 								// starting "3f2a…", the file is AccPathDownload\3F\3F2A….eml,
 								// which spreads files over at most 256 folders.
@@ -456,6 +465,7 @@ namespace ValroVex.Mail
 										var folder = mc.GetFolder(fldPath);
 										if (folder == null)
 										{
+											failedIds.Add(msgId);
 											rs.MoveNext();
 											continue;
 										}
@@ -525,6 +535,7 @@ namespace ValroVex.Mail
 													// pass.
 													var sqlUpd = $@"UPDATE [Mail_Messages] SET [MsgEmlFile] = '{fileEml.ToString().Replace("'", "''")}' WHERE [MsgId] = '{msgId}'";
 													db.Execute(sqlUpd, DataAccess.Updatable, -1);
+													saved = true;
 												}
 												catch (Exception excIn)
 												{
@@ -545,6 +556,8 @@ namespace ValroVex.Mail
 									EventLogWrite(0, $"SaveAccEml()", exc.Message, accId, fldId, msgId, uid, true);
 								}
 
+								if (!saved)
+									failedIds.Add(msgId);
 								rs.MoveNext();
 							}
 						}
