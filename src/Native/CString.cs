@@ -71,7 +71,8 @@ namespace ValroVex.Native
 		public override string ToString()
 		{
 			// Trailing nulls from padding are dropped.
-			return Marshal.PtrToStringUni(this).TrimEnd('\0');
+			string	str=Marshal.PtrToStringUni(this);
+			return str==null?null:str.TrimEnd('\0');
 		}
 		public string[] ToArray(int size)
 		{
