@@ -370,11 +370,11 @@ namespace ValroVex.OS
 											// 32-bit DWORD, e.g. a byte 200 is stored as DWORD 200
 											// and a true as 1.
 											kind = RegistryValueKind.DWord;
-											scalar = newval.To<uint>();
+											scalar = unchecked((int)newval.To<uint>());
 											break;
 											case TypeCode.UInt64:
 											kind = RegistryValueKind.QWord;
-											scalar = newval.To<ulong>();
+											scalar = unchecked((long)newval.To<ulong>());
 											break;
 									}
 								// Types not listed, including signed integers, are stored as their
