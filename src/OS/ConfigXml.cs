@@ -546,6 +546,7 @@ namespace ValroVex.OS
 			FilePath = path;
 			m_params = new XmlParams();
 			Clear();
+			Load();
 		}
 		/// <summary>
 		/// Crea un oggetto di configurazione
