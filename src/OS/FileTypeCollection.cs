@@ -151,7 +151,11 @@ namespace ValroVex.OS
           {
             names[i] = names[i].Trim();
             if (names[i].Length > 0)
-              Add(DefaultType(names[i], addUndef));
+            {
+              FileType type = DefaultType(names[i], addUndef);
+              if (!type.Equals(FileType.Empty))
+                Add(type);
+            }
           }
         }
       }
