@@ -226,16 +226,16 @@ namespace ValroVex {
             }
 
         /// <summary>
-        /// <b>Esegue il metodo <see cref="Marshal.Release"/> se l'instanza è valida.</b>
+        /// <b>Esegue il metodo <see cref="Marshal.ReleaseComObject"/> se l'instanza è valida.</b>
         /// </summary>
         /// <param name="obj">Oggetto COM.</param>
         public static void ReleaseCOMIfValid(this object obj)
             {
             if (obj != null) {
                 try {
-                    // GetIUnknownForObject adds a reference, and this Release undoes it, so the
-                    // net count on the COM object is unchanged.
-                    Marshal.Release(Marshal.GetIUnknownForObject(obj));
+                    // ReleaseComObject decrements the reference count of the runtime callable
+                    // wrapper, so the COM object is released when it reaches zero.
+                    Marshal.ReleaseComObject(obj);
                     }
                 catch (Exception ex) {
                     ex.CatchAndDebug();
