@@ -34,9 +34,19 @@ namespace ValroVex.Remote
       var token = begin(null, null);
 
       // On timeout, a WebException with Timeout status is thrown so callers can handle it like a
-      // native request timeout. The pending operation is left as it is.
+      // native request timeout. The pending operation is aborted and ended first.
       if(!token.AsyncWaitHandle.WaitOne(timeout))
       {
+        var request = begin.Target as WebRequest;
+        if(request != null)
+          request.Abort();
+        try
+        {
+          var late = end(token) as IDisposable;
+          if(late != null)
+            late.Dispose();
+        }
+        catch(WebException) { }
         var timeoutEx = new TimeoutException();
         throw new WebException(timeoutEx.Message, timeoutEx, WebExceptionStatus.Timeout, null);
       }
