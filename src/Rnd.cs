@@ -210,9 +210,9 @@ namespace ValroVex
                     return random;
                 case RndIdType.VB6Misc: // Formato: yyMMddhhmmss+14Bytes
                     DateTime istante = DateTime.Now;
-                    // The lowercase hh is the 12-hour clock, so the 12-character stamp does not
-                    // tell morning from afternoon.
-                    string istanteUniv = istante.ToString("yyMMddhhmmss");
+                    // The uppercase HH is the 24-hour clock, so the 12-character stamp tells
+                    // morning from afternoon.
+                    string istanteUniv = istante.ToString("yyMMddHHmmss");
                     int istanteUnivLength = istanteUniv.Length;
                     if (length > istanteUnivLength)
                     {
