@@ -147,7 +147,10 @@ namespace ValroVex
 				
 				{
 					if (VerifyCount(ref count))
+					{
 						m_stream.Write(buffer, offset, count);
+						m_processed += count;
+					}
 				}
 			}
 			catch (Exception xc) { Fault.Catch(xc); }
