@@ -11,9 +11,9 @@ namespace System
             // SingleOrDefault throws if more than one item matches, so this removes at most one
             // and fails on duplicates.
             var item = collection.SingleOrDefault(predicate);
-            // For value types a match equal to the default value is never removed, since it cannot
-            // be told apart from no match.
-            if (item != null)
+            // For value types a match equal to the default value is told apart from no match
+            // by checking that some item matches.
+            if (item != null && collection.Any(predicate))
                 return collection.Remove(item);
             return false;
         }
