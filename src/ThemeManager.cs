@@ -488,7 +488,8 @@ namespace ValroVex
 			foreach(var file in directory.Search( "*.xml", PathKinds.Files ))
 			{
 				var item = LoadItem<T>( file );
-				items.Add( item );
+				if(item != null)
+					items.Add( item );
 			}
 		}
 
