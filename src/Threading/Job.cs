@@ -390,9 +390,11 @@ namespace ValroVex.Threading {
         /// <summary>Riporta o imposta un valore che indica se il lavoro può essere cancellato.</summary>
         public bool IsCancellable {
             get {
+                bool cancellable;
                 lock (m_cancellableLock) {
-                    return (!m_disposed && m_cancellable && !Canceled);
+                    cancellable = (!m_disposed && m_cancellable);
                 }
+                return (cancellable && !Canceled);
             }
             set {
                 // Before a run anyone may change this. During a run only the job's own thread may,
