@@ -181,6 +181,7 @@ namespace ValroVex.Tests
             Assert.Equal("sys.objects", Query.FormatName("sys.objects"));
             Assert.Equal("1.5", Query.FormatValue(1.5m));
             Assert.Equal("NULL", Query.FormatValue(new Any(DBNull.Value)));
+            Assert.Equal("NULL", Query.FormatValue("abc", QueryValueType.Int));
             Assert.True(Query.ParseValue("NULL").IsDBNull);
             Assert.Equal(5, (int)Query.ParseValue("5"));
             Assert.Equal("nvarchar", Query.FormatSqlType(SqlDbType.NVarChar));

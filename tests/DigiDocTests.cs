@@ -103,6 +103,11 @@ namespace ValroVex.Tests
             engine.LoadPdf(new byte[] { 1, 2, 3 });
             Assert.Throws<PdfTextEngineException>(() => engine.GetResult());
 
+            // A failed load does not leave the previous document in place.
+            engine.LoadPdf(InvoicePdf());
+            engine.LoadPdf(new byte[] { 1, 2, 3 });
+            Assert.Throws<PdfTextEngineException>(() => engine.GetResult());
+
             var undefined = new PdfTextEngine();
             undefined.LoadPdf(InvoicePdf());
             Assert.Throws<PdfTextEngineException>(() => undefined.GetResult());

@@ -81,8 +81,8 @@ namespace ValroVex.Tests
 
                 Assert.DoesNotContain("password", System.IO.File.ReadAllText(file));
                 var read = new ConfigXml(file);
-                Assert.True(read.Load());
                 Assert.Equal("valore", (string)read.Section("Main").GetValue("Plain"));
+                Assert.True(read.Load());
                 Assert.Equal("password", (string)read.Section("Main").GetValue("Secret"));
             }
         }
@@ -96,6 +96,7 @@ namespace ValroVex.Tests
             {
                 Assert.True(reg.Section("Main").SetValue("Plain", "valore"));
                 Assert.True(reg.Section("Main").SetValue("Count", 7u));
+                Assert.True(reg.Section("Main").SetValue("Big", 3000000000u));
                 Assert.True(reg.Section("Main").SetValue("Secret", "password", DataEncrypt.Default));
                 Assert.True(reg.Save());
 
@@ -103,6 +104,7 @@ namespace ValroVex.Tests
                 Assert.True(read.Load());
                 Assert.Equal("valore", (string)read.Section("Main").GetValue("Plain"));
                 Assert.Equal(7, (int)read.Section("Main").GetValue("Count"));
+                Assert.Equal(3000000000u, unchecked((uint)(int)read.Section("Main").GetValue("Big")));
                 Assert.Equal("password", (string)read.Section("Main").GetValue("Secret"));
                 Assert.True(read.SectionExists("Main"));
             }
