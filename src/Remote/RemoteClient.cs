@@ -596,8 +596,8 @@ namespace ValroVex.Remote
             SessionId = cookie.Value.ToAny();
           };
 
-          // A failed Invoke only returns false here and does not throw, so this method can still
-          // return true and start the keep-alive.
+          // Under this method's ActionThrow a failed Invoke rethrows, so the catch below clears
+          // the state and the keep-alive does not start.
           Invoke(method, true);
           
           if(keepAlive)
