@@ -84,15 +84,15 @@ namespace ValroVex.OS
 		{
 			// The machine hive is used when the caller forces it or when the section itself lives
 			// there; otherwise the current user hive is used.
-			RegistryKey global = lm || m_hive == ConfigRegistryHive.LocalMachine ? Registry.LocalMachine : Registry.CurrentUser;
+			RegistryKey hive = lm || m_hive == ConfigRegistryHive.LocalMachine ? Registry.LocalMachine : Registry.CurrentUser;
 			// A read-only section never opens keys for writing, whatever the caller asks, so the
 			// create branch below cannot run for it.
 			writable &= m_access == DataAccess.Updatable;
-			RegistryKey rk = global.OpenSubKey(path, writable);
+			RegistryKey rk = hive.OpenSubKey(path, writable);
 			// A missing key is created only for write access; for reads the caller gets null and
 			// must handle it.
 			if (rk == null && writable)
-				rk = global.CreateSubKey(path);
+				rk = hive.CreateSubKey(path);
 			return rk;
 		}
 		/// <summary>

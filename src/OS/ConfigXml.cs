@@ -199,14 +199,14 @@ namespace ValroVex.OS
 			var nodes = new List<ConfigXmlSection>();
 			if (IsSet)
 				try {
-					string tname = TypeName(type);
+					string xpath = TypeName(type);
 					// The non-recursive query looks only at direct children; the recursive one
 					// looks at all descendants.
 					if (recursive)
-						tname = ".//" + tname;
+						xpath = ".//" + xpath;
 					if (!name.IsNullOrEmpty())
-						tname += "[@" + AttributeName(AttributeType.ElementName) + "=" + XPathLiteral(name) + "]";
-					var nl = m_node.SelectNodes(tname);
+						xpath += "[@" + AttributeName(AttributeType.ElementName) + "=" + XPathLiteral(name) + "]";
+					var nl = m_node.SelectNodes(xpath);
 					for (int i = 0; i < nl.Count; i++) {
 						var cs = new ConfigXmlSection();
 						// Every result shares the same params object, so a change made through any

@@ -259,8 +259,7 @@ namespace ValroVex.OS {
 				}
 				// The rest of the path is appended to the share's local folder. E.g. share
 				// "d:\data" with "\\host\s\x\y" gives "d:\data\x\y".
-				var localUNC = share == null ? path : len == 2 ? share : share + @"\" + String.Join(@"\", elems, 2, len - 2);
-				m_localUNC = localUNC;
+				m_localUNC = share == null ? path : len == 2 ? share : share + @"\" + String.Join(@"\", elems, 2, len - 2);
 			}
 			catch(Exception ex) {
 				// Any WMI failure is swallowed, so m_localUNC keeps the unchanged path set above.
@@ -357,10 +356,10 @@ namespace ValroVex.OS {
 			try {
 				var remoteId = RemoteId;
 				var path = _Local();
-				int p1 = Root().Length;
+				int rootLength = Root().Length;
 				// The old root is removed. E.g. "c:\a\b" with root "c:" gives "\a\b", then "a\b"
 				// below.
-				if (p1 > 0) path = p1 < path.Length ? path.Substring(p1) : _Default;
+				if (rootLength > 0) path = rootLength < path.Length ? path.Substring(rootLength) : _Default;
 				if (path.Length > 0 && path[0] == DirectorySeparator) path = path.Substring(1);
 				// E.g. NewRoot("d:\x") on "c:\a\b" gives "d:\a\b".
 				path = System.IO.Path.Combine(_WithSep(new PathItem(root).Root()), path);
@@ -393,16 +392,16 @@ namespace ValroVex.OS {
 		public string Name(int extensions) {
 			var name = Name();
 			if (extensions < 0) extensions = 0;
-			int path = -1;
+			int dot = -1;
 			do {
 				// This walks forward to the (extensions+1)th dot. E.g. "a.b.c.d" with 1 cuts at
 				// the second dot and gives "a.b"; with 0 it gives "a".
-				path = name.IndexOf(Dot, path + 1);
-				// When there are fewer dots than requested, path ends below zero and the whole
+				dot = name.IndexOf(Dot, dot + 1);
+				// When there are fewer dots than requested, dot ends below zero and the whole
 				// name is kept.
-				if (--extensions < 0 || path < 0) break;
+				if (--extensions < 0 || dot < 0) break;
 			} while (true);
-			return path < 0 ? name : name.Remove(path);
+			return dot < 0 ? name : name.Remove(dot);
 		}
 		/// <summary>Gets the parent path of this path without the last element serving as a filename with filetype extension. Does the same as <see cref="Parent"/>.</summary>
 		public PathItem RemoveName() {
@@ -457,14 +456,14 @@ namespace ValroVex.OS {
 				var name = Name();
 				int search = -1;
 				if (count > 0) {
-					var path = name.Length;
+					var dot = name.Length;
 					do {
 						// This scans backward for the count-th dot from the end. E.g.
 						// "Hello.1.2.3.cs" with 2 gives "3.cs". If there are too few dots, the
 						// result starts after the first dot.
-						if ((path = name.LastIndexOf(Dot, path - 1)) >= 0) search = path;
+						if ((dot = name.LastIndexOf(Dot, dot - 1)) >= 0) search = dot;
 						if (--count <= 0) break;
-					} while (path >= 0);
+					} while (dot >= 0);
 				}
 				else search = name.IndexOf(Dot);
 				if (search >= 0) extensions = name.Substring(search + 1);
