@@ -213,7 +213,7 @@ namespace ValroVex.Interop
 		public string FormatGuid(object guid, string format = null)
 		{
 			// A blank format falls back to "B", the braced form.
-			return ((System.Guid)guid.To(System.Guid.Empty)).ToString(format.ValidTrimmedString("B"));
+			return guid.To(System.Guid.Empty).ToString(format.ValidTrimmedString("B"));
 		}
 
 		////////////////////////////////////////////////////////////

@@ -88,7 +88,7 @@ namespace ValroVex.Interop {
 
         using(var settings = EDMCore.Settings) {
           // A missing section and a stored null value both fall back to defValue.
-          var value = ((IValuesStore)SettingsSection(settings, section))?.GetValue(key).Value;
+          var value = SettingsSection(settings, section)?.GetValue(key).Value;
           if(value == null)
             value = defValue;
           return value;
