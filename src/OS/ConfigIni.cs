@@ -67,7 +67,6 @@ namespace ValroVex.OS
 		/// <param name="assembly">Nome dell'assembly.</param>
 		/// <param name="company">Nome dell'azienda.</param>
 		/// <returns>Percorso di un file.</returns>
-		/// <exception cref="ArgumentNullException">Il nome del file non è specificato.</exception>
 		[ComVisible(false)]
 		public static PathItem DefaultSharedFile(string file = null, string assembly = null, string company = null)
 		{
@@ -89,7 +88,6 @@ namespace ValroVex.OS
 		/// <param name="assembly">Nome dell'assembly.</param>
 		/// <param name="company">Nome dell'azienda.</param>
 		/// <returns>Oggetto di configurazione.</returns>
-		/// <exception cref="ArgumentNullException">Il nome del file non è specificato.</exception>
 		[ComVisible(false)]
 		public static ConfigIni DefaultShared(string file = null, string assembly = null, string company = null)
 		{
@@ -104,7 +102,6 @@ namespace ValroVex.OS
 		/// <param name="assembly">Nome dell'assembly.</param>
 		/// <param name="company">Nome dell'azienda.</param>
 		/// <returns>Percorso di un file.</returns>
-		/// <exception cref="ArgumentNullException">Il nome del file non è specificato.</exception>
 		[ComVisible(false)]
 		public static PathItem DefaultUserFile(string file = null, string assembly = null, string company = null)
 		{
@@ -125,7 +122,6 @@ namespace ValroVex.OS
 		/// <param name="assembly">Nome dell'assembly.</param>
 		/// <param name="company">Nome dell'azienda.</param>
 		/// <returns>Oggetto di configurazione.</returns>
-		/// <exception cref="ArgumentNullException">Il nome del file non è specificato.</exception>
 		[ComVisible(false)]
 		public static ConfigIni DefaultUser(string file = null, string assembly = null, string company = null)
 		{

@@ -51,7 +51,7 @@ namespace ValroVex.OS
       m_access = access;
     }
     #endregion
-    #region IConfigXml
+    #region IConfig
     IComConfigSection _IComConfigRegistry.Root
     {
       get { return this; }

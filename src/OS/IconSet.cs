@@ -183,7 +183,7 @@ namespace ValroVex.OS
                 if (d != 0)
                     return flags.TestFlags(IconSetSort.AscendingBitCount) ? d : -d;
 
-                // Area compares first so that, for example, 32x16 (512) sorts before 24x24 (576).
+                // Area compares first; with AscendingSize, for example, 32x16 (512) sorts before 24x24 (576).
                 v = _a.Width * _a.Height;
                 d = v.CompareTo(_b.Width * _b.Height);
 
