@@ -165,19 +165,19 @@ namespace ValroVex.Forms
                                 // Needed so the blue monospaced UUID sub-item keeps its own colour
                                 // and font instead of the row's.
                                 item.UseItemStyleForSubItems = false;
-                                var myitems = item.SubItems;
+                                var subitems = item.SubItems;
                                 item.ImageKey = row.Compromised ? _Failed : _Success;
                                 item.Text = row.Timestamp.ToString("G");
                                 // Sub-item 0 is created with the item; its Tag is set here so the
                                 // timestamp column sorts by date.
-                                myitems[0].Tag = row.Timestamp;
-                                myitems.Add(_Item(row.First.ToString("G"), row.First));
-                                myitems.Add(_Item(row.Last.ToString("G"), row.Last));
+                                subitems[0].Tag = row.Timestamp;
+                                subitems.Add(_Item(row.First.ToString("G"), row.First));
+                                subitems.Add(_Item(row.Last.ToString("G"), row.Last));
                                 // The count has no Tag, so it sorts as text: "10" comes before
                                 // "9".
-                                myitems.Add(row.Count.ToString("N0"));
-                                myitems.Add(new ListViewItem.ListViewSubItem { Text = uuidLabel, ForeColor = Color.Blue, Font = m_courier });
-                                myitems.Add(row.Notes ?? "-");
+                                subitems.Add(row.Count.ToString("N0"));
+                                subitems.Add(new ListViewItem.ListViewSubItem { Text = uuidLabel, ForeColor = Color.Blue, Font = m_courier });
+                                subitems.Add(row.Notes ?? "-");
                                 lstLog.Items.Add(item);
                             }
                         }
@@ -195,18 +195,18 @@ namespace ValroVex.Forms
                                 // far.
                                 AlbenixLogData data = log.Row.DeserializeData();
                                 var item = new ListViewItem();
-                                var myitems = item.SubItems;
+                                var subitems = item.SubItems;
                                 // Only LoginFailed gets the red icon; every other action shows
                                 // green.
                                 item.ImageKey = data.Action == AlbenixLogAction.LoginFailed ? _Failed : _Success;
                                 item.Text = data.Timestamp.ToString("G");
-                                myitems[0].Tag = data.Timestamp;
-                                myitems.Add(data.Action.ToString());
-                                myitems.Add(data.Message.ValidTrimmedString("-"));
-                                myitems.Add(data.Host.ValidTrimmedString("-"));
-                                myitems.Add(data.User.ValidTrimmedString("-"));
-                                myitems.Add(data.Tsid.ValidTrimmedString("-"));
-                                myitems.Add(data.Function.ValidTrimmedString("-"));
+                                subitems[0].Tag = data.Timestamp;
+                                subitems.Add(data.Action.ToString());
+                                subitems.Add(data.Message.ValidTrimmedString("-"));
+                                subitems.Add(data.Host.ValidTrimmedString("-"));
+                                subitems.Add(data.User.ValidTrimmedString("-"));
+                                subitems.Add(data.Tsid.ValidTrimmedString("-"));
+                                subitems.Add(data.Function.ValidTrimmedString("-"));
                                 lstLog.Items.Add(item);
                             }
                         }

@@ -190,9 +190,9 @@ namespace ValroVex.Forms
                         foreach (ListViewItem xitem in lstRuoli.Items)
                         {
                             var xruolo = (AnagRuoliRecord)xitem.Tag;
-                            var xuser = m_anagRuoli.SelectRow(RuoloCondition(xruolo));
+                            var userRuolo = m_anagRuoli.SelectRow(RuoloCondition(xruolo));
 
-                            xitem.Checked = xuser != null;
+                            xitem.Checked = userRuolo != null;
                         }
                     }
                 }

@@ -96,25 +96,25 @@ namespace ValroVex.Forms
         {
             var notEdit = !m_edit && !m_create;
             var checkedRemote = chkRemote.Checked;
-            // hideAll is true only in edit or create mode with a local path. Those are the only
+            // editable is true only in edit or create mode with a local path. Those are the only
             // cases where description, SQL settings and default folders are editable.
-            var hideAll = !notEdit && !checkedRemote;
+            var editable = !notEdit && !checkedRemote;
             cmbServer.Enabled = !m_create;
             chkRemote.Enabled = notEdit;
             btnSharedPath.Enabled = (m_create || notEdit) && (!checkedRemote || ServerId.Length > 0);
-            txtDescrizione.ReadOnly = !hideAll;
+            txtDescrizione.ReadOnly = !editable;
             // The engine can be changed only when editing a local config whose database does not
             // exist yet.
             var engine = m_edit && !m_valid && !checkedRemote;
             radEngineSql.Enabled = engine;
             radEngineJet.Enabled = engine;
-            var sql = hideAll && radEngineSql.Checked;
+            var sql = editable && radEngineSql.Checked;
             ctlSql.LockServer = !sql;
             ctlSql.LockSecurity = !sql;
             ctlSql.LockName = !sql;
             txtExternalSqlUrl.Enabled = sql;
-            btnDocPath.Enabled = hideAll;
-            btnMasterPath.Enabled = hideAll;
+            btnDocPath.Enabled = editable;
+            btnMasterPath.Enabled = editable;
         }
 
         private void UpdateControls()
@@ -491,8 +491,8 @@ namespace ValroVex.Forms
                     config = EDMConfig.Current;
                 // License details go to the about box only for a logged-in admin. Otherwise null
                 // is passed.
-                using (var aboutConfig = new AboutForm(config.CheckLogin() && config.User.IsAdmin ? config.GetLicense() : null))
-                    aboutConfig.ShowDialog(owner);
+                using (var dialog = new AboutForm(config.CheckLogin() && config.User.IsAdmin ? config.GetLicense() : null))
+                    dialog.ShowDialog(owner);
             }
         }
 

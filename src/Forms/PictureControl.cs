@@ -323,12 +323,12 @@ namespace ValroVex.Forms
             {
                 case PictureZoom.Fit:
                     {
-                        float factor1 = (float)this.ClientSize.Width / width;
+                        float widthFactor = (float)this.ClientSize.Width / width;
                         // Dividing by the ratio-scaled height keeps the stretched height inside
                         // the window. For example, a client 200 high, an image 100 high and a
                         // ratio of 2 gives 200/100/2 = 1.
-                        float factor2 = (float)this.ClientSize.Height / (height * m_imageRatio);
-                        m_zoomFactor = factor1 < factor2 ? factor1 : factor2;
+                        float heightFactor = (float)this.ClientSize.Height / (height * m_imageRatio);
+                        m_zoomFactor = widthFactor < heightFactor ? widthFactor : heightFactor;
                         UpdateFactor();
                         break;
                     }

@@ -91,11 +91,11 @@ namespace ValroVex.Forms {
     public TreeNode AddItem(ShellItem si, ShellControlParams scp = null, TreeNode parent = null) {
       if (si == null) return null;
       try {
-        var scdparent = new ShellControlData(si, scp);
+        var itemData = new ShellControlData(si, scp);
         //
         // Chiede conferma se aggiungere o meno l'elemento
         //
-        if (!scdparent.Check(OnBeforeAdd))
+        if (!itemData.Check(OnBeforeAdd))
           return null; // tasto rinuncia selezionato
         //
         // Crea nodo
@@ -104,19 +104,19 @@ namespace ValroVex.Forms {
         //
         // Imposta il nome del nodo
         //
-        newnode.Text = scdparent.Info.DisplayName;
+        newnode.Text = itemData.Info.DisplayName;
         //
         // Chiave per le icone
         //
-        newnode.ImageKey = ShellIcons.GetKeyOf(scdparent.Item);
+        newnode.ImageKey = ShellIcons.GetKeyOf(itemData.Item);
         // The selected key differs from the normal one so the selected node can show its own icon;
         // expand and collapse swap both keys together.
-        newnode.SelectedImageKey = ShellIcons.GetKeyOf(scdparent.Item, ShellItemIcons.Selected);
-        newnode.Tag = scdparent;
+        newnode.SelectedImageKey = ShellIcons.GetKeyOf(itemData.Item, ShellItemIcons.Selected);
+        newnode.Tag = itemData;
         //
         // Inserisce un nodo di test per capire se serve visualizzare il segno +
         //
-        if (scdparent.Params.Enumerate && scdparent.Item.HasContent())
+        if (itemData.Params.Enumerate && itemData.Item.HasContent())
           newnode.Nodes.Add(s_hasContent, "");
         //
         // Aggiunge nodo
@@ -136,7 +136,7 @@ namespace ValroVex.Forms {
       if (si == null)
         return false;
       try {
-        using (WaitCursor na = new WaitCursor(this)) {
+        using (new WaitCursor(this)) {
           if (scp == null)
             scp = new ShellControlParams();
           //
@@ -244,7 +244,7 @@ namespace ValroVex.Forms {
     /// </summary>
     public TreeNode SearchItem(ShellItem si) {
       try {
-        using (WaitCursor na = new WaitCursor(this)) {
+        using (new WaitCursor(this)) {
           return SearchInNodes(si, Nodes);
         }
       } catch {
