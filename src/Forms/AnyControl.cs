@@ -185,7 +185,7 @@ namespace ValroVex.Forms
             m_cmb.TextChanged += (_sender, _e) =>
             {
                 var val = m_cmb.GetValue();
-                InputValue(val.IsNull ? ((object) m_cmb.Text).ToAny() : val);
+                InputValue(val.IsNull ? m_cmb.Text.ToAny() : val);
             };
             Controls.Add(m_cmb);
 
@@ -316,7 +316,7 @@ namespace ValroVex.Forms
             {
                 using (Fault.ActionThrow(SeverityLevel.Warning))
                 {
-                    // Valore nullo: imposta quello di default
+                    // Valore non vuoto: lo converte al tipo voluto
                     if (!value.IsEmpty)
                     {
                         // Converte al tipo voluto

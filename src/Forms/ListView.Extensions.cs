@@ -10,7 +10,7 @@ namespace ValroVex.Forms
 			if (listView == null) return;
 			if (listView.View != View.Details) return;
 
-			var columns = listView.Columns as ListView.ColumnHeaderCollection;
+			var columns = listView.Columns;
 
 			var count = columns.Count;
 

@@ -81,7 +81,7 @@ namespace ValroVex.Forms
             chkTsid.Enabled = !tsidRequired;
             // The last user is a TSID when it is an e-mail address.
             chkTsid.Checked = tsidRequired || (!noTsid && txtUser.Text.IsValidEMail());
-            ActiveControl = txtUser.Text.Length > 0 ? txtPassword : (Control)txtUser;
+            ActiveControl = txtUser.Text.Length > 0 ? txtPassword : txtUser;
         }
 
         private bool ChangeExpiredPassword()

@@ -50,7 +50,7 @@ internal sealed partial class TaskbarProgress
   /// Windows 6.1 or later is required; on earlier or other systems Update records nothing and
   /// makes no COM call.
   /// </summary>
-  private bool IsSupported => (bool)(s_isSupported ??=
+  private bool IsSupported => (s_isSupported ??=
                                (Environment.OSVersion.Platform == PlatformID.Win32NT &&
                                 Environment.OSVersion.Version >= new Version(6, 1)));
 
