@@ -353,8 +353,7 @@ namespace ValroVex.Mail
 							// final value 3 and match neither parity case.
 							var istance = i;
 
-							var mc1 = mc;
-							j.Start(() => { SaveAccEml(mc1, istance); });
+							j.Start(() => { SaveAccEml(mc, istance); });
 						}
 						rsAccs.MoveNext();
 					}
@@ -451,16 +450,16 @@ namespace ValroVex.Mail
 								// The first two GUID characters name the subfolder. For a MsgId
 								// starting "3f2a…", the file is AccPathDownload\3F\3F2A….eml,
 								// which spreads files over at most 256 folders.
-								var fileId = msgId.ToString().Substring(0, 2).ToUpper();
+								var subfolderName = msgId.ToString().Substring(0, 2).ToUpper();
 								try
 								{
 									using (Fault.ActionThrow(SeverityLevel.Warning))
 									{
 										var accPathDownload = (PathItem)rs.Row.GetValue("AccPathDownload");
-										var accPathDownload2 = accPathDownload.Append(fileId);
-										if (!accPathDownload2.DirectoryExists())
-											accPathDownload2.CreateDirectory();
-										var fileEml = accPathDownload2.Append(msgId.ToString().ToUpper() + ".eml");
+										var emlDirectory = accPathDownload.Append(subfolderName);
+										if (!emlDirectory.DirectoryExists())
+											emlDirectory.CreateDirectory();
+										var fileEml = emlDirectory.Append(msgId.ToString().ToUpper() + ".eml");
 
 										var folder = mc.GetFolder(fldPath);
 										if (folder == null)

@@ -57,22 +57,22 @@ namespace ValroVex.Remote
       {
         using(Fault.ActionThrow(SeverityLevel.Warning))
         {
-          var method = (HttpWebRequest)WebRequest.Create(url);
-          method.ContentType = @"application/json";
-          method.Method = @"POST";
+          var webRequest = (HttpWebRequest)WebRequest.Create(url);
+          webRequest.ContentType = @"application/json";
+          webRequest.Method = @"POST";
 
           // With no request, nothing is written to the body.
           if(request != null)
-            using(var sw = new StreamWriter(method.GetRequestStream()))
+            using(var sw = new StreamWriter(webRequest.GetRequestStream()))
               sw.Write(Serialize(request));
 
-          using(var response = (HttpWebResponse)method.GetResponse())
+          using(var response = (HttpWebResponse)webRequest.GetResponse())
             using(var sr = new StreamReader(response.GetResponseStream()))
             {
               string data = sr.ReadToEnd();
 
-              // Deserialize already catches its own errors and returns default, so this catch is
-              // reached only when the call throws past it.
+              // Under this method's ActionThrow, Deserialize's Fault.Catch rethrows a parse failure,
+              // so it lands here and is rewrapped with the response text.
               try
               {
                 return Deserialize<TResponse>(data);

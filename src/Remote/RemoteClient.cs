@@ -6,8 +6,8 @@ using System.Net.Security;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using NSec = System.Collections.Specialized;
-using SProvider = ValroVex.Security.Passcode;
-using Task = ValroVex.Threading;
+using Passcode = ValroVex.Security.Passcode;
+using Threading = ValroVex.Threading;
 
 namespace ValroVex.Remote
 {
@@ -36,7 +36,7 @@ namespace ValroVex.Remote
     /// These values mirror the result codes of InternetSetCookieEx, in their native order.
     /// </summary>
     private enum InternetCookieState { Unknown, Accept, Prompt, Leash, Downgrade, Reject, Max = Reject }
-    private readonly Task.Job m_keepAlive = new Task.Job(@"RemoteClient.KeepAlive");
+    private readonly Threading.Job m_keepAlive = new Threading.Job(@"RemoteClient.KeepAlive");
     private readonly Dictionary<ServiceMethodHandler, ServiceMethodAttribute> m_methods = new Dictionary<ServiceMethodHandler, ServiceMethodAttribute>();
     private int m_usage = 0;
     private CookieContainer m_cookies = null;
@@ -478,7 +478,8 @@ namespace ValroVex.Remote
         using(Fault.ActionThrow(SeverityLevel.Warning))
         {
           // An unforced call without a session opens an auto session for its own duration.
-          // BeginSession and EndSession pass forced=true so they do not recurse into AutoSession.
+          // BeginSession passes forced=true, and EndSession gets here unforced only with a session
+          // active, so neither recurses into AutoSession.
           using(forced || IsActive ? null : AutoSession())
           {
             // ÑOTA: BeginSession è a sua volta chiamato da Invoke, quindi funziona ricorsivamente (ma c'è il controllo auto).
@@ -576,7 +577,7 @@ namespace ValroVex.Remote
           method.OnRequest = _request =>
           {
             _request.Headers[_Title_] = AppCore.Title;
-            _request.Headers[_Key_] = method.EncryptString(RSAOut.NewKey(default(OS.PathItem), default(SProvider), OS.PathOverwrite.Allow));
+            _request.Headers[_Key_] = method.EncryptString(RSAOut.NewKey(default(OS.PathItem), default(Passcode), OS.PathOverwrite.Allow));
             method.WriteRequestStream(args.Data, _request, RemoteContentType.Text);
           };
 
@@ -619,7 +620,7 @@ namespace ValroVex.Remote
 
     private void KeepAlive()
     {
-      using(var ctrl = new Task.TaskControl())
+      using(var ctrl = new Threading.TaskControl())
       {
         // The loop ends once the cookies are cleared, or on cancellation after each 10-second
         // sleep.
@@ -666,11 +667,9 @@ namespace ValroVex.Remote
           if(!IsActive)
             throw new InvalidOperationException(@"Sessione non iniziata");
 
-          string url = ServerUrl;
-
           // Only cookies for ServerUrl are copied. The native result is not checked.
-          foreach(Cookie cookie in m_cookies.GetCookies(new Uri(url)))
-            InternetSetCookieEx(url, cookie.Name, cookie.Value, 0, IntPtr.Zero);
+          foreach(Cookie cookie in m_cookies.GetCookies(new Uri(ServerUrl)))
+            InternetSetCookieEx(ServerUrl, cookie.Name, cookie.Value, 0, IntPtr.Zero);
 
           return true;
         }
@@ -814,9 +813,8 @@ namespace ValroVex.Remote
             m_usage++;
           else
           {
-            // BeginSession starts the keep-alive. If it fails, the count is still set to 1 and the
-            // dispose handler calls EndSession, which returns at once because no session is
-            // active.
+            // BeginSession starts the keep-alive. Under this method's ActionThrow a failure
+            // rethrows, so the count is not set and the catch below returns null.
             BeginSession();
             m_usage = 1;
           }

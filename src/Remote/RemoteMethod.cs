@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using NSec = System.Collections.Specialized;
-using SProvider = ValroVex.Security.Passcode;
+using Passcode = ValroVex.Security.Passcode;
 using IO = System.IO;
 
 namespace ValroVex.Remote

@@ -38,8 +38,8 @@ namespace ValroVex.Security {
                 // Without an IV, 16 bytes are derived from the key alone with PBKDF2, salted with
                 // the key's SHA-1 hash. The iteration count is the first hash byte OR 0x40, from
                 // 64 to 255 (0x12 gives 82), so the same key always gives the same IV.
-                var s1 = SHA1.Create().ComputeHash(sa.Key);
-                using (var pdb = new Rfc2898DeriveBytes(sa.Key, s1, s1[0] | 0x40)) {
+                var keyHash = SHA1.Create().ComputeHash(sa.Key);
+                using (var pdb = new Rfc2898DeriveBytes(sa.Key, keyHash, keyHash[0] | 0x40)) {
                     sa.IV = pdb.GetBytes(sa.BlockSize / 8);
                 }
             }
