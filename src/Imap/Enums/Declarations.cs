@@ -39,7 +39,7 @@ namespace ValroVex.Imap.Enums {
 	internal enum MessageImportance {
 		/// <summary>
 		/// Normal is listed first, so its value is 0 and default(MessageImportance) is Normal. The
-		/// order of the rest does not follow the level of importance.
+		/// rest follow in falling importance.
 		/// </summary>
 		Normal,
 		High,
