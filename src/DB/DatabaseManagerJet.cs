@@ -357,7 +357,7 @@ namespace ValroVex.DB
         if ( done )
           continue;
 
-        var tableKey2 = keys.Add( indexSchema.Name, TableKeyType.Index, null );
+        var key = keys.Add( indexSchema.Name, TableKeyType.Index, null );
         var primaryKey = indexSchema.PrimaryKey;
 
         // Keys are always created with nulls allowed (see OnAddKey), so any stricter null rule on
@@ -367,16 +367,16 @@ namespace ValroVex.DB
             Threading.Job.Log( "Vincolo valori NULL ignorato nella chiave '" + indexSchema.Name + "' della tabella '" + table.Name + "'", SeverityLevel.Warning );
 
         if ( primaryKey )
-          tableKey2.Type = TableKeyType.Primary;
+          key.Type = TableKeyType.Primary;
         else if ( indexSchema.Unique )
-          tableKey2.Type = TableKeyType.Unique;
+          key.Type = TableKeyType.Unique;
         else
-          tableKey2.Type = TableKeyType.Index;
+          key.Type = TableKeyType.Index;
         var columns = indexSchema.Columns;
-        for ( Int32 index2 = 0; index2 < columns.Count; ++index2 )
+        for ( Int32 index = 0; index < columns.Count; ++index )
         {
-          var column = columns[index2];
-          tableKey2.Columns.Add( column.Name, column.SortOrder == ADOX.SortOrderEnum.adSortDescending ? QueryDirection.Desc : QueryDirection.Asc );
+          var column = columns[index];
+          key.Columns.Add( column.Name, column.SortOrder == ADOX.SortOrderEnum.adSortDescending ? QueryDirection.Desc : QueryDirection.Asc );
         }
       }
     }

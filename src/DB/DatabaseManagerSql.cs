@@ -659,7 +659,7 @@ namespace ValroVex.DB
 						if (id != lastID)
 						{
 							lastID = id;
-							string name2; key = (idKeys.TryGetValue(lastID, out name2) ? keys[name2] : null);
+							string keyName; key = (idKeys.TryGetValue(lastID, out keyName) ? keys[keyName] : null);
 						}
 
 						// Aggiunge colonna (grezza!)
@@ -1004,7 +1004,7 @@ namespace ValroVex.DB
 						if (id != lastID)
 						{
 							lastID = id;
-							string name2; relation = (idRelations.TryGetValue(lastID, out name2) ? relations[name2] : null);
+							string relationName; relation = (idRelations.TryGetValue(lastID, out relationName) ? relations[relationName] : null);
 						}
 
 						// Aggiunge colonna
@@ -1024,16 +1024,16 @@ namespace ValroVex.DB
 				if (keys == null)
 					return;
 
-				foreach (TableRelation roadKey in keys)
+				foreach (TableRelation cascadeRelation in keys)
 				{
 					// Cerca relazione del database che azzera colonne della chiave delete cascade
 					bool done = false;
 					foreach (TableRelation rel in relations)
 					{
-						if (rel.ForeignTable.EqualsNoCase(roadKey.ForeignTable))
+						if (rel.ForeignTable.EqualsNoCase(cascadeRelation.ForeignTable))
 						{
 							int num = rel.Columns.Count;
-							if (num == roadKey.Columns.Count)
+							if (num == cascadeRelation.Columns.Count)
 							{
 								// Confronto nomi
 								bool found = true;
@@ -1041,7 +1041,7 @@ namespace ValroVex.DB
 								{
 									// Columns are compared by local name and position only. The
 									// foreign names are not checked.
-									if (!rel.Columns[i].Name.EqualsNoCase(roadKey.Columns[i].Name))
+									if (!rel.Columns[i].Name.EqualsNoCase(cascadeRelation.Columns[i].Name))
 									{
 										found = false;
 										break;
@@ -1060,8 +1060,8 @@ namespace ValroVex.DB
 					// Aggiunta chiave mancante
 					if (!done)
 					{
-						roadKey.Name = relations.NextName(roadKey.Name);
-						relations.Add(roadKey);
+						cascadeRelation.Name = relations.NextName(cascadeRelation.Name);
+						relations.Add(cascadeRelation);
 					}
 				}
 			}
@@ -1467,8 +1467,8 @@ namespace ValroVex.DB
 			if (changes.Name)
 			{
 				// The rename procedure takes "table.column" as the old name and the bare new name.
-				string arg1 = SqlLiteral(table + "." + oldColumn.Name), arg2 = SqlLiteral(column.Name);
-				OnExecute("SP_RENAME '" + arg1 + "', '" + arg2 + "', 'column'");
+				string oldName = SqlLiteral(table + "." + oldColumn.Name), newName = SqlLiteral(column.Name);
+				OnExecute("SP_RENAME '" + oldName + "', '" + newName + "', 'column'");
 			}
 
 			// Proprietà o Default modificato

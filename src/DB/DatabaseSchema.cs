@@ -349,9 +349,9 @@ namespace ValroVex.DB
                                 int n = 0;
 
                                 // ciclo in tutte le tabelle
-                                foreach (var t1 in Tables)
+                                foreach (var sourceTable in Tables)
                                 {
-                                    var table = t1.Clone(true);
+                                    var table = sourceTable.Clone(true);
                                     string tableName = _FormatName(table.Name);
 
                                     // creazione metodo

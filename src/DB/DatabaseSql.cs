@@ -452,11 +452,11 @@ namespace ValroVex.DB
                             throw new InvalidOperationException("Lettura dimensione database fallita");
 
                         // Used space in MB: database_size 12.50 minus unallocated 3.25 gives 9.25.
-                        float bytes = _Get("database_size") - _Get("unallocated space");
+                        float usedMegabytes = _Get("database_size") - _Get("unallocated space");
                         // Cancelling before dispose stops the reader from draining the procedure's
                         // remaining result sets.
                         cmd.Cancel();
-                        return bytes;
+                        return usedMegabytes;
                     }
                     finally { sqlReader?.Dispose(); }
                 }

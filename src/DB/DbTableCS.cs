@@ -234,13 +234,13 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                 string tname = Name;
                 string cname = _FormatName(tname);
                 string comment = Comment.ValidTrimmedString($"Classe per la gestione della tabella '{tname}'");
-                PathItem path1 = path.Append(cname);
-                PathItem trgName = path1.NewExtension("cs");
+                PathItem tableClassPath = path.Append(cname);
+                PathItem tableClassFile = tableClassPath.NewExtension("cs");
                 {
                     string rname = _FormatName(tname + "_Record");
                     string rcomment = $"Valori di un record della tabella '{tname}'";
-                    PathItem path2 = path.Append(rname);
-                    PathItem recName = path2.NewExtension("cs");
+                    PathItem recordClassPath = path.Append(rname);
+                    PathItem recordClassFile = recordClassPath.NewExtension("cs");
                     // analisi colonne di indicazioni particolari
                     task.Begin("Analisi colonne");
                     string idColumn = null;
@@ -251,24 +251,24 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                     string descColumn = null;
                     foreach(TableColumn column in Columns)
                     {
-                        string cname2 = column.Name;
-                        string comment2 = column.Comment;
+                        string columnName = column.Name;
+                        string columnComment = column.Comment;
                         // An identity column always wins, even over a column already marked
                         // <IdColumn> in its comment; otherwise the first marked column is kept.
-                        if(column.IsIdentity || idColumn == null && comment2.ContainsNoCase("<IdColumn>"))
-                            idColumn = cname2;
+                        if(column.IsIdentity || idColumn == null && columnComment.ContainsNoCase("<IdColumn>"))
+                            idColumn = columnName;
                         if(timestampColumn == null && _IsTimestamp(column))
-                            timestampColumn = cname2;
+                            timestampColumn = columnName;
                         // A <GuidColumn> mark always wins; without it, the first Guid-typed column
                         // named GUID is used.
-                        if(comment2.ContainsNoCase("<GuidColumn>") || guidColumn == null && column.Type == QueryValueType.Guid && cname2.EqualsNoCase("GUID"))
-                            guidColumn = cname2;
-                        if(comment2.ContainsNoCase("<ParentIdColumn>"))
-                            parentIdColumn = cname2;
-                        if(comment2.ContainsNoCase("<NameColumn>"))
-                            nameColumn = cname2;
-                        if(comment2.ContainsNoCase("<DescColumn>"))
-                            descColumn = cname2;
+                        if(columnComment.ContainsNoCase("<GuidColumn>") || guidColumn == null && column.Type == QueryValueType.Guid && columnName.EqualsNoCase("GUID"))
+                            guidColumn = columnName;
+                        if(columnComment.ContainsNoCase("<ParentIdColumn>"))
+                            parentIdColumn = columnName;
+                        if(columnComment.ContainsNoCase("<NameColumn>"))
+                            nameColumn = columnName;
+                        if(columnComment.ContainsNoCase("<DescColumn>"))
+                            descColumn = columnName;
                     }
                     // Without an identity or marked column, the first timestamp column acts as the
                     // id.
@@ -281,8 +281,8 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                     _ColumnLog("DescColumn", descColumn);
                     // Namespace of the generated code; an empty value becomes "EDM" or "Project".
                     project = project.ValidTrimmedString((edm ? "EDM" : "Project"));
-                    task.Begin($"Creazione file '{trgName.Name(true)}'");
-                    using(ClassBuilder cb = ClassBuilder.Create(trgName, comment, true))
+                    task.Begin($"Creazione file '{tableClassFile.Name(true)}'");
+                    using(ClassBuilder cb = ClassBuilder.Create(tableClassFile, comment, true))
                     {
                         // testata
                         if(!edm)
@@ -331,8 +331,8 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                         cb.CloseCurly(false);
                     }
                     // file record
-                    task.Begin($"Creazione file '{recName.Name(true)}'");
-                    using(ClassBuilder cb = ClassBuilder.Create(recName, rcomment, true))
+                    task.Begin($"Creazione file '{recordClassFile.Name(true)}'");
+                    using(ClassBuilder cb = ClassBuilder.Create(recordClassFile, rcomment, true))
                     {
                         // testata
                         cb.CodeLine("using System;");
@@ -351,9 +351,9 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                         cb.WriteLine();
                         foreach(TableColumn column in Columns)
                         {
-                            string cname2 = column.Name;
-                            cb.Summary($"Nome della colonna {cname2}");
-                            cb.CodeLine($"public const string {_ColumnConst(cname2)} = \"{cname2}\";");
+                            string columnName = column.Name;
+                            cb.Summary($"Nome della colonna {columnName}");
+                            cb.CodeLine($"public const string {_ColumnConst(columnName)} = \"{columnName}\";");
                         }
                         cb.WriteLine();
                         cb.CodeLine("#endregion Colonne");
@@ -362,21 +362,20 @@ public sealed class TableSchema : NamedItem, IXmlSerializable
                         cb.WriteLine();
                         foreach(TableColumn column in Columns)
                         {
-                            string cname2 = column.Name;
-                            string cconst = _ColumnConst(cname2);
-                            bool isId = cname2.EqualsNoCase(idColumn);
+                            string columnName = column.Name;
+                            string cconst = _ColumnConst(columnName);
+                            bool isId = columnName.EqualsNoCase(idColumn);
                             bool isTimestamp = _IsTimestamp(column);
-                            bool isGuid = cname2.EqualsNoCase(guidColumn);
+                            bool isGuid = columnName.EqualsNoCase(guidColumn);
                             // The id, timestamp and guid columns get a get-only property; every
-                            // other column gets get and set. Despite its name, isReadOnly is true
-                            // for the writable properties.
-                            bool isReadOnly = !isId && !isTimestamp && !isGuid;
-                            cb.Summary($"Ritorna{(isReadOnly ? "/imposta" : "")} il valore della colonna {cname2}");
+                            // other column gets get and set.
+                            bool isWritable = !isId && !isTimestamp && !isGuid;
+                            cb.Summary($"Ritorna{(isWritable ? "/imposta" : "")} il valore della colonna {columnName}");
                             string remarks = column.Comment.ValidTrimmedString(null);
                             if(remarks != null)
                                 cb.Remarks(remarks.RemoveChars("\n\r", ' ').RemoveChars("<>", '*'));
-                            string propLine = $"public {ClassBuilder.TypeName(column.DataType)} {_FormatName(cname2)}";
-                            if(isReadOnly)
+                            string propLine = $"public {ClassBuilder.TypeName(column.DataType)} {_FormatName(columnName)}";
+                            if(isWritable)
                             {
                                 cb.Exception();
                                 cb.CodeLine(propLine);

@@ -148,9 +148,9 @@ namespace ValroVex.Data
     }
     public QueryCondition SetColumn(DataColumn dc, QueryOperator op, Any b = default(Any), Any c = default(Any))
     {
-      var b_ = dc != null;
+      var hasColumn = dc != null;
 
-      return SetColumn(b_ ? dc.ColumnName : "", op, b, c, b_ ? dc.DataType : null);
+      return SetColumn(hasColumn ? dc.ColumnName : "", op, b, c, hasColumn ? dc.DataType : null);
     }
     public QueryCondition SetCustom(string a = "", QueryOperator op = QueryOperator.Equal, string b = "", string c = "")
     {
@@ -198,7 +198,7 @@ namespace ValroVex.Data
 
       bool begin = sp.CurrentIndex == 0;
 
-      var _s = "Condizione";
+      var partName = "Condizione";
 
       string rt_a = QueryParam.ParamText(sp);
 
@@ -225,7 +225,7 @@ namespace ValroVex.Data
       {
         if (!HasNullOperator)
         {
-          _IncompleteException(sp.Next(), _s);
+          _IncompleteException(sp.Next(), partName);
 
           rt_b = QueryParam.ParamText(sp);
 
@@ -240,7 +240,7 @@ namespace ValroVex.Data
             if (_Skip(sp, ge ? _AND_ : _OR_) && sp.Next() && sp.Current.Text.EqualsNoCase(rt_a) &&
               sp.Next() && sp.Current.Text.EqualsNoCase(FormatOperator(qo)))
             {
-              _IncompleteException(sp.Next(), _s);
+              _IncompleteException(sp.Next(), partName);
               Operator = ge ? QueryOperator.Between : QueryOperator.NotBetween;
               rt_c = QueryParam.ParamText(sp);
             }
@@ -251,7 +251,7 @@ namespace ValroVex.Data
           }
           else if (HasBetweenOperator)
           {
-            _IncompleteException(_Skip(sp, _AND_) && sp.Next(), _s);
+            _IncompleteException(_Skip(sp, _AND_) && sp.Next(), partName);
 
             rt_c = QueryParam.ParamText(sp);
           }
@@ -284,7 +284,7 @@ namespace ValroVex.Data
         C.Parse(rt_c);
       }
 
-      _IncompleteException(any, _s);
+      _IncompleteException(any, partName);
     }
     public override string ToString(QueryView view)
     {

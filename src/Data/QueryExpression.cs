@@ -93,11 +93,11 @@ namespace ValroVex.Data
 
           while (sp.Next())
           {
-            var row = sp.Current;
+            var token = sp.Current;
 
-            if (row.Type != ParserTokenType.Text) continue;
+            if (token.Type != ParserTokenType.Text) continue;
 
-            if (row.Delimiter == null || row.Delimiter.Text.Equals(_sep_1))
+            if (token.Delimiter == null || token.Delimiter.Text.Equals(_sep_1))
             {
               var o_ = op;
               Any b_ = Any.Null;
@@ -105,13 +105,13 @@ namespace ValroVex.Data
               if (multi)
               {
                 o_ = QueryOperator.Between;
-                b_ = row.Text;
+                b_ = token.Text;
 
                 multi = false;
               }
               else
               {
-                b = row.Text;
+                b = token.Text;
 
                 // A single date becomes a Between over that whole day, with ToDate(false) and
                 // ToDate(true) giving the start and end bounds.
@@ -136,9 +136,9 @@ namespace ValroVex.Data
 
               e.Or(new QueryCondition().SetColumn(name, o_, b, b_));
             }
-            else if (!multi && row.Delimiter.Text.Equals(_sep_n))
+            else if (!multi && token.Delimiter.Text.Equals(_sep_n))
             {
-              b = row.Text;
+              b = token.Text;
               multi = true;
             }
           }

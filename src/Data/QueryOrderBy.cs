@@ -54,12 +54,12 @@ namespace ValroVex.Data
     }
     protected override void OnParse(StringParser sp)
     {
-      bool next = _Skip(sp, _ORDER_BY_);
+      bool skipped = _Skip(sp, _ORDER_BY_);
 
       Sort.Parse(sp);
 
       // ORDER BY with no sort items after it throws as incomplete.
-      _IncompleteException(!next || Sort.Count > 0, _ORDER_BY_);
+      _IncompleteException(!skipped || Sort.Count > 0, _ORDER_BY_);
     }
     public override string ToString(QueryView view)
     {

@@ -159,10 +159,10 @@ namespace ValroVex.Data
     }
     public override string ToString(QueryView view)
     {
-      string u = From.ToString(view);
+      string fromClause = From.ToString(view);
 
       // Without a source the whole statement is written as empty.
-      if (u.Length == 0) return "";
+      if (fromClause.Length == 0) return "";
 
       var m = new ParamCollection(" ");
 
@@ -172,7 +172,7 @@ namespace ValroVex.Data
       if (Top != null) m.Add(Top.ToString(view));
 
       m.Add(Columns.ToString().ValidTrimmedString("*"));
-      m.Add(u);
+      m.Add(fromClause);
 
       if (Where != null) m.Add(Where.ToString(view));
       if (GroupBy != null) m.Add(GroupBy.ToString(view));
