@@ -182,7 +182,7 @@ namespace ValroVex.DB
 				using (Fault.ActionThrow()) {
 					Any engine = section.GetValue(XmlEngineKey);
 					if (engine.IsNull) { return null; }
-					// A missing engine value defaults to Sql; an unknown one gives a null
+					// A value that does not convert defaults to Sql; an unknown engine gives a null
 					// database, caught here as a fault.
 					Database database = CreateDatabase(engine.To(DatabaseEngine.Sql));
 					database.LoadFromConfig(section);

@@ -160,7 +160,7 @@ namespace ValroVex.DB
                     csb.Add(Param(OleDbParams.EncryptDatabase), true);
                 }
 
-                csb.Add(Param(OleDbParams.EngineType), (int)5);   // Jet 4.0
+                csb.Add(Param(OleDbParams.EngineType), 5);   // Jet 4.0
                 csb.Add(Param(OleDbParams.Mode), EnumStringAttribute.FirstStringOf(mode));
 
                 return csb.ConnectionString;

@@ -246,7 +246,7 @@ namespace ValroVex.DB
 		/// <param name="values">The values.</param>
 		/// <returns>True if the operation succeed, false otherwise.</returns>
 		public bool SetRowValuesById(Any id, TRecord values) =>
-			SetRowValues((String)(Data.Query)IdIs(Data.QueryOperator.Equal, id), values);
+			SetRowValues((String)IdIs(Data.QueryOperator.Equal, id), values);
 		/// <summary>
 		/// Copies the specified values into the first record with the specified guid.
 		/// </summary>
@@ -254,7 +254,7 @@ namespace ValroVex.DB
 		/// <param name="values">The values.</param>
 		/// <returns>True if the operation succeed, false otherwise.</returns>
 		public bool SetRowValuesByGuid(Guid guid, TRecord values) =>
-			SetRowValues((String)(Data.Query)GuidIs(Data.QueryOperator.Equal, guid), values);
+			SetRowValues((String)GuidIs(Data.QueryOperator.Equal, guid), values);
 		/// <summary>
 		/// Copies the specified values into the first record with the specified name.
 		/// </summary>
@@ -262,7 +262,7 @@ namespace ValroVex.DB
 		/// <param name="values">The values.</param>
 		/// <returns>True if the operation succeed, false otherwise.</returns>
 		public bool SetRowValuesByName(String name, TRecord values) =>
-			SetRowValues((String)(Data.Query)NameIs(Data.QueryOperator.Equal, name), values);
+			SetRowValues((String)NameIs(Data.QueryOperator.Equal, name), values);
 
 		/// <summary>
 		/// Creates a new TRecord object appended in the TRecords collection.

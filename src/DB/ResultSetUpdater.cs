@@ -484,8 +484,8 @@ namespace ValroVex.DB
 
                     // Identity and guid column names come from the target's recordset; a detached
                     // target gives null names, and then every column is copied.
-                    string identity = ((ValroVex.Data.Rowset)target.Source)?.IdentityColumn?.ColumnName;
-                    string guid = ((ValroVex.Data.Rowset)target.Source)?.GuidColumn;
+                    string identity = target.Source?.IdentityColumn?.ColumnName;
+                    string guid = target.Source?.GuidColumn;
 
                     // Skipping identity and guid columns keeps the copy from taking over the
                     // source row's key or unique id.

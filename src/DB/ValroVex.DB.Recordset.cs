@@ -421,7 +421,7 @@ namespace ValroVex.DB
 
                     // ATTENZIONE:
                     // 1. PageWithId annulla PageIndex
-                    // 2. PageIndex espresso in pagine (non record, salvo PageIndexBy==Record)
+                    // 2. PageIndex espresso in pagine (non record, salvo PageIndexBy==Row)
                     int pageSize = PageSize;
                     if (pageSize > 0)
                     {
@@ -445,7 +445,7 @@ namespace ValroVex.DB
                             rs.Open(null, false);
                             bool isPageIndexByPage = PageIndexBy == RecordsetPageIndexBy.Page;
                             int fromIndex = PageIndex;
-                            // PageIndex counts pages unless PageIndexBy is Record. Example:
+                            // PageIndex counts pages unless PageIndexBy is Row. Example:
                             // pageSize 20, PageIndex 3 gives fromIndex 60.
                             if (isPageIndexByPage) fromIndex *= pageSize;
                             int rsIndex = 0;

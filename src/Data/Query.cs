@@ -221,7 +221,7 @@ namespace ValroVex.Data
 		/// the bit literals 1 and 0.
 		/// </summary>
 		public static string FormatBoolean(bool value, QueryView view = QueryView.Syntax)
-		{   return (view==QueryView.Descriptive ? (value ? "Sì" : "No") : (value ? "1" : "0"));
+		{   return (view==QueryView.Descriptive ? (value ? "Sì" : "No") : (value ? _TRUE_ : _FALSE_));
 		}
 
 		/// <summary>

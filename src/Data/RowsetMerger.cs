@@ -296,7 +296,7 @@ namespace ValroVex.Data
             }
             // The lookup runs against rows already in the table, so rows appended earlier in the
             // same run are also found as duplicates.
-            DataRow[] rows=m_target.Table.Select((string)(Query)query);
+            DataRow[] rows=m_target.Table.Select((string)query);
             if(rows.Length>0)
             {
                 e.Target=rows[0];
