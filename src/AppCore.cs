@@ -422,21 +422,21 @@ namespace ValroVex
         {
             try
             {
-                using (var keyUsers = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Shared Tools\MSINFO"))
+                using (var msinfoKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Shared Tools\MSINFO"))
                 {
-                    if (keyUsers == null) return PathItem.Empty;
+                    if (msinfoKey == null) return PathItem.Empty;
 
                     // Returns Empty when the first key is missing, without trying the second key.
-                    var path = (PathItem)keyUsers.GetValue("PATH").ToString();
+                    var path = (PathItem)msinfoKey.GetValue("PATH").ToString();
                     if (path.FileExists()) return path;
                 }
 
-                using (var keyUsers = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Shared Tools Location"))
+                using (var toolsLocationKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Shared Tools Location"))
                 {
-                    if (keyUsers == null) return PathItem.Empty;
+                    if (toolsLocationKey == null) return PathItem.Empty;
 
                     // This key holds the folder, so the executable name is appended to it.
-                    var path = ((PathItem)keyUsers.GetValue("MSINFO").ToString()).AppendTo("MSINFO32.EXE");
+                    var path = ((PathItem)toolsLocationKey.GetValue("MSINFO").ToString()).AppendTo("MSINFO32.EXE");
                     return path.FileExists() ? path : PathItem.Empty;
                 }
             }

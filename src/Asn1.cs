@@ -145,7 +145,7 @@ namespace ValroVex
 				lst.Add((byte)((int)Class|(int)Encoding|(byte)Tag));
 
 				// length
-				int	length=unchecked((int)m_raw.Length);
+				int	length=m_raw.Length;
 				// Lengths of 0x80 or more use the long form with the fewest big-endian bytes, so
 				// 300 becomes 0x82 0x01 0x2C.
 				if (length>=0x80)
@@ -154,7 +154,7 @@ namespace ValroVex
 					bool	save=false;
 					for (int ii=24; ii>=0; ii-=8)
 					{
-						int	value=((int)length>>ii)&0xff;
+						int	value=(length>>ii)&0xff;
 						if (save || value!=0 || ii==0)
 						{
 							lst.Add((byte)value);
@@ -341,12 +341,12 @@ namespace ValroVex
 					// with bit 7 set on every byte but the last. Leading zero groups are skipped.
 					for (int jj=28; jj>=0; jj-=7)
 					{
-						int	value2=(data>>jj)&0x7f;
-						if (save || value2!=0 || jj==0)
+						int	chunk=(data>>jj)&0x7f;
+						if (save || chunk!=0 || jj==0)
 						{
 							if (jj>0)
-								value2|=0x80;
-							lst.Add((byte)value2);
+								chunk|=0x80;
+							lst.Add((byte)chunk);
 							save=true;
 						}
 					}
@@ -385,9 +385,9 @@ namespace ValroVex
 								{
 									// The first subidentifier splits back into two arcs, so 42
 									// gives 1 and 2; the first arc is at most 2, so 2.100 is 180.
-									int jj=Math.Min(n/40, 2);
-									lst.Add(jj.ToString());
-									n-=jj*40;
+									int firstArc=Math.Min(n/40, 2);
+									lst.Add(firstArc.ToString());
+									n-=firstArc*40;
 								}
 								lst.Add(n.ToString());
 								n=0;

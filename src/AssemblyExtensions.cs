@@ -40,8 +40,7 @@ namespace ValroVex
 				// case-insensitively, get one, and others give null.
 				if(m_icon.Not( ))
 				{
-					var path = Path;
-					if(path.Extension( ).EqualsNoCase( _exe ))
+					if(Path.Extension( ).EqualsNoCase( _exe ))
 					{
 						try
 						{
@@ -130,21 +129,21 @@ namespace ValroVex
 					var nm = assembly.GetName( );
 					Name = nm.Name;
 					Version = (Version)nm.Version.Clone( );
-					var attrib = assembly.GetCustomAttribute<AssemblyTitleAttribute>( );
-					Title = attrib.Is( ) ? attrib.Title : "";
-					var attrib2 = assembly.GetCustomAttribute<AssemblyProductAttribute>( );
-					Product = attrib2.Is( ) ? attrib2.Product : "";
-					var attrib3 = assembly.GetCustomAttribute<AssemblyDescriptionAttribute>( );
-					Description = attrib3.Is( ) ? attrib3.Description : "";
-					var attrib4 = assembly.GetCustomAttribute<AssemblyCompanyAttribute>( );
-					Company = attrib4.Is( ) ? attrib4.Company : "Example Software Ltd.";
-					var attrib5 = assembly.GetCustomAttribute<AssemblyCopyrightAttribute>( );
-					Copyright = attrib5.Is( ) ? attrib5.Copyright : "Copyright © Example Software Ltd.";
-					var attrib6 = assembly.GetCustomAttribute<AssemblyFileVersionAttribute>( );
+					var titleAttr = assembly.GetCustomAttribute<AssemblyTitleAttribute>( );
+					Title = titleAttr.Is( ) ? titleAttr.Title : "";
+					var productAttr = assembly.GetCustomAttribute<AssemblyProductAttribute>( );
+					Product = productAttr.Is( ) ? productAttr.Product : "";
+					var descriptionAttr = assembly.GetCustomAttribute<AssemblyDescriptionAttribute>( );
+					Description = descriptionAttr.Is( ) ? descriptionAttr.Description : "";
+					var companyAttr = assembly.GetCustomAttribute<AssemblyCompanyAttribute>( );
+					Company = companyAttr.Is( ) ? companyAttr.Company : "Example Software Ltd.";
+					var copyrightAttr = assembly.GetCustomAttribute<AssemblyCopyrightAttribute>( );
+					Copyright = copyrightAttr.Is( ) ? copyrightAttr.Copyright : "Copyright © Example Software Ltd.";
+					var fileVersionAttr = assembly.GetCustomAttribute<AssemblyFileVersionAttribute>( );
 					// Without the attribute the version is 0.0.0.0. A version string that Version
 					// cannot parse throws, and Init then returns false with the earlier properties
 					// already set.
-					FileVersion = new Version( attrib6.Is( ) ? attrib6.Version : "0.0.0.0" );
+					FileVersion = new Version( fileVersionAttr.Is( ) ? fileVersionAttr.Version : "0.0.0.0" );
 					using(Fault.ActionNone( ))
 						FileDate = Path.GetFileTime( PathTimeType.LastWrite );
 					return true;

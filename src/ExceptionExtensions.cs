@@ -202,7 +202,7 @@ namespace ValroVex
                     }, false);
                 }
                 // Compone l'array dello stack
-                List<string> values2 = new List<string>();
+                List<string> methods = new List<string>();
                 bool rootCheck = false;
                 // Frames are read from last to first, and reading stops at the second run into a
                 // System. module, keeping one such frame as a boundary.
@@ -220,14 +220,14 @@ namespace ValroVex
                     }
                     // Aggiunge l'elemento alla lista
                     string value = "@" + method.FormatName();
-                    values2.Add(value);
+                    methods.Add(value);
                 }
                 if (defErr == true)
                 {
                     // Container methods go after the local frames.
-                    values2.AddRange(ed.Methods); // messo a fondo lista
+                    methods.AddRange(ed.Methods); // messo a fondo lista
                 }
-                data.Methods = values2.ToArray();
+                data.Methods = methods.ToArray();
             }
             catch (Exception _ex)
             {
@@ -249,10 +249,10 @@ namespace ValroVex
             {
                 ExceptionData data = ex.GetData();
                 // Simple format drops value details and flattens the result onto one line.
-                bool badFormat = (format == ExceptionFormat.Simple);
+                bool simpleFormat = (format == ExceptionFormat.Simple);
                 // Aggiunge i dettagli della formattazione
                 string details = "";
-                if (badFormat == false)
+                if (simpleFormat == false)
                 {
                     foreach (Any item in data.Values)
                     {
@@ -260,37 +260,37 @@ namespace ValroVex
                     }
                 }
                 // Aggiunge la formattazione di TRACE
-                string values = "";
+                string trace = "";
                 if (AppCore.IsObfuscated == false && format == ExceptionFormat.Debug)
                 {
                     // Tipo di errore
-                    values = data.Type;
+                    trace = data.Type;
                     // Stack delle chiamate
                     if (data.ErrorNumber != 0)
                     {
                         // The code is printed as eight uppercase hex digits, e.g. 0x80004005.
-                        values += $"(0x{data.ErrorNumber:X08})";
+                        trace += $"(0x{data.ErrorNumber:X08})";
                     }
                     if (data.Methods.Length > 0)
                     {
-                        if (badFormat == true)
+                        if (simpleFormat == true)
                         {
-                            values += data.Methods[0];
+                            trace += data.Methods[0];
                         }
                         else
                         {
                             foreach (string item in data.Methods)
                             {
-                                values += "\n" + item;
+                                trace += "\n" + item;
                             }
                         }
                     }
                     // Prepara la formattazione
-                    values = (badFormat == true) ? (values + ": ") : ("\n\n" + values);
+                    trace = (simpleFormat == true) ? (trace + ": ") : ("\n\n" + trace);
                 }
                 // Compone la stringa finale
                 string message = data.Message;
-                return (badFormat == true) ? (values + message).Replace("\n", "") : (message + details + values);
+                return (simpleFormat == true) ? (trace + message).Replace("\n", "") : (message + details + trace);
             }
             catch
             {

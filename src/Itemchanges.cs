@@ -56,13 +56,13 @@ namespace ValroVex
 					{
 						// TChanges is created only when at least one side exists, so OnCompare can
 						// rely on both X and Y being set.
-						TChanges yn = new TChanges();
+						TChanges changes = new TChanges();
 
-						yn.X = x;
-						yn.Y = y;
+						changes.X = x;
+						changes.Y = y;
 
-						if (!cx || !cy || !yn.OnCompare())
-							return yn;
+						if (!cx || !cy || !changes.OnCompare())
+							return changes;
 					}
 
 					return null;
@@ -84,7 +84,7 @@ namespace ValroVex
 				using (Fault.ActionThrow())
 				
 				{
-					List<TChanges> yn = new List<TChanges>();
+					List<TChanges> changes = new List<TChanges>();
 
 					bool cx = x != null;
 					bool cy = y != null;
@@ -98,21 +98,21 @@ namespace ValroVex
 							TChanges ch = Compare(ix, y.MatchingItem(ix));
 
 							if (ch != null)
-								yn.Add(ch);
+								changes.Add(ch);
 						}
 
 						foreach (TItem iy in y)
 							if (x.MatchingItem(iy) == null)
-								yn.Add(Compare(null, iy));
+								changes.Add(Compare(null, iy));
 					}
 					else if (cx)
 						foreach (TItem xi in x)
-							yn.Add(Compare(xi, null));
+							changes.Add(Compare(xi, null));
 					else if (cy)
 						foreach (TItem yi in y)
-							yn.Add(Compare(null, yi));
+							changes.Add(Compare(null, yi));
 
-					return yn.ToArray();
+					return changes.ToArray();
 				}
 			}
 			catch (Exception xc) { Fault.Catch(xc); return null; }
@@ -125,7 +125,7 @@ namespace ValroVex
 		/// <returns>Elementi duplicati rimossi</returns>
 		public static TItem[] RemoveDuplicatesFrom(IList<TItem> collection)
 		{
-			List<TItem> yn = new List<TItem>();
+			List<TItem> removed = new List<TItem>();
 
 			// Scans from the end, down to index 1. Removing at i leaves lower indices in place, so
 			// the first occurrence is kept. For example [A,B,A] becomes [A,B] and returns [A].
@@ -138,12 +138,12 @@ namespace ValroVex
 					if (Compare(xi, collection[k]) == null)
 					{
 						collection.RemoveAt(i);
-						yn.Add(xi);
+						removed.Add(xi);
 						break;
 					}
 			}
 
-			return yn.ToArray();
+			return removed.ToArray();
 		}
 		#endregion
 	}

@@ -140,9 +140,9 @@ namespace ValroVex
         protected override void ClearItems()
         {
             //  resetta l'owner di tutti gli item
-            foreach (TItem i in Items)
+            foreach (TItem item in Items)
             {
-                i.Collection = null;
+                item.Collection = null;
             }
 
             base.ClearItems();
@@ -156,9 +156,9 @@ namespace ValroVex
         {
             if (items != null)
             {
-                foreach (TItem i in items)
+                foreach (TItem item in items)
                 {
-                    Add(i);
+                    Add(item);
                 }
             }
         }

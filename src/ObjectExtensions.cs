@@ -21,7 +21,6 @@ namespace ValroVex {
 
             try {
                 Any source;
-                Any val;
 
                 // An Any is unwrapped to its inner value, and its format provider is used unless
                 // the caller gave one.
@@ -29,8 +28,7 @@ namespace ValroVex {
                     source = (Any)value;
                     if (provider == null)
                         provider = source.FormatProvider;
-                    val = (Any)value;
-                    value = val.Value;
+                    value = source.Value;
                     }
                 // Conversion to Any happens before the null check, so a null value still yields an
                 // Any instance.
@@ -51,7 +49,7 @@ namespace ValroVex {
                     if (type == typeof(int))
                         return color.ToArgb();
                     if (type == typeof(String))
-                        return ((Color)value).ToString(ColorFormat.HexAuto, provider);
+                        return color.ToString(ColorFormat.HexAuto, provider);
                     }
 
                 // Most target types are reached through the provider-formatted text of the value.
@@ -214,10 +212,10 @@ namespace ValroVex {
         public static void DisposeIfValid(this object obj)
             {
             // Exceptions thrown by Dispose are routed to CatchAndDebug and never reach the caller.
-            IDisposable obj2 = (obj as IDisposable);
-            if (obj2 != null) {
+            IDisposable disposable = (obj as IDisposable);
+            if (disposable != null) {
                 try {
-                    obj2.Dispose();
+                    disposable.Dispose();
                     }
                 catch (Exception ex) {
                     ex.CatchAndDebug();

@@ -18,8 +18,8 @@ namespace ValroVex
 				return false;
 			}
 			Dictionary<FontStyle, Font> fonts = new Dictionary<FontStyle, Font>();
-			bool b = false;
-			bool i = false;
+			bool bold = false;
+			bool italic = false;
 			try
 			{
 				using (Fault.ActionThrow(SeverityLevel.Warning))
@@ -52,8 +52,8 @@ namespace ValroVex
 						}
 						// A closing tag clears the flag and an opening tag sets it, so tags do not
 						// nest: "<b><b>x</b>y" leaves y regular.
-						bool flag = text[0] == '/';
-						if (flag)
+						bool closing = text[0] == '/';
+						if (closing)
 						{
 							if (text.Length == 1)
 							{
@@ -64,11 +64,11 @@ namespace ValroVex
 						switch (text)
 						{
 						case "B":
-							b = !flag;
+							bold = !closing;
 							_UpdateFont();
 							break;
 						case "I":
-							i = !flag;
+							italic = !closing;
 							_UpdateFont();
 							break;
 						// Reapplies the font after the break so the next line keeps the current
@@ -94,11 +94,11 @@ namespace ValroVex
 			void _UpdateFont()
 			{
 				FontStyle fontStyle = FontStyle.Regular;
-				if (b)
+				if (bold)
 				{
 					fontStyle |= FontStyle.Bold;
 				}
-				if (i)
+				if (italic)
 				{
 					fontStyle |= FontStyle.Italic;
 				}

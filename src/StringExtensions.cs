@@ -226,13 +226,13 @@ namespace ValroVex
           if ("0123456789".IndexOf(str[0]) >= 0) value += "_";
         }
 
-        var okFlags = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ"
+        var allowedChars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ"
                       + "abcdefghijklmnopqrstuvwxyz"
                       + "_";
         var allowDots = flags.TestFlags(IdentifierFlags.AllowDots);
         if (allowDots)
         {
-          okFlags += ".";
+          allowedChars += ".";
           // With AllowDots a leading dot also gets a prefix, so ".x" becomes "_.x".
           if (str[0] == '.') value += "_";
         }
@@ -242,7 +242,7 @@ namespace ValroVex
           var c = str[i];
           // Any character outside the allowed set is replaced by "_" rather than dropped, so the
           // length is kept: "a-b c" becomes "a_b_c".
-          if (okFlags.IndexOf(c) < 0) c = '_';
+          if (allowedChars.IndexOf(c) < 0) c = '_';
           value += c;
         }
         return value;

@@ -170,7 +170,7 @@ namespace ValroVex
             }
           }
 
-          // Whitespace wins over a delimiter that starts at the same position or later.
+          // Whitespace wins over a delimiter that starts later; at the same position the delimiter is kept.
           if (SpacesUsage != ParserSpacesUsage.Preserved)
           {
             var i = Str.IndexOfAny((s_spaces).ToCharArray(), io);
@@ -196,11 +196,11 @@ namespace ValroVex
               break;
 
             case ParserTokenType.Block:
-              var ln = ds.Text;
-              var lx = ds.EndText;
+              var openText = ds.Text;
+              var closeText = ds.EndText;
               var mt = ds.MonoTag;
-              var n = ln.Length;
-              var x = lx.Length;
+              var n = openText.Length;
+              var x = closeText.Length;
               eo += n;
 
               // level counts nested openings of the same block, so "((a))" is read as one block;
@@ -208,8 +208,8 @@ namespace ValroVex
               var level = 0;
               do
               {
-                var left = (!mt) ? Str.IndexOf(ln, eo, StringComparison.Ordinal) : -1;
-                var right = Str.IndexOf(lx, eo, StringComparison.Ordinal);
+                var left = (!mt) ? Str.IndexOf(openText, eo, StringComparison.Ordinal) : -1;
+                var right = Str.IndexOf(closeText, eo, StringComparison.Ordinal);
                 var l = left >= 0;
                 var r = right >= 0;
                 if (r && (!l || right < left))
@@ -218,7 +218,7 @@ namespace ValroVex
                   // With MonoTag the closing tag is the same as the opening one, and a doubled
                   // closing tag is read as an escaped character inside the block rather than its
                   // end.
-                  if (mt && eo < m_length && Str.IndexOf(lx, eo, StringComparison.Ordinal) == eo)
+                  if (mt && eo < m_length && Str.IndexOf(closeText, eo, StringComparison.Ordinal) == eo)
                   {
                     eo += x;
                     continue;

@@ -59,7 +59,7 @@ namespace ValroVex
 
         public string TargetName { get; private set; }
         /// <summary>
-        /// Null before Init, after Clear, and after a failed Init.
+        /// False before Init, after Clear, and after a failed Init.
         /// </summary>
         public bool IsInit
         {
@@ -99,9 +99,9 @@ namespace ValroVex
                 m_collection = m_searcher.Get();
                 if (m_collection != null)
                 {
-                    foreach (var i in m_collection)
+                    foreach (var item in m_collection)
                     {
-                        ManagementObject mo = i as ManagementObject;
+                        ManagementObject mo = item as ManagementObject;
                         if (mo != null)
                             m_mos.Add(mo);
                     }

@@ -86,10 +86,9 @@ namespace ValroVex
         {
             get
             {
-                var tb = m_tb;
                 // With no base chosen this gives a placeholder named "unknown", so Name and the
                 // token lookups never meet null.
-                return tb ?? new ThemeBase() { Name = "unknown" };
+                return m_tb ?? new ThemeBase() { Name = "unknown" };
             }
         }
 
@@ -148,8 +147,7 @@ namespace ValroVex
         {
             get
             {
-                var ti = m_ti;
-                return ti ?? new ThemeInterface() { Name = "unknown" };
+                return m_ti ?? new ThemeInterface() { Name = "unknown" };
             }
         }
 
@@ -203,8 +201,7 @@ namespace ValroVex
         {
             get
             {
-                var ts = m_ts;
-                return ts ?? new ThemeSelection() { Name = "unknown" };
+                return m_ts ?? new ThemeSelection() { Name = "unknown" };
             }
         }
 
@@ -388,9 +385,9 @@ namespace ValroVex
             // The third part is read only when there are exactly three parts. "theme.base" or a
             // four-part token finds nothing in the nested switches, while "theme.name" and
             // "theme.identifier" ignore any parts after them.
-            string tkn2 = tkns.Length == 3 ? tkns[2].Trim() : "";
-            string tkn1 = tkns[1].Trim();
-            switch (tkn1)
+            string property = tkns.Length == 3 ? tkns[2].Trim() : "";
+            string level = tkns[1].Trim();
+            switch (level)
             {
                 case "name":
                     return Name;
@@ -399,7 +396,7 @@ namespace ValroVex
 
                 case "base":
                     {
-                        switch (tkn2)
+                        switch (property)
                         {
                             case "name":
                                 return Base.Name;
@@ -425,7 +422,7 @@ namespace ValroVex
 
                 case "interface":
                     {
-                        switch (tkn2)
+                        switch (property)
                         {
                             case "name":
                                 return Interface.Name;
@@ -436,8 +433,8 @@ namespace ValroVex
                             default:
                                 // The column number follows "to": "theme.interface.to3" asks for
                                 // Interface.To(3).
-                                if (tkn2.StartsWith("to"))
-                                    return Interface.To((int)new Any(tkn2.Substring(2))).ToHtml();
+                                if (property.StartsWith("to"))
+                                    return Interface.To((int)new Any(property.Substring(2))).ToHtml();
                                 break;
                         }
                     }
@@ -445,7 +442,7 @@ namespace ValroVex
 
                 case "selection":
                     {
-                        switch (tkn2)
+                        switch (property)
                         {
                             case "name":
                                 return Selection.Name;
