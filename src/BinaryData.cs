@@ -49,7 +49,7 @@ namespace ValroVex
             m_data = data ?? new byte[0];
             return this;
         }
-        // Imposta i dati da una stringa Base64 (o null se risultato non valido)
+        // Imposta i dati da una stringa Base64 (buffer vuoto se non valido)
         public BinaryData Set(string base64data)
         {
             // Blank, null or malformed Base64 leaves an empty buffer instead of throwing.

@@ -177,7 +177,7 @@ namespace ValroVex
 		}
 		#endregion
 
-		#region IEnumerable<DataPair>
+		#region IEnumerable<KeyValuePair<string, Any>>
 
 		/// <summary>
 		/// Ottiene il ciclatore di coppie chiave/valore

@@ -63,7 +63,7 @@ namespace ValroVex {
                         var lines = new List<String>();
                         // Empty content is written as NullLine; each line of the text gets its own
                         // number and timestamp.
-                        var split = ((Any)args.Content)
+                        var split = args.Content
                             .ToString(NullLine)
                             .SplitAndFormat(true);
                         foreach (var item in split) {

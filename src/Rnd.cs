@@ -72,7 +72,7 @@ namespace ValroVex
                 ValroVex.Any.Swap(ref min, ref max);
             }
             // The result is in [min, max): max itself is never returned. The uint is widened to
-            // long so the modulo never sees a negative value; e.g. 4000000000 % 7 + 3 = 4.
+            // long so the modulo never sees a negative value; e.g. 4000000000 % 7 + 3 = 6.
             return (int)(((long)BitConverter.ToUInt32(NextBytes(4, guid), 0)) % (max - min) + min);
         }
         // Restituisce un numero intero casuale compreso in un intervallo con parametri dinamici

@@ -33,7 +33,7 @@ namespace ValroVex {
                 // Text is decrypted first and then normalised to invariant form, the reverse of
                 // the write order.
                 return
-                    ((line ? tr.ReadLine() : tr.ReadToEnd()) as Object)
+                    (line ? tr.ReadLine() : tr.ReadToEnd())
                        .ToAny()
                        .Decrypt()
                        .ToInvariant();

@@ -707,8 +707,8 @@ namespace ValroVex
 			/// </summary>
 			public IEnumerator<Theme> GetEnumerator( )
 			{
-				// One Theme instance is reselected in place and yielded for each combination, so a
-				// kept reference changes on the next step. Loops run over AllowedBases,
+				// One Theme instance is reselected in place and yielded as a copy (Theme is a struct)
+				// for each combination, so a kept value does not change on the next step. Loops run over AllowedBases,
 				// AllowedInterfaces and AllowedSelections as they stand after each Select call;
 				// with 2, 3 and 2 entries this yields 12 times.
 				var theme = new Theme( );

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace ValroVex.Native
 {
-	// Char* buffer
+	// void* buffer (owned HGlobal or borrowed)
 	class CBuffer : IDisposable
 	{
 		private bool m_disposed;

@@ -265,7 +265,7 @@ namespace ValroVex.Threading {
         }
 
         /// <summary>Riporta lo stato del'esecuzione corrente.</summary>
-        public ITaskState RootTaskState => (m_tc == null) ? null : (m_tc.Nested ?? (ITaskState)m_tc);
+        public ITaskState RootTaskState => (m_tc == null) ? null : (m_tc.Nested ?? m_tc);
 
         internal void Notify(bool update = false) {
             // This is the job's root control or its first nested one; it is null before and after
@@ -559,8 +559,7 @@ namespace ValroVex.Threading {
                 // The timeout is one budget for the whole set. With 5 s, a first job taking 3 s
                 // leaves 2 s for the rest. A zero timeout waits for each job without limit.
                 var start = DateTime.Now;
-                var zero = TimeSpan.Zero;
-                var noTimeout = zero.Equals(timeout);
+                var noTimeout = timeout.Equals(TimeSpan.Zero);
                 foreach (var job in jobs) {
                     if (job != null && !job.WaitFor(timeout)) {
                         return false;
