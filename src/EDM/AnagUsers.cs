@@ -360,30 +360,30 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
             // type 'Gruppo'.
 
             var dict_ruoli = new Dictionary<int, Guid>();
-            using (var rs1 = new Gruppi(config))
+            using (var gruppi = new Gruppi(config))
             {
-                using var rs2 = new AnagRuoli(config);
+                using var ruoli = new AnagRuoli(config);
 
-                rs2.Access = DataAccess.Updatable;
+                ruoli.Access = DataAccess.Updatable;
                 var guidTipoRuolo = AnagManager.TipoRuoloGuid(AnagTipoRuolo.Gruppi);
-                rs2.Filter = new QueryCondition().SetColumn("GUID_TipoRuolo", QueryOperator.Equal, guidTipoRuolo);
-                rs2.Open();
-                rs1.Sequential = true;
-                rs1.Open();
+                ruoli.Filter = new QueryCondition().SetColumn("GUID_TipoRuolo", QueryOperator.Equal, guidTipoRuolo);
+                ruoli.Open();
+                gruppi.Sequential = true;
+                gruppi.Open();
                 int u = 0;
-                tc.Begin(rs1.GetSourceCount(), "Migrazione gruppi");
+                tc.Begin(gruppi.GetSourceCount(), "Migrazione gruppi");
 
                 // Search/Add ruolo
-                while (rs1.MoveNext())
+                while (gruppi.MoveNext())
                 {
-                    var row1 = rs1.Row;
-                    var rows2 = rs2.Select(new QueryCondition().SetColumn("Ruolo", QueryOperator.Equal, row1.Gruppo));
-                    var row2 = rows2.Length != 0 ? rows2[0] : rs2.AddNewRow(new AnagRuoliRecord { Ruolo = row1.Gruppo, GUID_TipoRuolo = guidTipoRuolo });
-                    rs2.Update();
+                    var gruppo = gruppi.Row;
+                    var ruoliTrovati = ruoli.Select(new QueryCondition().SetColumn("Ruolo", QueryOperator.Equal, gruppo.Gruppo));
+                    var ruolo = ruoliTrovati.Length != 0 ? ruoliTrovati[0] : ruoli.AddNewRow(new AnagRuoliRecord { Ruolo = gruppo.Gruppo, GUID_TipoRuolo = guidTipoRuolo });
+                    ruoli.Update();
                     // Dictionary.Add throws on a duplicate IdGruppo, which aborts the whole
                     // migration. Every group maps to one role GUID, and the role is reused when a
                     // role with the same name already exists.
-                    dict_ruoli.Add(row1.IdGruppo, row2.GUID);
+                    dict_ruoli.Add(gruppo.IdGruppo, ruolo.GUID);
                     tc.Update(++u);
                     tc.CanceledException();
                 }
@@ -395,87 +395,87 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
             // mantenere il blocco prima della migrazione utenti.
 
             var dict_users = new Dictionary<int, Guid>();
-            using (var rs1u = new AnagUsers(config))
-            using (var rs2u = new Utenti(config))
-            using (var rs2ug = new UtenteGruppi(config))
-            using (var rs2ua = new AnagAnagruoli(config))
-            using (var rs2cert = new AnagCert(config))
+            using (var newUsers = new AnagUsers(config))
+            using (var oldUtenti = new Utenti(config))
+            using (var oldUtenteGruppi = new UtenteGruppi(config))
+            using (var anagRuoli = new AnagAnagruoli(config))
+            using (var certs = new AnagCert(config))
             {
-                rs1u.Access = DataAccess.Updatable;
-                rs1u.Sequential = true;
-                rs1u.Open();
+                newUsers.Access = DataAccess.Updatable;
+                newUsers.Sequential = true;
+                newUsers.Open();
                 int u = 0;
-                tc.Begin(rs1u.GetSourceCount(), "Preparazione utenti");
-                while (rs1u.MoveNext())
+                tc.Begin(newUsers.GetSourceCount(), "Preparazione utenti");
+                while (newUsers.MoveNext())
                 {
-                    rs1u.Row.Delete();
-                    rs1u.Update();
+                    newUsers.Row.Delete();
+                    newUsers.Update();
                     tc.Update(++u);
                     tc.CanceledException();
                 }
-                rs1u.Clear();
+                newUsers.Clear();
 
                 // Utenti
-                rs2u.Sequential = true;
-                rs2u.Open();
-                rs2ug.Open();
-                rs2ua.Access = DataAccess.Updatable;
-                rs2ua.Open();
-                rs2cert.Access = DataAccess.Updatable;
-                rs2cert.Open();
+                oldUtenti.Sequential = true;
+                oldUtenti.Open();
+                oldUtenteGruppi.Open();
+                anagRuoli.Access = DataAccess.Updatable;
+                anagRuoli.Open();
+                certs.Access = DataAccess.Updatable;
+                certs.Open();
                 u = 0;
-                tc.Begin(rs2u.GetSourceCount(), "Migrazione utenti");
-                while (rs2u.MoveNext())
+                tc.Begin(oldUtenti.GetSourceCount(), "Migrazione utenti");
+                while (oldUtenti.MoveNext())
                 {
-                    var row2u = rs2u.Row;
+                    var oldUser = oldUtenti.Row;
                     // A superuser row takes the ADMIN defaults, including id 1 and the fixed admin
                     // GUID. The next line then overwrites ID_Rec with the old id, so the old
                     // superuser id is expected to match. Its password is likewise replaced with
                     // the old one.
-                    var row1u = row2u.IsSU ? rs1u.AddAdmin(row2u) : rs1u.AddNewRow(new AnagUsersRecord
+                    var newUser = oldUser.IsSU ? newUsers.AddAdmin(oldUser) : newUsers.AddNewRow(new AnagUsersRecord
                     {
-                        GuidAnag = rs1u.UpdateAnagrafica(row2u),
-                        WebEnabled = row2u.WebEnabled,
-                        Name = row2u.Name,
-                        IsAdmin = row2u.IsAdmin,
+                        GuidAnag = newUsers.UpdateAnagrafica(oldUser),
+                        WebEnabled = oldUser.WebEnabled,
+                        Name = oldUser.Name,
+                        IsAdmin = oldUser.IsAdmin,
                         PasswordExpire = false,
-                        SecurityLevel = row2u.SecurityLevel,
-                        SecretKey = row2u.SecretKey
+                        SecurityLevel = oldUser.SecurityLevel,
+                        SecretKey = oldUser.SecretKey
                     });
                     // The old user id is kept, so dict_users and the FISCO links, which look users
                     // up by old id, map straight to the new rows.
-                    row1u.SetValue("ID_Rec", row2u.Id);
-                    row1u.SetPassword((string?)row2u.GetValue("PASSWORD"), false);
-                    rs1u.Update();
+                    newUser.SetValue("ID_Rec", oldUser.Id);
+                    newUser.SetPassword((string?)oldUser.GetValue("PASSWORD"), false);
+                    newUsers.Update();
                     // Key is the new Id, which now equals the old ID_UTENTE. PermData.Utenti holds
                     // old ids and is resolved through this map.
-                    dict_users.Add(row1u.Id, row1u.Guid);
+                    dict_users.Add(newUser.Id, newUser.Guid);
 
                     // Gruppi/Ruoli
-                    var rows2ug = rs2ug.Select(new QueryCondition().SetColumn("ID_UTENTE", QueryOperator.Equal, row2u.Id));
-                    for (int i = 0; i < rows2ug.Length; i++)
+                    var oldUserGruppi = oldUtenteGruppi.Select(new QueryCondition().SetColumn("ID_UTENTE", QueryOperator.Equal, oldUser.Id));
+                    for (int i = 0; i < oldUserGruppi.Length; i++)
                     {
-                        var row2ug = rows2ug[i];
-                        if (dict_ruoli.TryGetValue(row2ug.IdGruppo, out var guidRuolo))
+                        var oldUserGruppo = oldUserGruppi[i];
+                        if (dict_ruoli.TryGetValue(oldUserGruppo.IdGruppo, out var guidRuolo))
                         {
                             var filter = new QueryExpression();
-                            filter.Add(new QueryCondition().SetColumn("GUID_Anag", QueryOperator.Equal, row1u.GuidAnag));
+                            filter.Add(new QueryCondition().SetColumn("GUID_Anag", QueryOperator.Equal, newUser.GuidAnag));
                             filter.And(new QueryCondition().SetColumn("GUID_Ruolo", QueryOperator.Equal, guidRuolo));
                             // Users sharing one Anagrafica, or a user listed twice in a group,
                             // must not produce a duplicate role link.
-                            if (rs2ua.Select(filter).Length == 0)
+                            if (anagRuoli.Select(filter).Length == 0)
                             {
-                                rs2ua.AddNewRow(new AnagAnagruoliRecord { GUID_Anag = row1u.GuidAnag, GUID_Ruolo = guidRuolo });
-                                rs2ua.Update();
+                                anagRuoli.AddNewRow(new AnagAnagruoliRecord { GUID_Anag = newUser.GuidAnag, GUID_Ruolo = guidRuolo });
+                                anagRuoli.Update();
                             }
                         }
                     }
 
                     // Cert
-                    var cnipa = row2u.CNIPA;
-                    rs2cert.AddNewRow(new AnagCertRecord
+                    var cnipa = oldUser.CNIPA;
+                    certs.AddNewRow(new AnagCertRecord
                     {
-                        GUID_User = row1u.Guid,
+                        GUID_User = newUser.Guid,
                         Responsabile = cnipa.Responsabile,
                         Organizzazione = cnipa.Organizzazione,
                         IncaricoAziendale = cnipa.IncaricoAziendale,
@@ -487,7 +487,7 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                         CertSDefault = cnipa.CertSDefault,
                         SysInfoOk = cnipa.SysInfoOk
                     });
-                    rs2cert.Update();
+                    certs.Update();
 
                     tc.Update(++u);
                     tc.CanceledException();
@@ -496,40 +496,40 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
 
             // 3) Autorizzazioni
 
-            using (var rs1 = new AuthRules(AuthType.Archivi, config))
+            using (var rules = new AuthRules(AuthType.Archivi, config))
             {
-                rs1.Access = DataAccess.Updatable;
-                rs1.Sequential = true;
-                rs1.Open();
+                rules.Access = DataAccess.Updatable;
+                rules.Sequential = true;
+                rules.Open();
                 int u = 0;
-                tc.Begin(rs1.GetSourceCount(), "Preparazione autorizzazioni");
-                while (rs1.MoveNext())
+                tc.Begin(rules.GetSourceCount(), "Preparazione autorizzazioni");
+                while (rules.MoveNext())
                 {
-                    rs1.Row.Delete();
-                    rs1.Update();
+                    rules.Row.Delete();
+                    rules.Update();
                     tc.Update(++u);
                     tc.CanceledException();
                 }
                 // Only Archivi rules are cleared and rebuilt. Rules of other AuthType are left
                 // untouched.
-                rs1.Clear();
+                rules.Clear();
 
                 // Vecchie autorizzazioni per archivi
                 var dict_perms = new Dictionary<int, PermData>();
-                using (var rs2 = new Permessi(config))
+                using (var permessi = new Permessi(config))
                 {
-                    rs2.Sequential = true;
-                    rs2.Open(Permessi.JointOpen());
+                    permessi.Sequential = true;
+                    permessi.Open(Permessi.JointOpen());
                     u = 0;
-                    tc.Begin(rs2.GetSourceCount(), "Lettura permessi");
-                    while (rs2.MoveNext())
+                    tc.Begin(permessi.GetSourceCount(), "Lettura permessi");
+                    while (permessi.MoveNext())
                     {
-                        var row2 = rs2.Row;
-                        var id = row2.Id;
+                        var permesso = permessi.Row;
+                        var id = permesso.Id;
                         if (dict_perms.TryGetValue(id, out var data))
-                            data.Add(row2);
+                            data.Add(permesso);
                         else
-                            dict_perms.Add(id, new PermData(row2));
+                            dict_perms.Add(id, new PermData(permesso));
                         tc.Update(++u);
                         tc.CanceledException();
                     }
@@ -540,7 +540,7 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                 tc.Begin(dict_perms.Count, "Creazione regole");
                 foreach (var data in dict_perms.Values)
                 {
-                    var row = rs1.AddNewRow(new AuthRulesRecord
+                    var row = rules.AddNewRow(new AuthRulesRecord
                     {
                         Name = data.Desc,
                         Permissions = data.Perms,
@@ -556,9 +556,9 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
 
                     var objectsDef = (AuthArchivi)row.ParseObjectsDef();
                     foreach (var serial in data.Seriali)
-                        objectsDef.Or(objectsDef.NewCondition().Set(AuthQuameZottr.Archivio, QueryOperator.Equal, serial));
+                        objectsDef.Or(objectsDef.NewCondition().Set(AuthArchiviAttr.Archivio, QueryOperator.Equal, serial));
                     row.ObjectsDef = objectsDef.ToString();
-                    rs1.Update();
+                    rules.Update();
                     tc.Update(++u);
                     tc.CanceledException();
                 }
@@ -585,12 +585,12 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                 tc.Begin(rsProto.GetSourceCount(), "Migrazione protocollo");
                 while (rsProto.MoveNext())
                 {
-                    var row3 = rsProto.Row;
+                    var proto = rsProto.Row;
 
                     // Gruppi -> Ruoli
-                    if (dict_ruoli.TryGetValue(row3.IdGruppo, out var guidRuolo))
+                    if (dict_ruoli.TryGetValue(proto.IdGruppo, out var guidRuolo))
                     {
-                        row3.GuidGruppo = guidRuolo;
+                        proto.GuidGruppo = guidRuolo;
                         rsProto.Update();
                     }
 
@@ -602,58 +602,54 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
             // 6) Migrazione anagrafiche e intermediari.
             //
             // FISCO_ANAGRAFICHE viene armonizzata in ANAG_01_ANAG
-            // UTENTE_INTERMEDIARI viene trasformato in ANAG_ANAGRUOLI per il ruolo RoleIDs.ConservazioneUtente
-            // FISCO_SEZIONALI viene trasformata in ANAG_SEZIONALI
-            // FISCO_ANAG_SEZIO viene trasformata in ANAG_SEZIO
+            // UTENTE_INTERMEDIARI viene trasformato in ANAG_ANAGRUOLI per il ruolo AnagRuolo.ConservazioneUtente
+            // FISCO_SEZIONALI e FISCO_ANAG_SEZIO vengono trasformate in ANAG_ATTIVITASEZIO
 
-            using (var rs1 = new AnagManager(config))
+            using (var manager = new AnagManager(config))
             {
                 static string _Escape(string? value) => value?.Replace("'", "''") ?? "";
 
-                var rs2 = new AnagAnagruoli(config);
+                using var anagRuoli = new AnagAnagruoli(config);
 
-                rs2.Access = DataAccess.Updatable;
-                using var rs3 = rs2;
-                using var rs4 = new FiscoAnagrafiche(config);
-                using var rs5 = new Anag01Anagrafica(config);
-                using var rs6 = new AnagAttivita(config);
-                using var rs7 = new AnagUsers(config);
+                anagRuoli.Access = DataAccess.Updatable;
+                using var fiscoAnag = new FiscoAnagrafiche(config);
+                using var anagrafiche = new Anag01Anagrafica(config);
+                using var attivita = new AnagAttivita(config);
+                using var users = new AnagUsers(config);
 
-                using var rs8 = new UtenteIntermediari(config) { Sequential = true };
-                using var rs9 = new AnagAttivitasezio(config);
+                using var utenteIntermediari = new UtenteIntermediari(config) { Sequential = true };
+                using var attivitaSezio = new AnagAttivitasezio(config);
 
-                rs9.Access = DataAccess.Updatable;
-                using var rs10 = new DB.Recordset(config.GetDatabase(true)) { IdColumn = "IDRec" }; // FISCO_SEZIONALI
-                using var rs11 = new DB.Recordset(config.GetDatabase(true)) { Sequential = true }; // FISCO_ANAG_SEZIO
+                attivitaSezio.Access = DataAccess.Updatable;
+                using var fiscoSezionali = new DB.Recordset(config.GetDatabase(true)) { IdColumn = "IDRec" }; // FISCO_SEZIONALI
+                using var fiscoAnagSezio = new DB.Recordset(config.GetDatabase(true)) { Sequential = true }; // FISCO_ANAG_SEZIO
 
                 tc.Begin("Migrazione anagrafiche");
-                rs1.AnagFromOld();
+                manager.AnagFromOld();
 
-                rs4.Open();
-                rs5.Open();
+                fiscoAnag.Open();
+                anagrafiche.Open();
 
                 int u = 0;
-                rs8.Open();
-                rs7.Open();
-                // rs3 is the same object as rs2. It was set Updatable before Open through the rs2
-                // name.
-                rs3.Open();
-                tc.Begin(rs8.GetSourceCount(), "Lettura associazioni utenti/intermediari");
-                while (rs8.MoveNext())
+                utenteIntermediari.Open();
+                users.Open();
+                anagRuoli.Open();
+                tc.Begin(utenteIntermediari.GetSourceCount(), "Lettura associazioni utenti/intermediari");
+                while (utenteIntermediari.MoveNext())
                 {
-                    var row8 = rs8.Row;
+                    var utenteIntermediario = utenteIntermediari.Row;
                     // Old FISCO parties are matched to new Anagrafica rows by fiscal code plus VAT
                     // number. _Escape doubles single quotes so values with apostrophes stay valid
                     // inside the filter literal.
-                    var anagMale = rs4.SelectRowById((int)row8.IdAnag!); // Anag
-                    var anag01s = anagMale == null ? null : rs5.Select($"CodFisc = '{_Escape(anagMale.Contribuente.CodFisc)}' and PIva = '{_Escape(anagMale.Contribuente.ParIva)}'");
+                    var fiscoAnagRow = fiscoAnag.SelectRowById((int)utenteIntermediario.IdAnag!); // Anag
+                    var anag01s = fiscoAnagRow == null ? null : anagrafiche.Select($"CodFisc = '{_Escape(fiscoAnagRow.Contribuente.CodFisc)}' and PIva = '{_Escape(fiscoAnagRow.Contribuente.ParIva)}'");
                     if (anag01s != null && anag01s.Length != 0) // Anag
                     {
-                        var user = rs7.SelectRowById((int)row8.IdUtente!);
+                        var user = users.SelectRowById((int)utenteIntermediario.IdUtente!);
                         if (user != null)
                         {
-                            rs3.AddNewRow(new AnagAnagruoliRecord { GUID_Anag = anag01s[0].GUID, GUID_AnagPadre = user.GuidAnag, GUID_Ruolo = EnumGuidAttribute.GuidOf(AnagRuolo.ConservazioneUtente) });
-                            rs3.Update();
+                            anagRuoli.AddNewRow(new AnagAnagruoliRecord { GUID_Anag = anag01s[0].GUID, GUID_AnagPadre = user.GuidAnag, GUID_Ruolo = EnumGuidAttribute.GuidOf(AnagRuolo.ConservazioneUtente) });
+                            anagRuoli.Update();
                         }
                     }
                     tc.Update(++u);
@@ -661,23 +657,23 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                 }
 
                 u = 0;
-                rs9.Open();
-                rs6.Open();
-                rs10.Open("FISCO_SEZIONALI");
-                rs11.Open("FISCO_ANAG_SEZIO");
-                tc.Begin(rs11.GetSourceCount(), "Lettura definizioni sezionali");
-                while (rs11.MoveNext())
+                attivitaSezio.Open();
+                attivita.Open();
+                fiscoSezionali.Open("FISCO_SEZIONALI");
+                fiscoAnagSezio.Open("FISCO_ANAG_SEZIO");
+                tc.Begin(fiscoAnagSezio.GetSourceCount(), "Lettura definizioni sezionali");
+                while (fiscoAnagSezio.MoveNext())
                 {
-                    var row_anag_sezi = rs11.Row; // FISCO_ANAG_SEZIO
-                    var anagMale = rs4.SelectRowById(row_anag_sezi.GetValue("ID_Anag")); // Anag
-                    var anag01s = anagMale == null ? null : rs5.Select($"CodFisc = '{_Escape(anagMale.Contribuente.CodFisc)}' and PIva = '{_Escape(anagMale.Contribuente.ParIva)}'");
+                    var row_anag_sezi = fiscoAnagSezio.Row; // FISCO_ANAG_SEZIO
+                    var fiscoAnagRow = fiscoAnag.SelectRowById(row_anag_sezi.GetValue("ID_Anag")); // Anag
+                    var anag01s = fiscoAnagRow == null ? null : anagrafiche.Select($"CodFisc = '{_Escape(fiscoAnagRow.Contribuente.CodFisc)}' and PIva = '{_Escape(fiscoAnagRow.Contribuente.ParIva)}'");
                     if (anag01s != null && anag01s.Length != 0) // Anag
                     {
                         // Only the first activity is used. This relies on every matched Anagrafica
                         // already having at least one activity.
-                        var attivitas = rs6.Select($"GUID_Anag = '{anag01s[0].GUID}'");
-                        var row_sezio = rs10.SelectRowById(row_anag_sezi.GetValue("ID_Sezio")); // FISCO_SEZIONALI
-                        rs9.AddNewRow(new AnagAttivitasezioRecord
+                        var attivitas = attivita.Select($"GUID_Anag = '{anag01s[0].GUID}'");
+                        var row_sezio = fiscoSezionali.SelectRowById(row_anag_sezi.GetValue("ID_Sezio")); // FISCO_SEZIONALI
+                        attivitaSezio.AddNewRow(new AnagAttivitasezioRecord
                         {
                             GUID_Attivita = attivitas[0].GUID,
                             CodTipoDocF = (int)row_sezio.GetValue("ID_TipoDoc"),
@@ -685,7 +681,7 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                             SezCarta = (int)row_sezio.GetValue("Sez_carta"),
                             SezElett = (int)row_sezio.GetValue("Sez_elett")
                         });
-                        rs9.Update();
+                        attivitaSezio.Update();
                     }
                     tc.Update(++u);
                     tc.CanceledException();
