@@ -140,11 +140,11 @@ namespace ValroVex.Tests
         private static AuthArchivi Sample()
         {
             var def = new AuthArchivi();
-            def.Add(def.NewCondition().Set(AuthQuameZottr.Anno, QueryOperator.Between, 2020, 2022));
-            def.And(def.NewCondition().Set(AuthQuameZottr.PIva, QueryOperator.Equal, "01234567890"));
+            def.Add(def.NewCondition().Set(AuthArchiviAttr.Anno, QueryOperator.Between, 2020, 2022));
+            def.And(def.NewCondition().Set(AuthArchiviAttr.PIva, QueryOperator.Equal, "01234567890"));
             var sub = def.NewDefinition();
-            sub.Add(sub.NewCondition().Set(AuthQuameZottr.Anno, QueryOperator.Equal, 2019));
-            sub.Or(sub.NewCondition().Set(AuthQuameZottr.PIva, QueryOperator.IsNull));
+            sub.Add(sub.NewCondition().Set(AuthArchiviAttr.Anno, QueryOperator.Equal, 2019));
+            sub.Or(sub.NewCondition().Set(AuthArchiviAttr.PIva, QueryOperator.IsNull));
             def.Or(sub);
             return def;
         }
@@ -159,8 +159,8 @@ namespace ValroVex.Tests
             Assert.Equal(3, parsed.Count);
             Assert.Equal(text, parsed.ToString());
 
-            var between = Assert.IsAssignableFrom<IAuthCondition<AuthQuameZottr>>(parsed[0]);
-            Assert.Equal((AuthQuameZottr.Anno, QueryOperator.Between, 2020, 2022),
+            var between = Assert.IsAssignableFrom<IAuthCondition<AuthArchiviAttr>>(parsed[0]);
+            Assert.Equal((AuthArchiviAttr.Anno, QueryOperator.Between, 2020, 2022),
                 (between.Attribute, between.Operator, (int)between.B, (int)between.C));
             Assert.True(parsed[2].IsDefinition);
             Assert.Equal(QueryJunction.Or, parsed[2].Junction);
@@ -194,7 +194,7 @@ namespace ValroVex.Tests
         public void ConditionOutsideARuleHasNoAttributeValues()
         {
             var def = new AuthArchivi();
-            var cond = def.NewCondition().Set(AuthQuameZottr.PIva, QueryOperator.Equal, "X");
+            var cond = def.NewCondition().Set(AuthArchiviAttr.PIva, QueryOperator.Equal, "X");
             Assert.Null(cond.AttributeValues());
 
             def.Add(cond);

@@ -570,7 +570,7 @@ namespace ValroVex.EDM
     /// Passing a null operator array to AuthParams leaves the allowed operators up to whatever
     /// handles null there; only Anno, PIva and CodFisc list theirs here.
     /// </summary>
-    enum AuthQuameZottr
+    enum AuthArchiviAttr
     {
         [AuthParams("Area", "GUID_Area", typeof(Guid), (QueryOperator[])null)]
         Area,

@@ -519,15 +519,15 @@ namespace ValroVex.EDM
 
             foreach (var condition in def)
             {
-                if (condition is IAuthCondition<AuthQuameZottr> cond &&
-                    cond.Attribute == AuthQuameZottr.Archivio &&
+                if (condition is IAuthCondition<AuthArchiviAttr> cond &&
+                    cond.Attribute == AuthArchiviAttr.Archivio &&
                     cond.B.Equals((Any)seriale))
                 {
                     return; // skip existing
                 }
             }
 
-            def.Or(def.NewCondition().Set(AuthQuameZottr.Archivio, QueryOperator.Equal, seriale));
+            def.Or(def.NewCondition().Set(AuthArchiviAttr.Archivio, QueryOperator.Equal, seriale));
             rule.ObjectsDef = def.ToString();
         }
 

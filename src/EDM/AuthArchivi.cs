@@ -10,7 +10,7 @@ namespace ValroVex.EDM
 /// <summary>
 /// Access rule over archives. Area conditions also take in every sub-area of the chosen area.
 /// </summary>
-sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
+sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthArchiviAttr>
 {
 	public AuthArchivi() : base(AuthDefType.Archivi)
 	{
@@ -18,12 +18,12 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 
 	#region Overrides and events
 
-	protected override IItemData OnLoadAttributeValues(EDMConfig config, AuthQuameZottr attribute)
+	protected override IItemData OnLoadAttributeValues(EDMConfig config, AuthArchiviAttr attribute)
 	{
 		var data = ItemData.NewBranch();
 		switch (attribute)
 		{
-		case AuthQuameZottr.Area:
+		case AuthArchiviAttr.Area:
 			{
 				using (var db = new Aree(config))
 				{
@@ -40,11 +40,11 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 				}
 			}
 
-		case AuthQuameZottr.Archivio:
+		case AuthArchiviAttr.Archivio:
 			// Archives are listed with the same tree as the element collection, with no filter.
 			return OnCollectElements(config, AuthDefCollect.All);
 
-		case AuthQuameZottr.Tipo:
+		case AuthArchiviAttr.Tipo:
 			{
 				using (var db = new SysTipoArc(config))
 				{
@@ -60,8 +60,8 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 			}
 			break;
 
-		case AuthQuameZottr.PIva:
-		case AuthQuameZottr.CodFisc:
+		case AuthArchiviAttr.PIva:
+		case AuthArchiviAttr.CodFisc:
 			{
 				using (var db = new Anag01Anagrafica(config))
 				{
@@ -75,7 +75,7 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 					criteria.Add(new QueryCondition().SetColumn("Disattivata", QueryOperator.NotEqual, true));
 					db.Filter = (string)(Query)criteria;
 					db.Open();
-					bool is_pi = (attribute == AuthQuameZottr.PIva);
+					bool is_pi = (attribute == AuthArchiviAttr.PIva);
 					while (db.MoveNext())
 					{
 						var rec = db.Row;
@@ -92,12 +92,12 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 		return data;
 	}
 
-	protected override System.Drawing.Image OnCustomIcon(AuthQuameZottr attribute, ItemIconType type, bool large)
+	protected override System.Drawing.Image OnCustomIcon(AuthArchiviAttr attribute, ItemIconType type, bool large)
 	{
 		switch (attribute)
 		{
-		case AuthQuameZottr.Area:
-		case AuthQuameZottr.Archivio:
+		case AuthArchiviAttr.Area:
+		case AuthArchiviAttr.Archivio:
 			return DbElenco.CustomIcon(type, large);
 		}
 		return null;
@@ -117,10 +117,10 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthQuameZottr>
 		}
 	}
 
-	protected override IQueryExpressionItem OnToElementsFilter(EDMConfig config, IAuthCondition<AuthQuameZottr> condition)
+	protected override IQueryExpressionItem OnToElementsFilter(EDMConfig config, IAuthCondition<AuthArchiviAttr> condition)
 	{
 		var filter = base.OnToElementsFilter(config, condition);
-		if (condition.Attribute != AuthQuameZottr.Area)
+		if (condition.Attribute != AuthArchiviAttr.Area)
 			return filter;
 		var expr = new QueryExpression();
 		expr.Junction = condition.Junction;

@@ -124,7 +124,7 @@ namespace ValroVex.EDM
           return AuthDefinition < AuthApps, AuthAppsAttr >.Parse
                                                       (this, ObjectsDef);
         case AuthType.Archivi:
-          return AuthDefinition <AuthArchivi, AuthQuameZottr>.Parse(
+          return AuthDefinition <AuthArchivi, AuthArchiviAttr>.Parse(
                                                     this, ObjectsDef);
         default:
           return null;
