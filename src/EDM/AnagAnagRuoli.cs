@@ -56,7 +56,7 @@ namespace ValroVex.EDM
 
             // The local function captures config and record, and writes one log line for each user
             // of the registry entry.
-            void _Log(AlbenixLogOperation _operation, string _action, string _ft)
+            void _Log(AlbenixLogOperation _operation, string _action, string _preposition)
             {
                 // estrae il ruolo
                 AnagRuoliRecord role = AnagRuoli.GetRuolo(config, record.GUID_Ruolo);
@@ -64,9 +64,9 @@ namespace ValroVex.EDM
                 if (role == null) return;
                 // A role type that is not found gives null, and the type description is left empty.
                 AnagRuolitipiRecord roletyp = AnagRuolitipi.GetTipoRuolo(config, role.GUID_TipoRuolo);
-                // _ft is joined straight onto "'utente". For example, "all" becomes "all'utente"
+                // _preposition is joined straight onto "'utente". For example, "all" becomes "all'utente"
                 // and "per l'" becomes "per l''utente".
-                _action = $"{_action} ruolo '{role.Ruolo}' di tipo '{roletyp?.Descrizione}' {_ft}'utente";
+                _action = $"{_action} ruolo '{role.Ruolo}' di tipo '{roletyp?.Descrizione}' {_preposition}'utente";
                 // Errors inside this block are caught at information level, so a logging failure
                 // does not break the save.
                 using (Fault.ActionDebug(SeverityLevel.Information))

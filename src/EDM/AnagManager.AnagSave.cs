@@ -46,41 +46,41 @@ namespace ValroVex.EDM {
               var bSelect  = AnagSelect(piva, codFisc, denom, out var recAnagOrig);
 
               if (bSelect) {
-                var rsAnag = recAnagOrig ?? m_rsAnagCore.NewRow();
+                var recAnagCore = recAnagOrig ?? m_rsAnagCore.NewRow();
                 var n      = drAnagImp.GetValue("IDPaese");
 
                 if (!n.IsEmpty) {
-                  rsAnag.ID_Paese = n;
+                  recAnagCore.ID_Paese = n;
                 }
 
                 // VAT number and tax code are filled only when the stored record lacks them. An
                 // import never replaces an identifier that is already set.
-                if (piva.Length > 0 && rsAnag.PIVA.IsNullOrEmpty()) {
-                  rsAnag.PIVA = piva;
+                if (piva.Length > 0 && recAnagCore.PIVA.IsNullOrEmpty()) {
+                  recAnagCore.PIVA = piva;
                 }
 
-                if (codFisc.Length > 0 && rsAnag.CodFisc.IsNullOrEmpty()) {
-                  rsAnag.CodFisc = codFisc;
+                if (codFisc.Length > 0 && recAnagCore.CodFisc.IsNullOrEmpty()) {
+                  recAnagCore.CodFisc = codFisc;
                 }
 
                 // The GUID is read before the row is added to the table. Everything below keys on
                 // this value, so the row's GUID must already be set when the row is created.
-                guidAnag           = rsAnag.GUID;
+                guidAnag           = recAnagCore.GUID;
                 // The name is always overwritten, even with an empty string. Surname and first
                 // name, just below, are replaced only when the import provides them.
-                rsAnag.Denominazione = denom;
+                recAnagCore.Denominazione = denom;
 
                 if (!cognome.IsNullOrEmpty()) {
-                  rsAnag.Cognome = cognome;
+                  recAnagCore.Cognome = cognome;
                 }
 
                 if (!nome.IsNullOrEmpty()) {
-                  rsAnag.Nome = nome;
+                  recAnagCore.Nome = nome;
                 }
 
-                rsAnag.Alias  = drAnagImp.GetValue("Alias");
-                rsAnag.FlagPF = flagPF;
-                rsAnag.Sesso  = drAnagImp.GetValue("Sesso");
+                recAnagCore.Alias  = drAnagImp.GetValue("Alias");
+                recAnagCore.FlagPF = flagPF;
+                recAnagCore.Sesso  = drAnagImp.GetValue("Sesso");
                 var dt        = drAnagImp.GetValue("DataNascita");
 
                 if (!dt.IsEmpty) {
@@ -89,61 +89,61 @@ namespace ValroVex.EDM {
                   var dataNascita = (DateTime) dt;
 
                   if (dataNascita != DateTime.MinValue) {
-                    rsAnag.DataNascita = dataNascita;
+                    recAnagCore.DataNascita = dataNascita;
                   }
                 }
 
                 n = drAnagImp.GetValue("CodComuneNascita");
 
                 if (!n.IsEmpty) {
-                  rsAnag.CodComuneNascita = n;
+                  recAnagCore.CodComuneNascita = n;
                 }
 
                 n = drAnagImp.GetValue("Tel");
 
                 if (!n.IsEmpty) {
-                  rsAnag.Tel = n;
+                  recAnagCore.Tel = n;
                 }
 
                 n = drAnagImp.GetValue("Cell");
 
                 if (!n.IsEmpty) {
-                  rsAnag.Cell = n;
+                  recAnagCore.Cell = n;
                 }
 
                 n = drAnagImp.GetValue("Fax");
 
                 if (!n.IsEmpty) {
-                  rsAnag.Fax = n;
+                  recAnagCore.Fax = n;
                 }
 
                 n = drAnagImp.GetValue("Note");
 
                 if (!n.IsEmpty) {
-                  rsAnag.Note = n;
+                  recAnagCore.Note = n;
                 }
 
                 n = drAnagImp.GetValue("Dominio");
 
                 if (!n.IsEmpty) {
-                  rsAnag.Dominio = n;
+                  recAnagCore.Dominio = n;
                 }
 
                 // A record with neither VAT number nor tax code is always flagged Ridotta,
                 // whatever the import says.
-                if (rsAnag.PIVA.Length > 0 || rsAnag.CodFisc.Length > 0) {
-                  rsAnag.Ridotta = drAnagImp.GetValue<bool>("Ridotta", false);
+                if (recAnagCore.PIVA.Length > 0 || recAnagCore.CodFisc.Length > 0) {
+                  recAnagCore.Ridotta = drAnagImp.GetValue<bool>("Ridotta", false);
                 }
                 else {
-                  rsAnag.Ridotta = true;
+                  recAnagCore.Ridotta = true;
                 }
 
                 // Congelata and Disattivata are taken from the import only for a new record. On an
                 // existing record they are never changed here.
-                if (rsAnag.Row.RowState == DataRowState.Detached) {
-                  rsAnag.Congelata    = drAnagImp.GetValue<bool>("Congelata", false);
-                  rsAnag.Disattivata = drAnagImp.GetValue<bool>("Disattivata", false);
-                  m_rsAnagCore.Add(rsAnag);
+                if (recAnagCore.Row.RowState == DataRowState.Detached) {
+                  recAnagCore.Congelata    = drAnagImp.GetValue<bool>("Congelata", false);
+                  recAnagCore.Disattivata = drAnagImp.GetValue<bool>("Disattivata", false);
+                  m_rsAnagCore.Add(recAnagCore);
                 }
 
                 bSave = m_rsAnagCore.Update();
@@ -154,21 +154,21 @@ namespace ValroVex.EDM {
                     ';',
                     ' '
                   })) {
-                    AnagEmailSave(rsAnag, guidAnag, email.Trim(), false);
+                    AnagEmailSave(recAnagCore, guidAnag, email.Trim(), false);
                   }
 
                   foreach (var email in drAnagImp.GetValue<string>("EmailPEC", "").Split(new [] {
                     ';',
                     ' '
                   })) {
-                    AnagEmailSave(rsAnag, guidAnag, email.Trim(), true);
+                    AnagEmailSave(recAnagCore, guidAnag, email.Trim(), true);
                   }
 
                   foreach (var email in drAnagImp.GetValue<string>("EmailPEC_1", "").Split(new [] {
                     ';',
                     ' '
                   })) {
-                    AnagEmailSave(rsAnag, guidAnag, email.Trim(), true);
+                    AnagEmailSave(recAnagCore, guidAnag, email.Trim(), true);
                   }
 
                   m_rsAnagCore.Update();
@@ -179,11 +179,11 @@ namespace ValroVex.EDM {
               // stops the later steps and becomes the return value.
               if (bSelect && bSave) {
                 // Aggiorna anagrafica EXT
-                var rsAnagExt = m_rsAnagExt.SelectRow($"{"GUID_Anag"} = '{guidAnag}'");
+                var recAnagExt = m_rsAnagExt.SelectRow($"{"GUID_Anag"} = '{guidAnag}'");
 
-                if (rsAnagExt == null) {
-                  rsAnagExt          = m_rsAnagExt.NewRow();
-                  rsAnagExt.GUID_Anag = guidAnag;
+                if (recAnagExt == null) {
+                  recAnagExt          = m_rsAnagExt.NewRow();
+                  recAnagExt.GUID_Anag = guidAnag;
                 }
 
                 // The legal form is resolved in order: explicit GUID, then the numeric id, then
@@ -225,29 +225,29 @@ namespace ValroVex.EDM {
                 }
 
                 if (!guidNatGiu.IsEmpty()) {
-                  rsAnagExt.GUID_NaturaGiuridica = guidNatGiu;
+                  recAnagExt.GUID_NaturaGiuridica = guidNatGiu;
                 }
 
                 // A missing tax regime or VAT settlement code defaults to 1. The GUID link is set
                 // only when a matching lookup row exists.
                 var nRf = drAnagImp.GetValue<int>("RegimeFiscale", 1);
-                rsAnagExt.RegimeFiscale = nRf;
+                recAnagExt.RegimeFiscale = nRf;
                 var recRegFisc = m_rsRegFisc.SelectRowById(nRf);
 
                 if (recRegFisc != null) {
-                  rsAnagExt.GUID_RegimeFiscale = recRegFisc.GUID;
+                  recAnagExt.GUID_RegimeFiscale = recRegFisc.GUID;
                 }
 
                 var nLiqIVA = drAnagImp.GetValue<int>("LiquidazioneIVA", 1);
-                rsAnagExt.LiquidazioneIVA = nLiqIVA;
+                recAnagExt.LiquidazioneIVA = nLiqIVA;
                 var recLiq = m_rsLiq.SelectRow($"{"Cod_Liq"} = {nLiqIVA}");
 
                 if (recLiq != null) {
-                  rsAnagExt.GUID_LiqIVA = recLiq.GUID;
+                  recAnagExt.GUID_LiqIVA = recLiq.GUID;
                 }
 
-                if (rsAnagExt.Row.RowState == DataRowState.Detached) {
-                  m_rsAnagExt.Add(rsAnagExt);
+                if (recAnagExt.Row.RowState == DataRowState.Detached) {
+                  m_rsAnagExt.Add(recAnagExt);
                 }
 
                 bSave = m_rsAnagExt.Update();
@@ -325,10 +325,10 @@ namespace ValroVex.EDM {
                   // significant. When the import has no code, the first row of that table is used.
                   if (codProc != Guid.Empty) {
                     if (drAnagImp[codField] != DBNull.Value) {
-                      DataRow[] rows2;
+                      DataRow[] attCodRows;
 
                       if (anagTipo != AnagTipo.AnagClienti && anagTipo != AnagTipo.AnagFornitori) {
-                        rows2 = m_rsAnagAttCod.Where(atCode => (int)anagTipo
+                        attCodRows = m_rsAnagAttCod.Where(atCode => (int)anagTipo
                                    == atCode.GetValue<int>("GUID_TipoAnagrafica")
                                && atCode.GetValue<string>("Codice",
                                     "All")
@@ -339,7 +339,7 @@ namespace ValroVex.EDM {
                          .ToArray();
                       }
                       else {
-                        rows2 = m_rsAnagAttCod.Where(atCode => guidAnag.Equals(
+                        attCodRows = m_rsAnagAttCod.Where(atCode => guidAnag.Equals(
                               atCode.GetValue<Guid>("GUID_Anag"))
                                && atCode.GetValue<string>("Codice",
                                     "All")
@@ -350,8 +350,8 @@ namespace ValroVex.EDM {
                          .ToArray();
                       }
 
-                      if (rows2.Length != 0) {
-                        guidAtt   = rows2[0].GetValue<Guid>("GUID_Att", Guid.Empty);
+                      if (attCodRows.Length != 0) {
+                        guidAtt   = attCodRows[0].GetValue<Guid>("GUID_Att", Guid.Empty);
                         bFoundAtt =   true;
                       }
                     }

@@ -801,7 +801,7 @@ namespace ValroVex.EDM
 			{
 				using (Fault.ActionThrow())
 				{
-					bool bPaghegrafo = false;
+					bool bPagheRedditi = false;
 					var qe = new QueryExpression(null);
 					var qc = new QueryCondition(null);
 
@@ -824,7 +824,7 @@ namespace ValroVex.EDM
 					}
 					else
 					{
-						bPaghegrafo = true;
+						bPagheRedditi = true;
 					}
 
 					// se per l'anag,proc,att non esiste il codice esegui il salvataggio
@@ -841,7 +841,7 @@ namespace ValroVex.EDM
 						m_rsAnagCod.Add(rowCod);
 						m_rsAnagCod.Update();
 					}
-					else if (bPaghegrafo)
+					else if (bPagheRedditi)
 					{
 						rows[0].Codice = sCodice;
 						rows[0].Disattivato = bInactive;

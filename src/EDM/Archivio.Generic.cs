@@ -241,10 +241,10 @@ namespace ValroVex.EDM
                             var value = values.GetValue(_valCol);
                             if (_findCol != null && !value.IsNull)
                             {
-                                var id = dizionario.GetDizionario(true);
+                                var dizionarioData = dizionario.GetDizionario(true);
                                 using (Fault.ActionNone())
                                 {
-                                    entry = id.SelectEntryByColumn(_findCol, value);
+                                    entry = dizionarioData.SelectEntryByColumn(_findCol, value);
                                 }
                             }
                         }
@@ -275,13 +275,13 @@ namespace ValroVex.EDM
                                 // For non-custom dictionaries one entry fills every linked column
                                 // of the same dictionary type, each from its own find field, and
                                 // marks them all done.
-                                foreach (var cds0 in m_cdStates.Values)
+                                foreach (var otherState in m_cdStates.Values)
                                 {
-                                    if (cds0.ColDiz.Params.Type == dizionario.Type)
+                                    if (otherState.ColDiz.Params.Type == dizionario.Type)
                                     {
-                                        cds0.Done = true;
-                                        _SetValue(cds0.ColDiz.Link.Field,
-                                            entry.GetValue(cds0.ColDiz.Link.FieldToFind));
+                                        otherState.Done = true;
+                                        _SetValue(otherState.ColDiz.Link.Field,
+                                            entry.GetValue(otherState.ColDiz.Link.FieldToFind));
                                     }
                                 }
                             }

@@ -276,7 +276,7 @@ namespace ValroVex.EDM
                 rsl.Sequential = true;
                 rsl.Open();
                 tc.Begin(rsl.Count);
-                var iTmp = 0;
+                var processed = 0;
                 var process = new Action<DataRow, ColumnsPair>((_r, _cols) =>
                 {
                     // Takes the child side first, and for document links also the parent side,
@@ -295,7 +295,7 @@ namespace ValroVex.EDM
                     var r = rsl.Row;
                     process(r, m_child);
                     if (m_docLinks) process(r, m_parent);
-                    tc.Update(++iTmp);
+                    tc.Update(++processed);
                 }
             }
         }

@@ -340,13 +340,13 @@ namespace ValroVex.EDM
         public PathItemCollection GetFilesPath(ArchivioGetFile file, ArchivioGetFileLocation location = ArchivioGetFileLocation.Auto)
         {
             var paths = new PathItemCollection();
-            var f1 = GetFilePath(file, location);
-            if (f1.IsSet)
+            var mainPath = GetFilePath(file, location);
+            if (mainPath.IsSet)
             {
-                paths.Add(f1);
+                paths.Add(mainPath);
                 // The wildcard search looks for the full file name followed by ".*", so it finds
                 // the appended-extension companions of the main file.
-                paths.Add(f1.RemoveName().Search(f1.AppendExtension("*").Name(true)));
+                paths.Add(mainPath.RemoveName().Search(mainPath.AppendExtension("*").Name(true)));
             }
             return paths;
         }

@@ -48,13 +48,13 @@ sealed class AuthApps : AuthDefinition<AuthApps, AuthAppsAttr>
 		foreach (var pars in EDMCore.EnumerateModules())
 			all.Add(pars.Module);
 		var titles = new ParamCollection();
-		foreach (var main in modules)
-			if (all.Contains(main))
+		foreach (var module in modules)
+			if (all.Contains(module))
 			{
 				// Removing each matched module from the list stops a duplicate entry from adding
 				// its title twice and leaves only the modules not chosen.
-				all.Remove(main);
-				titles.Add(EDMCore.ParamsOf(main).Title);
+				all.Remove(module);
+				titles.Add(EDMCore.ParamsOf(module).Title);
 			}
 		// With no modules left, every module is allowed, so no condition is added.
 		if (titles.Count > 0 && all.Count > 0)

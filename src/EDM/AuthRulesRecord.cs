@@ -142,9 +142,9 @@ namespace ValroVex.EDM
     /// </summary>
     public QueryExpression ParseRecordFilter()
     {
-      var not = new QueryExpression();
-      if (!not.Parse(RecordFilter)) return null;
-      return not;
+      var filter = new QueryExpression();
+      if (!filter.Parse(RecordFilter)) return null;
+      return filter;
     }
 
     public string Notes
@@ -168,11 +168,11 @@ namespace ValroVex.EDM
     public IItemData CollectElements(AuthElementsType elementsType,
                            AuthDefCollect collect = AuthDefCollect.Defined)
     {
-      var elements = (elementsType == AuthElementsType.Users ?
+      var definition = (elementsType == AuthElementsType.Users ?
                               (IAuthDefinition)ParseUsersDef() :
                               ParseObjectsDef());
-      if (elements == null) return null;
-      return elements.CollectElements(collect);
+      if (definition == null) return null;
+      return definition.CollectElements(collect);
     }
 
     #region Constructors

@@ -76,7 +76,7 @@ namespace ValroVex.EDM
 			try
 			{
 				using (Fault.ActionThrow(SeverityLevel.Warning))
-				using (var _ = new DbElenco(config, type))
+				using (var elenco = new DbElenco(config, type))
 				{
 					// A null or blank seriale trims to an empty string and is rejected before any
 					// query runs.
@@ -84,13 +84,13 @@ namespace ValroVex.EDM
 					if (seriale.Length == 0)
 						throw new ArgumentException($"Il seriale {(type == DbElencoType.Archivi ? "dell'archivio" : "del fascicolo")} non è stato specificato");
 
-					_.OpenRowById(seriale);
-					if (_.IsEmpty)
+					elenco.OpenRowById(seriale);
+					if (elenco.IsEmpty)
 						throw new ArgumentException($"Seriale '{seriale}' non trovato");
 
 					// A copy is returned so the record outlives the recordset disposed at the end
 					// of the using block.
-					var _item = _.Row.Copy();
+					var _item = elenco.Row.Copy();
 					var _remote = config.IsRemote;
 					// Local configurations and archives flagged SysIsNotRemote use the
 					// per-workstation path. Other archives on a remote configuration get their
@@ -213,14 +213,14 @@ namespace ValroVex.EDM
 					// until the user's cache is cleared.
 					return user.Cache.InitValue<ItemData>(_key, () =>
 					{
-						using (var _ = new DbElenco(config, DbElencoType.Archivi))
+						using (var elenco = new DbElenco(config, DbElencoType.Archivi))
 						{
-							_.Sort = DbElencoRecord._ARCHIVIO_;
+							elenco.Sort = DbElencoRecord._ARCHIVIO_;
 							// Setting User makes OnOpening apply that user's archive filter, so
 							// the cached tree only lists archives the user may see.
-							_.User = user;
-							_.Open();
-							return _.ToTree(area);
+							elenco.User = user;
+							elenco.Open();
+							return elenco.ToTree(area);
 						}
 					});
 				}

@@ -37,11 +37,11 @@ namespace ValroVex.EDM
 		{
 			foreach (EDMModule module in EnumExtensions.EnumerateValues<EDMModule>(false))
 			{
-				var column = EDMCore.ParamsOf(module);
+				var moduleParams = EDMCore.ParamsOf(module);
 				// Modules without parameters are skipped, so enumeration only yields modules that
 				// carry them.
-				if (column == null) continue;
-				yield return column;
+				if (moduleParams == null) continue;
+				yield return moduleParams;
 			}
 		}
 
@@ -54,8 +54,8 @@ namespace ValroVex.EDM
 			title = title.ValidTrimmedString(null);
 			if (title == null) return EDMModule.Quamezo;
 
-			foreach (var column in EDMCore.EnumerateModules())
-				if (title.EqualsNoCase(column.Title)) return column.Module;
+			foreach (var moduleParams in EDMCore.EnumerateModules())
+				if (title.EqualsNoCase(moduleParams.Title)) return moduleParams.Module;
 
 			return EDMModule.Quamezo;
 		}

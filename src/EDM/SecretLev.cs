@@ -48,9 +48,9 @@ namespace ValroVex.EDM
             se.SkipLoad = true;
             se.Open();
             if (se.GetSourceCount() > 0) return true;
-            var one = SecretLevRecord.ChiaveUniversale;
-            // The inserted row keeps the id of the universal key rather than a generated one.
-            se.AddNewRow(one).Id = one.Id;
+            var chiaveUniversale = SecretLevRecord.ChiaveUniversale;
+            // The inserted row keeps the id of the universal key rather than a generated chiaveUniversale.
+            se.AddNewRow(chiaveUniversale).Id = chiaveUniversale.Id;
             se.Update();
             return true;
           }

@@ -453,19 +453,19 @@ namespace ValroVex.EDM
 
     private void AddPermessi(string seriale, int idPermesso)
     {
-      using (var utedbb = new UtentePermessi(Config))
+      using (var utentePermessi = new UtentePermessi(Config))
       {
-        utedbb.Access = DataAccess.Updatable;
+        utentePermessi.Access = DataAccess.Updatable;
         var expr = new QueryExpression();
         expr.Add(new QueryCondition().SetColumn(UtentiRecord._ID_UTENTE_, QueryOperator.Equal, Id));
         expr.And(new QueryCondition().SetColumn("ID_PERMESSO", QueryOperator.Equal, idPermesso));
-        utedbb.Filter = (Query)expr;
+        utentePermessi.Filter = (Query)expr;
 
-        utedbb.OpenRow();
-        if (utedbb.Row == null)
+        utentePermessi.OpenRow();
+        if (utentePermessi.Row == null)
         {
-          utedbb.AddNewRow(new UtentePermessiRecord() { IdUtente = Id, IdPermesso = idPermesso });
-          utedbb.Update();
+          utentePermessi.AddNewRow(new UtentePermessiRecord() { IdUtente = Id, IdPermesso = idPermesso });
+          utentePermessi.Update();
         }
       }
 

@@ -43,10 +43,10 @@ namespace ValroVex.EDM
 		{
 			// Errors are not reported here, so failures propagate to the caller.
 			using (Fault.ActionNone())
-			using (var _ = new Volumi(config))
+			using (var volumi = new Volumi(config))
 			{
-				_.Open();
-				return _.ToArray();
+				volumi.Open();
+				return volumi.ToArray();
 			}
 		}
 		/// <summary>
@@ -59,9 +59,9 @@ namespace ValroVex.EDM
 			// Returns null when the id is not found. The row is copied so it outlives the
 			// recordset.
 			using (Fault.ActionNone())
-			using (var _ = new Volumi(config))
-				return _.OpenRowById(id) && !_.IsEmpty
-					? _.Row.Copy()
+			using (var volumi = new Volumi(config))
+				return volumi.OpenRowById(id) && !volumi.IsEmpty
+					? volumi.Row.Copy()
 					: null;
 		}
 	}
@@ -170,15 +170,15 @@ namespace ValroVex.EDM
 				// empty.
 				if (_path.IsSet && seriale.Length > 0)
 				{
-					var _id = new ConfigIni();
-					if (_id.LoadFrom(_path.Append(s_ini)))
+					var _ini = new ConfigIni();
+					if (_ini.LoadFrom(_path.Append(s_ini)))
 					{
 						// A Path entry in the archive's section is relative to the disk root. For
 						// example, root X plus Path "Arc1" gives X appended with "Arc1". A missing
 						// entry keeps the root.
-						var _id_rel = (PathItem)_id.Section(seriale).GetValue(s_iniPath);
-						if (_id_rel.IsSet)
-							_path = _path.Append((String)_id_rel);
+						var _relPath = (PathItem)_ini.Section(seriale).GetValue(s_iniPath);
+						if (_relPath.IsSet)
+							_path = _path.Append((String)_relPath);
 					}
 				}
 			}
