@@ -68,12 +68,11 @@ internal sealed partial class AnagManager : IDisposable, IComAnagManager
 					// stored as an empty string.
 					if (anagTipo == AnagTipo.AnagRedditi)
 					{
-						XmlNode codiceNode = nodeAnag.SelectSingleNode("Codice") ?? nodeAnag.SelectSingleNode("Codice_Dichiarante");
-						if (codiceNode == null)
+						xmlNode = nodeAnag.SelectSingleNode("Codice") ?? nodeAnag.SelectSingleNode("Codice_Dichiarante");
+						if (xmlNode == null)
 						{
-							codiceNode = nodeAnag.SelectSingleNode("Codice_Ditta");
+							xmlNode = nodeAnag.SelectSingleNode("Codice_Ditta");
 						}
-						xmlNode = codiceNode;
 						if (xmlNode != null && xmlNode.InnerText.Trim().Length != 0)
 						{
 							dictionary.Add("CodRedditi", _trimUp(xmlNode.InnerText));

@@ -145,7 +145,7 @@ namespace ValroVex.EDM
 
         public int SecretKey
         {
-            get => GetValue(_Secret_Key_, 1073741823);
+            get => GetValue(_Secret_Key_, SecretLev.Tutte);
             set => SetValue(_Secret_Key_, value);
         }
         public DateTime EditTime

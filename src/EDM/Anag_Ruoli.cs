@@ -56,7 +56,7 @@ namespace ValroVex.EDM
 
                     // GUID_Ruolo is not qualified. In this join it filters the assignment rows of
                     // the role being deleted.
-                    users.Filter = (QueryCondition)new
+                    users.Filter = new
                     QueryCondition().
                         SetColumn("GUID_Ruolo", QueryOperator.Equal, record.GUID);
                     users.Open();
@@ -124,7 +124,7 @@ namespace ValroVex.EDM
                     ruoli.Sort			= "Ruolo";
                     // Groups are the roles whose type GUID is the one AnagManager gives for
                     // AnagTipoRuolo.Gruppi.
-                    ruoli.Filter		= (QueryCondition)new
+                    ruoli.Filter		= new
                                              QueryCondition().
                                                 SetColumn( "GUID_TipoRuolo", QueryOperator.Equal, AnagManager.TipoRuoloGuid( AnagTipoRuolo.Gruppi ) );
                     // A failed open gives an empty array, so callers never receive null.

@@ -222,7 +222,7 @@ namespace ValroVex.EDM
             // The secrecy assignment runs with faults suppressed, so a failure here does not stop
             // initialisation.
             using (Fault.ActionNone())
-                SysRecSecret = 1073741823;//0x3FFFFFFF;
+                SysRecSecret = SecretLev.Tutte;
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace ValroVex.EDM
             /// Parent is set by the owning definition when the item is added; until then it is null
             /// and no icon is returned.
             /// </summary>
-            public Image CustomIcon(ItemIconType type, bool large) { return ((TDef)Parent)?.OnCustomIcon(Attribute, type, large); }
+            public Image CustomIcon(ItemIconType type, bool large) { return Parent?.OnCustomIcon(Attribute, type, large); }
 
             public string FormatAttributeValue(Any value)
             {
@@ -214,7 +214,7 @@ namespace ValroVex.EDM
             /// </summary>
             public IQueryExpressionItem ToElementsFilter()
             {
-                var config = ((TDef)Parent)?.Rule?.Config;
+                var config = Parent?.Rule?.Config;
                 if (!config.CheckExists()) return null;
                 try
                 {

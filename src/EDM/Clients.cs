@@ -34,7 +34,7 @@ namespace ValroVex.EDM
 						throw new ArgumentException("Informazioni host non disponibili");
 
 					Data.QueryExpression filter = new Data.QueryExpression(null);
-					filter.Add((Data.IQueryExpressionItem)new Data.QueryCondition(null).SetColumn("GUID", Data.QueryOperator.Equal, (Any)host.Guid, default(Any), (Type)null));
+					filter.Add(new Data.QueryCondition(null).SetColumn("GUID", Data.QueryOperator.Equal, (Any)host.Guid, default(Any), (Type)null));
 					filter.And(new Data.QueryCondition(null).SetColumn("USID", Data.QueryOperator.Equal, (Any)host.USID, default(Any), (Type)null));
 					clients.Filter = (string)(Data.Query)filter;
 					clients.Access = DataAccess.Updatable;

@@ -30,7 +30,7 @@ namespace ValroVex.EDM
                 {
                     var filter = new QueryExpression();
                     // Matches on the local machine name, so each workstation gets its own row.
-                    filter.Add((IQueryExpressionItem)new QueryCondition().SetColumn("COMPUTER", QueryOperator.Equal, AppCore.MachineInfo.Name));
+                    filter.Add(new QueryCondition().SetColumn("COMPUTER", QueryOperator.Equal, AppCore.MachineInfo.Name));
                     filter.And(new QueryCondition().SetColumn("SYS_SERIALE", QueryOperator.Equal, seriale));
                     rs.Filter = filter;
 

@@ -73,9 +73,9 @@ namespace ValroVex.EDM {
 
     ValroVex.Data.Rowset IDizionario.Rowset { get { return Rowset; } }
 
-    IDizionarioEntry IDizionario.this[DataRow row] { get { return (IDizionarioEntry)this[row]; } }
+    IDizionarioEntry IDizionario.this[DataRow row] { get { return this[row]; } }
 
-    IDizionarioEntry IDizionario.this[int index] { get { return (IDizionarioEntry)this[index]; } }
+    IDizionarioEntry IDizionario.this[int index] { get { return this[index]; } }
 
     #endregion
 
@@ -124,7 +124,7 @@ namespace ValroVex.EDM {
       return SelectRow(cond);
     }
 
-    IDizionarioEntry IDizionario.SelectEntryByColumn(string column, Any value) { return (IDizionarioEntry)SelectEntryByColumn(column, value); }
+    IDizionarioEntry IDizionario.SelectEntryByColumn(string column, Any value) { return SelectEntryByColumn(column, value); }
 
     public TEntry[] SelectEntriesByColumn(string column, Any value) {
       var cond = ColumnCondition(column, value);

@@ -406,7 +406,7 @@ namespace ValroVex.EDM
 				// Permissions whose mapped value is Nessuno (zero) are skipped; the others are
 				// OR-ed in when their column is true.
 				var np = EnumValueAttribute.FirstValueOf(permit).To(AuthArchiviPerms.Nessuno);
-				if (np != 0 && (bool)GetValue(Permessi.ColumnName(permit)))
+				if (np != AuthArchiviPerms.Nessuno && (bool)GetValue(Permessi.ColumnName(permit)))
 				{
 					result |= np;
 				}

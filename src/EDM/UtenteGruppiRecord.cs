@@ -23,7 +23,7 @@ namespace ValroVex.EDM
 		}
 		set
 		{
-			SetValue(_ID_UTENTE_, (int)value);
+			SetValue(_ID_UTENTE_, value);
 		}
 	}
 
@@ -35,7 +35,7 @@ namespace ValroVex.EDM
 		}
 		set
 		{
-			SetValue(_ID_GRUPPO_, (int)value);
+			SetValue(_ID_GRUPPO_, value);
 		}
 	}
 

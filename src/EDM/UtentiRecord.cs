@@ -182,7 +182,7 @@ namespace ValroVex.EDM
 
     public int SecretKey
     {
-      get { return GetValue<int>(_SECRET_KEY_, int.MaxValue >> 1); }
+      get { return GetValue<int>(_SECRET_KEY_, SecretLev.Tutte); }
       set { SetValue(_SECRET_KEY_, value); }
     }
 
