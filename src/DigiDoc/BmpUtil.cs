@@ -287,7 +287,7 @@ namespace ValroVex.DigiDoc
                 case PixelFormat.Format1bppIndexed:
                     // Each byte holds eight pixels. For example, x = 1..8 map to byte 0 of the row
                     // and x = 9 maps to byte 1.
-                    nC += (int)((x - 1) / 8);
+                    nC += (x - 1) / 8;
                     break;
             }
 
@@ -462,12 +462,11 @@ namespace ValroVex.DigiDoc
                         int x1;
                         int y1;
                         GetXYfromBytePointer(i, out x1, out y1);
-                        int x11 = x1;
                         int x2 = x1 + 7;
-                        if (x11 <= bmp.Width)
+                        if (x1 <= bmp.Width)
                         {
                             if (x2 > bmp.Width) { x2 = bmp.Width; }
-                            for (int x = x11; x <= x2; x++)
+                            for (int x = x1; x <= x2; x++)
                             {
                                 if (GetPixel(x, y1)) { pixels += 1; }
                             }
@@ -545,7 +544,7 @@ namespace ValroVex.DigiDoc
         public List<Rectangle> GetInvertedAreaList(List<Pattern> patList = null)
         {
             List<Rectangle> areaList = new List<Rectangle>();
-            List<Pattern> pratList = new List<Pattern>();
+            List<Pattern> barList = new List<Pattern>();
             List<int> pointList = new List<int>();
 
             if (patList == null) { patList = GetPatternList(true); }
@@ -556,12 +555,12 @@ namespace ValroVex.DigiDoc
                 Pattern pk = patList[i];
                 if (pk.Kind == Pattern.KindType.LINEAORIZ && pk.Rect.Height > _lineTickness && pk.Rect.Width >= _lineLenght && pk.ratioH > 5.0 && pk.density > 65.0)
                 {
-                    pratList.Add(pk);
+                    barList.Add(pk);
                 }
             }
 
             areaList.Clear();
-            foreach (Pattern pk in pratList)
+            foreach (Pattern pk in barList)
             {
                 pointList.Clear();
                 int x1 = pk.Rect.X;
@@ -771,7 +770,7 @@ namespace ValroVex.DigiDoc
                     if (r8 == pattern1) { totNeri += 1; }
                     if (totNeri < 5) { continue; }
 
-                    ptList.Add(new PointRegion(pr.point, "111111111", "1111111111111111111111111"));
+                    ptList.Add(new PointRegion(pr.point, MaskBits.Nero3x3, MaskBits.Nero5x5));
                 }
             }
 
@@ -874,14 +873,13 @@ namespace ValroVex.DigiDoc
                     int x1;
                     int y1;
                     GetXYfromBytePointer(i, out x1, out y1);
-                    int x11 = x1;
                     int x2 = x1 + 7;
-                    if (x11 <= bmpWidth)
+                    if (x1 <= bmpWidth)
                     {
                         // Stops at the image width, so padding bits at the end of a row are never
                         // reported as pixels.
                         if (x2 > bmpWidth) { x2 = bmpWidth; }
-                        for (int x = x11; x <= x2; x++)
+                        for (int x = x1; x <= x2; x++)
                         {
                             if (GetPixel(x, y1)) { pointList.Add(new Point(x, y1)); }
                         }
@@ -914,12 +912,11 @@ namespace ValroVex.DigiDoc
                     int x1;
                     int y1;
                     GetXYfromBytePointer(i, out x1, out y1);
-                    int x11 = x1;
                     int x2 = x1 + 7;
-                    if (x11 <= bmpWidth)
+                    if (x1 <= bmpWidth)
                     {
                         if (x2 > bmpWidth) { x2 = bmpWidth; }
-                        for (int x = x11; x <= x2; x++)
+                        for (int x = x1; x <= x2; x++)
                         {
                             if (GetPixel(x, y1))
                             {
@@ -1151,7 +1148,7 @@ namespace ValroVex.DigiDoc
                     int adia = GetAdiacentCount3x3(x, y);
                     // Clears the whole 3x3 block, which also removes the single neighbour of a
                     // two-pixel speck.
-                    if (adia <= 1) { SetRegion3x3(x, y, "000000000"); }
+                    if (adia <= 1) { SetRegion3x3(x, y, MaskBits.Bianco3x3); }
                 }
             }
             SaveBits();
@@ -1708,23 +1705,23 @@ namespace ValroVex.DigiDoc
             {
                 Pattern pkPat = pList[workpat];
                 int check = 0;
-                for (int workLineVert = 0; workLineVert < pLineH.Count; workLineVert++)
+                for (int workLineH = 0; workLineH < pLineH.Count; workLineH++)
                 {
-                    Pattern pkLinV = pLineH[workLineVert];
+                    Pattern pkLinH = pLineH[workLineH];
                     // pLineH is expected to be ordered by Y. The scan stops at the first line
                     // lying more than one glyph height below the shape.
-                    if ((pkLinV.Rect.Y - pkPat.Rect.Y) > pkPat.Rect.Height)
+                    if ((pkLinH.Rect.Y - pkPat.Rect.Y) > pkPat.Rect.Height)
                     {
                         break;
                     }
 
                     if (pkPat.Rect.Width <= 3)
                     {
-                        if (CalcRectContact(pkPat.Rect, pkLinV.Rect, true, true))
+                        if (CalcRectContact(pkPat.Rect, pkLinH.Rect, true, true))
 
                         {
-                            int lineTop = Math.Abs(pkPat.Rect.Top - pkLinV.Rect.Bottom);
-                            int lineBot = Math.Abs(pkPat.Rect.Bottom - pkLinV.Rect.Top);
+                            int lineTop = Math.Abs(pkPat.Rect.Top - pkLinH.Rect.Bottom);
+                            int lineBot = Math.Abs(pkPat.Rect.Bottom - pkLinH.Rect.Top);
                             if (lineTop <= 2 || lineBot <= 2)
                             {
                                 check += 1;
@@ -1744,9 +1741,9 @@ namespace ValroVex.DigiDoc
             for (int workpat = 0; workpat < pList.Count; workpat++)
             {
                 Pattern pkPat = pList[workpat];
-                for (int workLineVert = 0; workLineVert < pLineH.Count; workLineVert++)
+                for (int workLineH = 0; workLineH < pLineH.Count; workLineH++)
                 {
-                    Pattern pkLinH = pLineH[workLineVert];
+                    Pattern pkLinH = pLineH[workLineH];
                     if ((pkLinH.Rect.Y - pkPat.Rect.Y) > 2) { break; }
                     if (pkLinH.Kind == Pattern.KindType.LINEAORIZ)
                     {
@@ -1869,13 +1866,13 @@ namespace ValroVex.DigiDoc
                 for (int wmdx = wmsx + 1; wmdx < pLineV.Count; wmdx++)
                 {
                     // l'1 e il 2 sono per piccole discrepanze di valori (vibrazioni)
-                    bool mergeTop = (pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X - 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X - 2 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + 2);
+                    bool mergeLeft = (pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X - 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X - 2 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + 2);
                     // l'1 e il 2 sono per piccole discrepanze di valori (vibrazioni)
-                    bool mergeBot = (pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width - 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width + 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width - 2 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width + 2);
+                    bool mergeRight = (pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width - 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width + 1 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width - 2 || pLineV[wmdx].Rect.X == pLineV[wmsx].Rect.X + pLineV[wmsx].Rect.Width + 2);
                     bool mergeInt = pLineV[wmsx].Rect.Contains(pLineV[wmdx].Rect);
                     bool distIni = Math.Abs(pLineV[wmdx].Rect.Y - pLineV[wmsx].Rect.Y) <= _lineLenght;
 
-                    if ((mergeTop || mergeBot) && distIni || mergeInt)
+                    if ((mergeLeft || mergeRight) && distIni || mergeInt)
                     {
                         pLineV[wmsx].MergeWith(pLineV[wmdx]);
                         pLineV[wmsx].merged = true;
@@ -2077,34 +2074,34 @@ namespace ValroVex.DigiDoc
                                     if (!isLineH && !isLineV)
                                     {
                                         Point pLast = pc;
-                                        int pOlemntH = 0;
+                                        int runLengthH = 0;
                                         while (workBmp.GetPointE(pc, ref p, true))
                                         {
                                             pc = p;
-                                            pOlemntH += 1;
-                                            if (pOlemntH >= _lineLenght) { isLineH = true; break; }
+                                            runLengthH += 1;
+                                            if (runLengthH >= _lineLenght) { isLineH = true; break; }
                                         }
                                         if (!isLineH)
                                         {
                                             pc = pLast;
-                                            pOlemntH = 0;
+                                            runLengthH = 0;
                                             while (workBmp.GetPointO(pc, ref p, true))
                                             {
                                                 pc = p;
-                                                pOlemntH += 1;
-                                                if (pOlemntH >= _lineLenght) { isLineH = true; break; }
+                                                runLengthH += 1;
+                                                if (runLengthH >= _lineLenght) { isLineH = true; break; }
                                             }
                                         }
                                         if (!isLineH)
                                         {
                                             pc = pLast;
-                                            int pOlemntV = 0;
+                                            int runLengthV = 0;
                                             while (workBmp.GetPointS(pc, ref p, true))
                                             {
                                                 pc = p;
-                                                pOlemntV += 1;
+                                                runLengthV += 1;
                                             }
-                                            if (pOlemntV >= _lineLenght) { isLineV = true; }
+                                            if (runLengthV >= _lineLenght) { isLineV = true; }
                                         }
 
                                         // A line run found from a point already inside a shape
@@ -2652,7 +2649,7 @@ namespace ValroVex.DigiDoc
         }
         /// <summary>
         /// Finds horizontal runs of at least 70 pixels. The inner scan tolerates gaps of up to two
-        /// white pixels, and the four outermost pixels on each side are skipped.
+        /// white pixels; three pixels on the left and top and four on the right and bottom are skipped.
         /// </summary>
         public List<Pattern> GetLineHorizList(int x1, int y1, int x2, int y2)
         {
@@ -3537,7 +3534,7 @@ namespace ValroVex.DigiDoc
                             mask = MaskBits.Rumore5x5[k];
                             if (r5x5 == mask)
                             {
-                                SetRegion5x5(pr.point.X, pr.point.Y, "0000000000000000000000000");
+                                SetRegion5x5(pr.point.X, pr.point.Y, MaskBits.Bianco5x5);
                                 break;
                             }
                         }
@@ -3547,7 +3544,7 @@ namespace ValroVex.DigiDoc
                             mask = MaskBits.Rumore3x3[k];
                             if (r3x3 == mask)
                             {
-                                SetRegion3x3(pr.point.X, pr.point.Y, "000000000");
+                                SetRegion3x3(pr.point.X, pr.point.Y, MaskBits.Bianco3x3);
                                 break;
                             }
                         }
@@ -3588,7 +3585,7 @@ namespace ValroVex.DigiDoc
             if (y1 < 3) { y1 = 3; }
             if (y2 > bmp.Height - 3) { y2 = bmp.Height - 3; }
 
-            string b25x5 = "0000000000000000000000000";
+            string b25x5 = MaskBits.Bianco5x5;
             for (int y = y1; y <= y2; y += 5)
             {
                 for (int x = x1; x <= x2; x += 5)
@@ -3867,19 +3864,19 @@ namespace ValroVex.DigiDoc
                         throw new Exception("Invalid PixelFormat");
                     }
                     workBmp = new BmpUtil(this.ToBitmap());
-                    int ymax = workBmp._strideAbs;
-                    int xmax = workBmp.Height;
+                    int rowBytes = workBmp._strideAbs;
+                    int rowCount = workBmp.Height;
                     int lenav = workBmp.rgbValues.Length - 1;
-                    for (int y = 0; y < xmax; y++)
+                    for (int y = 0; y < rowCount; y++)
                     {
-                        int wx = y * ymax;
-                        for (int x = 0; x < ymax; x += 3)
+                        int wx = y * rowBytes;
+                        for (int x = 0; x < rowBytes; x += 3)
                         {
                             int wB = x + wx;
                             int wG = x + 1 + wx;
                             int wR = x + 2 + wx;
 
-                            // Stops each row before the padding bytes.
+                            // Stops at the end of the buffer.
                             if (wR >= lenav) { break; }
 
                             byte gray = (byte)CalcGray(workBmp.rgbValues[wR], workBmp.rgbValues[wG], workBmp.rgbValues[wB]);
@@ -3907,8 +3904,8 @@ namespace ValroVex.DigiDoc
                 // The clone must be taken before CreateNew, because CreateNew replaces this
                 // instance's bitmap with the empty 1bpp target.
                 workBmp = Clone();
-                int ymax = workBmp._strideAbs;
-                int xmax = workBmp.Height;
+                int rowBytes = workBmp._strideAbs;
+                int rowCount = workBmp.Height;
                 int lenav = workBmp.rgbValues.Length - 1;
 
                 int[] counter = new int[25];
@@ -3917,10 +3914,10 @@ namespace ValroVex.DigiDoc
                 CreateNew(_width, _height, PixelFormat.Format1bppIndexed);
 
                 this.Clear();
-                for (int y = 0; y < xmax; y++)
+                for (int y = 0; y < rowCount; y++)
                 {
-                    int wx = y * ymax;
-                    for (int x = 0; x < ymax; x += 3)
+                    int wx = y * rowBytes;
+                    for (int x = 0; x < rowBytes; x += 3)
                     {
                         int wB = x + wx;
                         int wG = x + 1 + wx;
@@ -4009,10 +4006,10 @@ namespace ValroVex.DigiDoc
                 else if (cor >= 201) { cor = 210; }
                 byte lightBackDet = (byte)cor;
 
-                for (int y = 0; y < xmax; y++)
+                for (int y = 0; y < rowCount; y++)
                 {
-                    int wx = y * ymax;
-                    for (int x = 0; x < ymax; x += 3)
+                    int wx = y * rowBytes;
+                    for (int x = 0; x < rowBytes; x += 3)
                     {
                         int wB = x + wx;
                         int wG = x + 1 + wx;
@@ -4045,8 +4042,8 @@ namespace ValroVex.DigiDoc
         public int CalcBackground()
         {
             int outR = 0;
-            int ymax = _strideAbs;
-            int xmax = Height;
+            int rowBytes = _strideAbs;
+            int rowCount = Height;
             int lenav = rgbValues.Length - 1;
 
             long sumColor = 0;
@@ -4062,10 +4059,10 @@ namespace ValroVex.DigiDoc
                     }
 
                     // ritorna 0 se ce background chiaro
-                    for (int y = 0; y < xmax; y++)
+                    for (int y = 0; y < rowCount; y++)
                     {
-                        int wx = y * ymax;
-                        for (int x = 0; x < ymax; x += 3)
+                        int wx = y * rowBytes;
+                        for (int x = 0; x < rowBytes; x += 3)
                         {
                             int wB = x + wx;
                             int wG = x + 1 + wx;
@@ -4118,13 +4115,13 @@ namespace ValroVex.DigiDoc
                     }
 
                     workBmp = new BmpUtil(this.ToBitmap());
-                    int ymax = workBmp._strideAbs;
-                    int xmax = workBmp.Height;
+                    int rowBytes = workBmp._strideAbs;
+                    int rowCount = workBmp.Height;
                     int lenav = workBmp.rgbValues.Length - 1;
-                    for (int y = 0; y < xmax; y++)
+                    for (int y = 0; y < rowCount; y++)
                     {
-                        int wx = y * ymax;
-                        for (int x = 0; x < ymax; x += 3)
+                        int wx = y * rowBytes;
+                        for (int x = 0; x < rowBytes; x += 3)
                         {
                             int wB = x + wx;
                             int wG = x + 1 + wx;
@@ -4157,13 +4154,13 @@ namespace ValroVex.DigiDoc
                     }
 
                     workBmp = new BmpUtil(this.ToBitmap());
-                    int ymax = workBmp._strideAbs;
-                    int xmax = workBmp.Height;
+                    int rowBytes = workBmp._strideAbs;
+                    int rowCount = workBmp.Height;
                     int lenav = workBmp.rgbValues.Length - 1;
-                    for (int y = 0; y < xmax; y++)
+                    for (int y = 0; y < rowCount; y++)
                     {
-                        int wx = y * ymax;
-                        for (int x = 0; x < ymax; x += 3)
+                        int wx = y * rowBytes;
+                        for (int x = 0; x < rowBytes; x += 3)
                         {
                             int wG = x + 1 + wx;
                             int wR = x + 2 + wx;
@@ -4195,13 +4192,13 @@ namespace ValroVex.DigiDoc
                     }
 
                     workBmp = new BmpUtil(this.ToBitmap());
-                    int ymax = workBmp._strideAbs;
-                    int xmax = workBmp.Height;
+                    int rowBytes = workBmp._strideAbs;
+                    int rowCount = workBmp.Height;
                     int lenav = workBmp.rgbValues.Length - 1;
-                    for (int y = 0; y < xmax; y++)
+                    for (int y = 0; y < rowCount; y++)
                     {
-                        int wx = y * ymax;
-                        for (int x = 0; x < ymax; x += 3)
+                        int wx = y * rowBytes;
+                        for (int x = 0; x < rowBytes; x += 3)
                         {
                             int wB = x + wx;
                             int wR = x + 2 + wx;
@@ -4290,11 +4287,10 @@ namespace ValroVex.DigiDoc
             if (GRAY <= 10) { return Color.FromArgb(GRAY, GRAY, GRAY); }
             if (GRAY >= 245) { return Color.FromArgb(GRAY, GRAY, GRAY); }
 
-            double maxRecord = GRAY;
             double maxR = 182.42700000000002;
             double maxG = 54.1875;
             double maxB = 18.3855;
-            if (maxRecord > 1) { maxR = 255; maxG = 255; maxB = 255; }
+            if (GRAY > 1) { maxR = 255; maxG = 255; maxB = 255; }
 
             Random rnd = new Random();
             double recordMin = 0.001;
@@ -4309,7 +4305,7 @@ namespace ValroVex.DigiDoc
                 int b = rnd.Next((int)maxB);
                 if (r == g && g == b) { continue; }
                 bool ok = false;
-                if (maxRecord <= 170)
+                if (GRAY <= 170)
                 {
                     if (g > r && g > b)
                     {
@@ -4386,14 +4382,14 @@ namespace ValroVex.DigiDoc
                         throw new Exception("Invalid PixelFormat");
                     }
 
-                    int tot = bmp.Width;
-                    int loop = bmp.Height;
+                    int width = bmp.Width;
+                    int height = bmp.Height;
                     // 2550 is the 0..2550 scale over which the sum of nine bytes is ranked into
                     // ten levels.
                     int max = 0xff * 10;
                     LoadFromBitmap(ToGray());
 
-                    workBmp = new BmpUtil(tot, loop);
+                    workBmp = new BmpUtil(width, height);
 
                     List<string> wordPatt = new List<string>();
                     wordPatt.Add("000000000");
@@ -4409,9 +4405,9 @@ namespace ValroVex.DigiDoc
 
                     // Starting at 2 and stepping 3 centres each 3x3 block. The last partial block
                     // at the right or bottom edge is skipped.
-                    for (int y = 2; y < loop - 1; y += 3)
+                    for (int y = 2; y < height - 1; y += 3)
                     {
-                        for (int x = 2; x < tot - 1; x += 3)
+                        for (int x = 2; x < width - 1; x += 3)
                         {
                             int z1 = GetBytePointer(x - 1, y - 1);
                             int z2 = GetBytePointer(x, y - 1);
@@ -4535,10 +4531,10 @@ namespace ValroVex.DigiDoc
             int halfAngleEnd = 11 * 100;
             int angleStep = 10;
 
-            // Offsetting r by thetaMax keeps the index non-negative. The array width of 2*thetaMax
+            // Offsetting r by rhoMax keeps the index non-negative. The array width of 2*rhoMax
             // covers r from -(W+H) to +(W+H).
-            int thetaMax = bmp.Width + bmp.Height;
-            int[,] hist = new int[halfAngleEnd + 1, thetaMax * 2];
+            int rhoMax = bmp.Width + bmp.Height;
+            int[,] hist = new int[halfAngleEnd + 1, rhoMax * 2];
 
             List<Point> lPoints = GetPointList();
             int totPoints = lPoints.Count;
@@ -4547,7 +4543,7 @@ namespace ValroVex.DigiDoc
             int bmpHeight = bmp.Height;
             // Samples about 25000 points at most. For example, 100000 black pixels give skipPixel
             // = 4.
-            int skipPixel = (int)(totPoints / 25000);
+            int skipPixel = totPoints / 25000;
             if (skipPixel < 1) { skipPixel = 1; }
             for (int p = 1; p < totPoints; p += skipPixel)
             {
@@ -4559,7 +4555,7 @@ namespace ValroVex.DigiDoc
                 for (int angle = halfAngleStart; angle <= halfAngleEnd; angle += angleStep)
                 {
                     double halfAngle = CalcDeg2Rad((double)angle / 10d);
-                    int r = thetaMax + (int)Math.Round(xo * Math.Cos(halfAngle) + yo * Math.Sin(halfAngle));
+                    int r = rhoMax + (int)Math.Round(xo * Math.Cos(halfAngle) + yo * Math.Sin(halfAngle));
                     hist[angle, r]++;
 
                     if (hist[angle, r] > localMax)

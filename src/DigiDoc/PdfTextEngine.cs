@@ -186,7 +186,7 @@ namespace ValroVex.DigiDoc
             // A count of 1 means a single date candidate exists in the top or middle zones. That
             // date is accepted even when no label is near it.
             counter = words.Count();
-            var rexDocDateLabel = new Regex(@"^((fattura|invoice|dat[ae]|del|emessa|documento|[,])[\s]?[:]?)$", regexOptions);
+            var rexLabel = new Regex(@"^((fattura|invoice|dat[ae]|del|emessa|documento|[,])[\s]?[:]?)$", regexOptions);
             foreach (var word in words)
             {
                 if (word.Type == PdfTextType.MonthName)
@@ -229,14 +229,14 @@ namespace ValroVex.DigiDoc
                         DateTime dtTmp;
                         if (TryParseDateFromMonth(word, out dtTmp))
                         {
-                            if (FindWordSx(word.WordToTop, ref rexDocDateLabel) || FindWordSx(word.WordToLeft, ref rexDocDateLabel))
+                            if (FindWordSx(word.WordToTop, ref rexLabel) || FindWordSx(word.WordToLeft, ref rexLabel))
                             {
                                 ValueSet(result.Documento.Data, String.Format("{0}/{1}/{2}", dtTmp.Day, dtTmp.Month, dtTmp.Year), word.PageNumber, word.Top, word.Left, word.Bottom, word.Right);
                                 break;
                             }
                         }
                     }
-                    else if (FindWordSx(word.WordToTop, ref rexDocDateLabel) || FindWordSx(word.WordToLeft, ref rexDocDateLabel))
+                    else if (FindWordSx(word.WordToTop, ref rexLabel) || FindWordSx(word.WordToLeft, ref rexLabel))
                     {
                         DateTime dtTmp;
                         if (DateTime.TryParse(word.Text, out dtTmp))
@@ -250,7 +250,7 @@ namespace ValroVex.DigiDoc
             #region Number Doc
             // The variable is reused to hold the fallback number-label pattern, such as "n", "nr",
             // "num" or "doc" with an optional dot or degree sign.
-            rexDocDateLabel = new Regex(@"^(n|nr|numero|number|num|document[o]?|doc)[.°]?$", regexOptions);
+            rexLabel = new Regex(@"^(n|nr|numero|number|num|document[o]?|doc)[.°]?$", regexOptions);
             var rexPagLabel = new Regex(@"^(pag[.]?[\s]?)$", regexOptions);
             // Words with a comma are excluded so that amounts are never picked as the document
             // number.
@@ -306,13 +306,13 @@ namespace ValroVex.DigiDoc
                     {
                         if (word.WordToTop != null)
                         {
-                            findWordLeftTop = rexDocDateLabel.Matches(word.WordToTop.Text).Count > 0;
+                            findWordLeftTop = rexLabel.Matches(word.WordToTop.Text).Count > 0;
                         }
                         if (!findWordLeftTop)
                         {
                             if (word.WordToLeft != null)
                             {
-                                findWordTopLeft = rexDocDateLabel.Matches(word.WordToLeft.Text).Count > 0;
+                                findWordTopLeft = rexLabel.Matches(word.WordToLeft.Text).Count > 0;
                             }
                         }
                         if (findWordLeftTop || findWordTopLeft)
@@ -389,7 +389,7 @@ namespace ValroVex.DigiDoc
             {
                 // Fallback with a bare "tot"/"totale" label. It is used only when no Label_TotDoc
                 // match was found, and it still keeps the largest value.
-                rexDocDateLabel = new Regex(@"^((tot[.]?|total[e]?)[\s]?[:]?)$", regexOptions);
+                rexLabel = new Regex(@"^((tot[.]?|total[e]?)[\s]?[:]?)$", regexOptions);
                 foreach (var word in words)
                 {
                     findWordL = false;
@@ -397,10 +397,10 @@ namespace ValroVex.DigiDoc
                     findWordLTL = false;
                     if (word.Text.Contains(","))
                     {
-                        findWordL = FindWordSx(word.WordToLeft, ref rexDocDateLabel);
+                        findWordL = FindWordSx(word.WordToLeft, ref rexLabel);
                         if (!findWordL)
                         {
-                            findWordLT = FindWordSx(word.WordToTop, ref rexDocDateLabel);
+                            findWordLT = FindWordSx(word.WordToTop, ref rexLabel);
                         }
                         if (findWordL || findWordLT || findWordLTL)
                         {
