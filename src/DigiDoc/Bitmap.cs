@@ -196,7 +196,7 @@ namespace ValroVex.DigiDoc {
             mask += "101";
             mask += "111";
             // Every mask here has a white centre; the first is the fully enclosed case and the
-            // rest leave one or two border cells white as well.
+            // rest leave one to four border cells white as well.
             bucoBiancoL.Add(mask);
             mask = "";
             mask += "011";
@@ -315,7 +315,7 @@ namespace ValroVex.DigiDoc {
             bucoBiancoL.Add(mask);
             // mask labirinti di bianco
             bucoBiancoEstL = new List<string>();
-            // Each of these has white at the centre and the right-middle cell black, unlike the
+            // Each of these has black at the centre and the right-middle cell white, unlike the
             // BucoBianco masks where the centre is white with black around it. The first and fifth
             // masks are identical, so the list holds a duplicate.
             mask = "";

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ValroVex.DigiDoc
 {
     /// <summary>
-    /// One text line on a page; Words keep their insertion order.
+    /// One text line on a page; Words are ordered left to right.
     /// </summary>
     class PdfTextRow
     {

@@ -16,7 +16,7 @@ namespace ValroVex.DigiDoc
         public PdfTextType Type = PdfTextType.Unknow;           // Tipo 
         public PdfTextAlign Align = PdfTextAlign.Horizontal;    // Allineamento 
         public PdfTextZone Zone = PdfTextZone.Unknow;      // Zona documento
-        public int PageNumber;         // Numero pagina alla quale appartiene la parola. [0,1,2..]
+        public int PageNumber;         // Numero pagina alla quale appartiene la parola. [1,2,3..]
         public float PageHeight;       // Altezza del foglio, es. 800.
         public float PageWidth;        // Larghezza del foglio, es. 600.
 

@@ -812,7 +812,7 @@ namespace ValroVex.FEPAlib
                 string sDoc = "";
                 try
                 {
-                // Index 0 is used because the check above guarantees exactly one body.
+                // Index 0 is used because the check below guarantees exactly one body.
                 if (this.TotDocumenti == 1)
                 {
                     switch (this.Versione)
@@ -1141,13 +1141,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd10.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd10.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd10.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1194,13 +1194,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd11.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd11.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd11.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1247,13 +1247,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd12.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd12.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd12.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1300,13 +1300,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd121.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd121.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd121.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1657,13 +1657,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd10.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd10.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd10.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1710,13 +1710,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd11.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd11.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd11.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1763,13 +1763,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd12.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd12.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd12.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }
@@ -1816,13 +1816,13 @@ namespace ValroVex.FEPAlib
                                                 switch (objItemType[i])
                                                 {
                                                     case FatturaPAxsd121.ItemsChoiceType3.Denominazione:
-                                                        sDenominazione = (string)sItems[i].ValidString();
+                                                        sDenominazione = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd121.ItemsChoiceType3.Cognome:
-                                                        sCognome0 = (string)sItems[i].ValidString();
+                                                        sCognome0 = sItems[i].ValidString();
                                                         break;
                                                     case FatturaPAxsd121.ItemsChoiceType3.Nome:
-                                                        sNome0 = (string)sItems[i].ValidString();
+                                                        sNome0 = sItems[i].ValidString();
                                                         break;
                                                 }
                                             }

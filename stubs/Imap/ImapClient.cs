@@ -1,6 +1,6 @@
 // STAND-IN: replacement of the ImapX IMAP client library, the base of src/Imap and of
 // Mail/MailClient, which no registry serves. It holds only the members that the project calls
-// (ImapClient, Folder, Message and their small companions, in ImapX's namespace and form) and
+// (ImapClient, Folder, Message and their small companions, in ImapX's form under ValroVex.Imap) and
 // hands the work on to MailKit. As in ImapX, connection and login failures end in false rather
 // than in an exception; with IsDebug set, the protocol exchange goes to the project's debug log.
 using System;
