@@ -195,7 +195,7 @@ namespace ValroVex.EDM
         public int ID_Anag => GetValue(_ID_Anag_, -1);
 
         /// <summary>
-        /// Direct casts on these getters throw if the column is DBNull.
+        /// Casts on these getters convert, so a DBNull column reads as the default.
         /// </summary>
         public Guid GUID => (Guid)GetValue(_GUID_);
 

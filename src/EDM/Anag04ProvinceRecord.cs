@@ -31,8 +31,8 @@ namespace ValroVex.EDM
         /// </summary>
         public int Cod_Provincia
         {
-            // A direct cast, so a null or DBNull value in this column throws instead of returning
-            // a default.
+            // A converting cast, so a null or DBNull value in this column returns 0 instead of
+            // throwing.
             get { return (int)GetValue(_Cod_Provincia_); }
             set { SetValue(_Cod_Provincia_, value); }
         }
@@ -62,7 +62,7 @@ namespace ValroVex.EDM
         public System.Guid GUID_Regione
         {
             // Links the province to its region's GUID in the regions table. A null value makes the
-            // cast throw.
+            // cast return Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_Regione_); }
             set { SetValue(_GUID_Regione_, value); }
         }
@@ -78,7 +78,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int ID_CittaMetr
         {
-            // A cast to int, so reading it on a province without a value throws.
+            // A cast to int, so reading it on a province without a value gives 0.
             get { return (int)GetValue(_ID_CittaMetr_); }
             set { SetValue(_ID_CittaMetr_, value); }
         }
@@ -95,7 +95,7 @@ namespace ValroVex.EDM
         public string Provincia
         {
             // Returns null when the column holds a null reference. A DBNull value makes the cast
-            // throw.
+            // return null too.
             get { return (string)GetValue(_Provincia_); }
             set { SetValue(_Provincia_, value); }
         }
@@ -141,7 +141,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool CittaMetr
         {
-            // A bool cast, so the column must hold a value before it is read.
+            // A bool cast, so a column without a value reads as false.
             get { return (bool)GetValue(_CittaMetr_); }
             set { SetValue(_CittaMetr_, value); }
         }
@@ -157,7 +157,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Soppressa
         {
-            // Reading an unset flag throws rather than giving false.
+            // Reading an unset flag gives false rather than throwing.
             get { return (bool)GetValue(_Soppressa_); }
             set { SetValue(_Soppressa_, value); }
         }
@@ -173,7 +173,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
         {
-            // Like the other flags, this needs a stored value to read.
+            // Like the other flags, an unset value reads as false.
             get { return (bool)GetValue(_Sistema_); }
             set { SetValue(_Sistema_, value); }
         }

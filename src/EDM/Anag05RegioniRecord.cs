@@ -33,7 +33,7 @@ namespace ValroVex.EDM
         /// </summary>
         public System.Guid GUID
         {
-            // Read-only, and cast directly, so it throws if the value is missing.
+            // Read-only; the cast converts, so a missing value reads as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_); }
         }
         /// <summary>
@@ -61,7 +61,7 @@ namespace ValroVex.EDM
         /// </summary>
         public string Regione
         {
-            // A string cast: a null reference gives null, while DBNull throws.
+            // A string cast: a null reference gives null, and so does DBNull.
             get { return (string)GetValue(_Regione_); }
             set { SetValue(_Regione_, value); }
         }
@@ -90,7 +90,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
         {
-            // Bool cast, so the flag must be set before it is read.
+            // Bool cast, so an unset flag reads as false.
             get { return (bool)GetValue(_Sistema_); }
             set { SetValue(_Sistema_, value); }
         }

@@ -33,7 +33,7 @@ namespace ValroVex.EDM
         /// </summary>
         public System.Guid GUID
         {
-            // Read-only key, cast directly, so a missing value throws.
+            // Read-only key; a missing value reads as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_); }
         }
         #endregion
@@ -48,7 +48,7 @@ namespace ValroVex.EDM
         /// </summary>
         public string Area
         {
-            // A null reference is returned as null; DBNull throws.
+            // A null reference is returned as null; so is DBNull.
             get { return (string)GetValue(_Area_); }
             set { SetValue(_Area_, value); }
         }
@@ -63,7 +63,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
         {
-            // Throws if read before a value is stored.
+            // Reads as false before a value is stored.
             get { return (bool)GetValue(_Sistema_); }
             set { SetValue(_Sistema_, value); }
         }

@@ -33,7 +33,7 @@ namespace ValroVex.EDM
         /// </summary>
         public System.Guid GUID
         {
-            // Read-only key; the cast throws on a missing value.
+            // Read-only key; a missing value reads as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_); }
         }
         #endregion
@@ -47,7 +47,7 @@ namespace ValroVex.EDM
         /// </summary>
         public string Nome_stato
         {
-            // A string cast: a null reference gives null, DBNull throws.
+            // A string cast: a null reference or DBNull gives null.
             get { return (string)GetValue(_Nome_stato_); }
             set { SetValue(_Nome_stato_, value); }
         }
@@ -134,7 +134,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int Cod_ISO3166
         {
-            // Cast to int, unlike the two string code columns, so reading it throws if the value
+            // Cast to int, unlike the two string code columns, so reading it gives 0 if the value
             // is missing.
             get { return (int)GetValue(_Cod_ISO3166_); }
             set { SetValue(_Cod_ISO3166_, value); }
@@ -150,7 +150,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int Cod_ISTAT
         {
-            // The int cast needs a stored value.
+            // A missing value reads as 0.
             get { return (int)GetValue(_Cod_ISTAT_); }
             set { SetValue(_Cod_ISTAT_, value); }
         }
@@ -165,7 +165,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
         {
-            // Throws if read before a value is stored.
+            // Reads as false before a value is stored.
             get { return (bool)GetValue(_Sistema_); }
             set { SetValue(_Sistema_, value); }
         }

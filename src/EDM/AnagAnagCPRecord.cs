@@ -33,7 +33,7 @@ namespace ValroVex.EDM
         /// </summary>
         public System.Guid GUID
         {
-            // Read-only key; missing values throw on the cast.
+            // Read-only key; missing values read as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_); }
         }
         #endregion
@@ -48,7 +48,7 @@ namespace ValroVex.EDM
         public System.Guid GUID_AnagFor
         {
             // Each GUID_ column points to a row in another table by its GUID. Every one is cast
-            // directly, so an unset value throws when read.
+            // through Any, so an unset value reads as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_AnagFor_); }
             set { SetValue(_GUID_AnagFor_, value); }
         }

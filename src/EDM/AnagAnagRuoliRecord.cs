@@ -93,7 +93,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int DipMatricola
         {
-            // The int cast throws on a missing value.
+            // A missing value reads as 0.
             get { return (int)GetValue(_DipMatricola_); }
             set { SetValue(_DipMatricola_, value); }
         }
@@ -108,7 +108,7 @@ namespace ValroVex.EDM
         /// </summary>
         public DateTime Dal
         {
-            // A DateTime cast, so a null end or start date throws when read.
+            // A DateTime cast, so a null end or start date reads as DateTime.MinValue.
             get { return (DateTime)GetValue(_Dal_); }
             set { SetValue(_Dal_, value); }
         }
@@ -123,7 +123,7 @@ namespace ValroVex.EDM
         /// </summary>
         public DateTime Al
         {
-            // Throws when the column is null.
+            // Reads as DateTime.MinValue when the column is null.
             get { return (DateTime)GetValue(_Al_); }
             set { SetValue(_Al_, value); }
         }

@@ -35,7 +35,7 @@ namespace ValroVex.EDM
         /// </summary>
         public System.Guid GUID
         {
-            // Read-only key; missing values throw on the cast.
+            // Read-only key; missing values read as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_); }
         }
         /// <summary>
@@ -61,7 +61,7 @@ namespace ValroVex.EDM
         /// </summary>
         public System.Guid GUID_NaturaGiuridica
         {
-            // Every GUID reference here is cast directly, so unset values throw when read.
+            // Every GUID reference here converts through Any, so unset values read as Guid.Empty.
             get { return (System.Guid)GetValue(_GUID_NaturaGiuridica_); }
             set { SetValue(_GUID_NaturaGiuridica_, value); }
         }
@@ -103,7 +103,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int RegimeFiscale
         {
-            // The int cast throws on null or DBNull.
+            // Null or DBNull reads as 0.
             get { return (int)GetValue(_RegimeFiscale_); }
             set { SetValue(_RegimeFiscale_, value); }
         }
@@ -132,7 +132,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int CCIAAIscrizione
         {
-            // Needs a stored value to read.
+            // Reads as 0 when unset.
             get { return (int)GetValue(_CCIAAIscrizione_); }
             set { SetValue(_CCIAAIscrizione_, value); }
         }
@@ -147,7 +147,7 @@ namespace ValroVex.EDM
         /// </summary>
         public string CCIAASede
         {
-            // A string cast: a null reference gives null, DBNull throws.
+            // A string cast: a null reference or DBNull gives null.
             get { return (string)GetValue(_CCIAASede_); }
             set { SetValue(_CCIAASede_, value); }
         }
@@ -190,7 +190,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int Numero
         {
-            // Throws on a missing value.
+            // Reads as 0 when missing.
             get { return (int)GetValue(_Numero_); }
             set { SetValue(_Numero_, value); }
         }

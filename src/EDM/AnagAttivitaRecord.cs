@@ -77,7 +77,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int Cod_Attivita
         {
-            // The int cast throws on a missing value.
+            // A missing value reads as 0.
             get { return (int)GetValue(_Cod_Attivita_); }
             set { SetValue(_Cod_Attivita_, value); }
         }

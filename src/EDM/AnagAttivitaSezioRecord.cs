@@ -62,7 +62,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int CodTipoDocF
         {
-            // The int cast throws on a missing value.
+            // A missing value reads as 0.
             get { return (int)GetValue(_CodTipoDocF_); }
             set { SetValue(_CodTipoDocF_, value); }
         }
@@ -93,7 +93,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int SezCarta
         {
-            // The Sez_ properties each read with an int cast, so a missing value throws.
+            // The Sez_ properties each read with an int cast, so a missing value reads as 0.
             get { return (int)GetValue(_Sez_carta_); }
             set { SetValue(_Sez_carta_, value); }
         }

@@ -65,7 +65,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Responsabile
         {
-            // A bool cast, so the flag must be set before it is read.
+            // A bool cast, so an unset flag reads as false.
             get { return (bool)GetValue(_Responsabile_); }
             set { SetValue(_Responsabile_, value); }
         }
@@ -94,7 +94,7 @@ namespace ValroVex.EDM
         /// </summary>
         public DateTime InizioIncarico
         {
-            // A DateTime cast, so a null date throws when read.
+            // A DateTime cast, so a null date reads as DateTime.MinValue.
             get { return (DateTime)GetValue(_InizioIncarico_); }
             set { SetValue(_InizioIncarico_, value); }
         }
@@ -109,7 +109,7 @@ namespace ValroVex.EDM
         /// </summary>
         public DateTime FineIncarico
         {
-            // Also throws on a null date; nothing checks that the end comes after the start.
+            // A null date is MinValue too; nothing checks that the end comes after the start.
             get { return (DateTime)GetValue(_FineIncarico_); }
             set { SetValue(_FineIncarico_, value); }
         }

@@ -90,7 +90,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
         {
-            // Throws if read before a value is stored.
+            // Reads as false before a value is stored.
             get { return (bool)GetValue(_Sistema_); }
             set { SetValue(_Sistema_, value); }
         }

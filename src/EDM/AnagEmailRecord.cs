@@ -89,7 +89,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool PEC
         {
-            // A bool cast, so the flag must be set before it is read.
+            // A bool cast, so an unset flag reads as false.
             get { return (bool)GetValue(_PEC_); }
             set { SetValue(_PEC_, value); }
         }

@@ -19,7 +19,7 @@ namespace ValroVex.EDM
         public int ID_Indirizzo
         {
             // Only the ID read falls back to -1 when the column has no value; the other getters
-            // cast GetValue directly and have no fallback.
+            // cast GetValue and fall back to the type default (0, null, Guid.Empty).
             get { return GetValue<int>(_ID_Indirizzo_, -1); }
         }
         public const string _ID_Indirizzo_ = "ID_Indirizzo";
@@ -193,7 +193,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int CodiceFiliale
         {
-            // Cast straight to int, so a missing value throws here instead of defaulting;
+            // Cast to int through Any, so a missing value reads as 0 here instead of throwing;
             // MatricolaINPS behaves the same way.
             get { return (int)GetValue(_CodiceFiliale_); }
             set { SetValue(_CodiceFiliale_, value); }

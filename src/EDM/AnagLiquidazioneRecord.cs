@@ -33,7 +33,7 @@ namespace ValroVex.EDM
         /// </summary>
         public int Cod_Liq
         {
-            // Cast directly, so a missing code throws instead of defaulting.
+            // Converting cast, so a missing code reads as 0 instead of throwing.
             get { return (int)GetValue(_Cod_Liq_); }
             set { SetValue(_Cod_Liq_, value); }
         }
@@ -54,7 +54,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
         {
-            // Tells system rows apart from locally added ones; a missing value throws on the cast.
+            // Tells system rows apart from locally added ones; a missing value reads as false.
             get { return (bool)GetValue(_Sistema_); }
             set { SetValue(_Sistema_, value); }
         }

@@ -215,8 +215,8 @@ namespace ValroVex.EDM
         #region Variabili private e funzioni private per la Ricerca Indirizzo
         private static readonly char[] dots = { '.' };
         /// <summary>
-        /// Fixed positions inside STRADA_CONV; each value must stay in range of that array, so
-        /// reordering or shortening the array changes what these indexes point to.
+        /// Tax code (codice fiscale) positions that omocodia may turn from digits into letters;
+        /// ParseCFNascita and ParseCFOmocodia check them. They do not index STRADA_CONV.
         /// </summary>
         private static readonly int[] nReplaceIdx = { 6, 7, 9, 10, 12, 13, 14 };
 
@@ -224,8 +224,8 @@ namespace ValroVex.EDM
         /// <summary>
         /// Street-type words, each tagged with its index. Some words occur twice (CORSO, LARGO,
         /// PIAZZA, PIAZZALE, STRADA, VIA, VIALE), so an index, not the word, tells the entries
-        /// apart. Inserting an entry shifts every later index, including those listed in
-        /// nReplaceIdx.
+        /// apart. Inserting an entry shifts every later index; nReplaceIdx is not affected, as it
+        /// indexes tax codes.
         /// </summary>
         public static readonly string[] STRADA_CONV = {
             /*   0 */ "AVENIDA",

@@ -26,8 +26,8 @@ namespace ValroVex.EDM
 			set { SetValue(AnagNaturagiuridicaRecord._ID_NatGiuridica_, value); }
 		}
 		/// <summary>
-		/// Read only: the GUID is never set through this class. A null value makes the cast throw
-		/// instead of giving an empty GUID.
+		/// Read only: the GUID is never set through this class. A null value makes the cast return
+		/// an empty GUID instead of throwing.
 		/// </summary>
 		public Guid GUID
 		{

@@ -31,8 +31,8 @@ namespace ValroVex.EDM
 			get { return ((Guid)GetValue(AnagPercorsifileRecord._GUID_)); }
 		}
 		/// <summary>
-		/// The three link GUIDs are cast without a null check, so a row whose link is empty throws
-		/// when read.
+		/// The three link GUIDs convert through Any, so a row whose link is empty reads Guid.Empty
+		/// without throwing.
 		/// </summary>
 		public Guid GUID_Anag 
 		{

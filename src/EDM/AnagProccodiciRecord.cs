@@ -57,8 +57,8 @@ namespace ValroVex.EDM
 			set { SetValue(AnagProccodiciRecord._Descrizione_, value); }
 		}
 		/// <summary>
-		/// The cast throws if the column holds no value, so a new row needs this flag set before it
-		/// is read.
+		/// The cast gives false if the column holds no value, so a new row without this flag set
+		/// reads as active.
 		/// </summary>
 		public bool Disattivato
 		{

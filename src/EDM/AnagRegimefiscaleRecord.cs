@@ -33,7 +33,7 @@ namespace ValroVex.EDM
 			set { SetValue(AnagRegimefiscaleRecord._RegimeFiscale_, value); }
 		}
 		/// <summary>
-		/// The cast throws if the column holds no value.
+		/// The cast gives false if the column holds no value.
 		/// </summary>
 		public bool Sistema
 		{

@@ -226,7 +226,7 @@ namespace ValroVex.EDM
 		/// </summary>
 		public Guid GUID
 		{
-			// Read-only. Unlike ID_Ruolo there is no default, so the cast throws if GetValue
+			// Read-only. Unlike ID_Ruolo there is no -1 default, so the cast gives Guid.Empty if GetValue
 			// returns no Guid.
 			get { return (Guid)GetValue( _GUID_ ); }
 		}
@@ -287,7 +287,7 @@ namespace ValroVex.EDM
         /// </summary>
         public bool Sistema
 		{
-			// The bool flags are unboxed directly, so each column must give a bool value.
+			// The bool flags convert through Any, so a null or unconvertible column reads as false.
 			get { return (bool)GetValue( _Sistema_ ); }
 			set { SetValue( _Sistema_, value ); }
 		}

@@ -86,7 +86,7 @@ namespace ValroVex.EDM
 		/// </summary>
 		public Guid GUID
 		{
-			// Read-only. The cast throws if GetValue returns no Guid.
+			// Read-only. The cast gives Guid.Empty if GetValue returns no Guid.
 			get { return (Guid)GetValue( _GUID_ ); }
 		}
 		/// <summary>

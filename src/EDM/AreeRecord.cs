@@ -23,7 +23,7 @@ namespace ValroVex.EDM
 
   public int Id
   {
-    // Returns -1 when the row has no id. Guid getters cast directly and throw on null.
+    // Returns -1 when the row has no id. Guid getters convert and give Guid.Empty on null.
     get { return GetValue <int> (_ID_AREA_, -1); }
   }
 

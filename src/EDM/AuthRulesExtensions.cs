@@ -6,7 +6,7 @@ using ValroVex.Data;
 namespace ValroVex.EDM
 {
     /// <summary>
-    /// Metodi di estensione per la classe AuthRulesDs
+    /// Metodi di estensione per elenchi di AuthRulesRecord
     /// </summary>
     internal static class AuthRulesExtensions
     {

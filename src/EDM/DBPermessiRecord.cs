@@ -33,7 +33,7 @@ namespace ValroVex.EDM
 	{
 		get
 		{
-			// Direct cast, so a null ID_PERMESSO throws instead of defaulting.
+			// Converting cast, so a null ID_PERMESSO reads as 0 instead of throwing.
 			return (int)GetValue(_ID_PERMESSO_);
 		}
 		set

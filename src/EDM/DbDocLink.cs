@@ -36,7 +36,7 @@ namespace ValroVex.EDM
         }
 
         /// <summary>
-        /// The record ids are cast directly, so reading a null value throws.
+        /// The record ids convert through Any, so a null value reads as 0, never throws.
         /// </summary>
         public int DbParRecord
         {

@@ -28,7 +28,7 @@ namespace ValroVex.EDM
         public string SysSerialeDos { get => (string)GetValue(_SYS_SERIALE_DOS_); set => SetValue(_SYS_SERIALE_DOS_, value); }
         public string SysSerialeArc { get => (string)GetValue(_SYS_SERIALE_ARC_); set => SetValue(_SYS_SERIALE_ARC_, value); }
         /// <summary>
-        /// A direct bool cast: a DBNull value throws InvalidCastException instead of reading as
+        /// A bool cast through Any: a null, DBNull or unconvertible value never throws and reads as
         /// false.
         /// </summary>
         public bool SubdossierUpdate { get => (bool)GetValue(_SUBDOSSIER_UPDATE_); set => SetValue(_SUBDOSSIER_UPDATE_, value); }

@@ -23,14 +23,14 @@ namespace ValroVex.EDM
         public const string _TIPO_QUERY_ = "TIPO_QUERY";
 
         /// <summary>
-        /// Read only; a missing value reads as -1 instead of throwing.
+        /// Read only; a missing value reads as -1 instead of 0.
         /// </summary>
         public int Id { get => GetValue<int>(_ID_QUERY_, -1); }
         public string Query { get => (string)GetValue(_QUERY_); set => SetValue(_QUERY_, value); }
         public string SysQuery { get => (string)GetValue(_SYS_QUERY_); set => SetValue(_SYS_QUERY_, value); }
         public string SysSeriale { get => (string)GetValue(_SYS_SERIALE_); set => SetValue(_SYS_SERIALE_, value); }
         /// <summary>
-        /// The bool and int properties below cast directly, so a DBNull value throws.
+        /// The bool and int properties below convert, so a DBNull value reads as false or 0.
         /// </summary>
         public bool SysAttivo { get => (bool)GetValue(_SYS_ATTIVO_); set => SetValue(_SYS_ATTIVO_, value); }
         public bool SysGeneral { get => (bool)GetValue(_SYS_GENERAL_); set => SetValue(_SYS_GENERAL_, value); }

@@ -52,7 +52,7 @@ sealed class ProtoDbRecord : EDMRecord<ProtoDb, ProtoDbRecord>
 
 	public int IdGruppo
 	{
-		// A direct cast, so a null ID_GRUPPO or ANNO throws instead of giving zero.
+		// A converting cast, so a null ID_GRUPPO or ANNO reads as zero instead of throwing.
 		get { return (int)GetValue(_ID_GRUPPO_); }
 		set { SetValue(_ID_GRUPPO_, value); }
 	}

@@ -145,8 +145,8 @@ namespace ValroVex.EDM {
     public const string _NumIscrCAF_ = "NumIscrCAF";
     public const string _ImpTipoSoggettoObbl_ = "ImpTipoSoggettoObbl";
     /// <summary>
-    /// The remaining constants name columns that no property below exposes directly; they are still
-    /// usable as column names.
+    /// The last constant names the PWD_Remote column, which the PwdRemote property below exposes;
+    /// it is also usable as a column name.
     /// </summary>
     public const string _PWD_Remote_ = "PWD_Remote";
 
@@ -196,8 +196,8 @@ namespace ValroVex.EDM {
     }
 
     /// <summary>
-    /// The int, bool and DateTime getters use a plain unboxing cast, so a null value in these
-    /// columns throws on read instead of returning a default.
+    /// The int, bool and DateTime getters convert through Any, so a null or unconvertible value
+    /// reads as the default (0, false, DateTime.MinValue) instead of throwing.
     /// </summary>
     public int CodConcBanca {
       get { return (int)GetValue(_CodConcBanca_); }
@@ -250,7 +250,7 @@ namespace ValroVex.EDM {
     }
 
     /// <summary>
-    /// The cast needs a value that is a boxed DateTime; a null ImpegnoData throws on read.
+    /// The cast converts through Any; a null ImpegnoData reads as DateTime.MinValue, no throw.
     /// </summary>
     public DateTime ImpegnoData {
       get { return (DateTime)GetValue(_ImpegnoData_); }
@@ -392,7 +392,7 @@ namespace ValroVex.EDM {
     public FiscoAnagraficheRecordContribuenteNascita(FiscoAnagraficheRecord record) { m_record = record; }
 
     /// <summary>
-    /// Unboxing cast: a null birth date throws instead of returning DateTime.MinValue.
+    /// Converting cast: a null birth date returns DateTime.MinValue instead of throwing.
     /// </summary>
     public DateTime Data {
       get { return (DateTime)m_record.GetValue(FiscoAnagraficheRecord._ContribuenteNascitaData_); }
@@ -580,7 +580,7 @@ namespace ValroVex.EDM {
     public FiscoAnagraficheRecordRappresentanteNascita(FiscoAnagraficheRecord record) { m_record = record; }
 
     /// <summary>
-    /// Same as the taxpayer birth date, a null value throws on read.
+    /// Same as the taxpayer birth date, a null value reads as DateTime.MinValue.
     /// </summary>
     public DateTime Data {
       get { return (DateTime)m_record.GetValue(FiscoAnagraficheRecord._RappresentanteNascitaData_); }

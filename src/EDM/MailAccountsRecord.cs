@@ -41,8 +41,8 @@ namespace ValroVex.EDM {
 																: base() {
 					}
 		/// <summary>
-		/// Every getter unboxes with a direct cast. A DBNull or a value of another type in the
-		/// column throws InvalidCastException instead of returning a default.
+		/// Every getter converts through Any, not by unboxing. A DBNull or unconvertible value in the
+		/// column returns the type default (null, 0, false, Guid.Empty) instead of throwing.
 		/// </summary>
 		public		Guid			AccId							{ get { return (Guid)GetValue(_AccId_); }
 																	set { SetValue(_AccId_, value); }
@@ -93,7 +93,7 @@ namespace ValroVex.EDM {
 																}
 		/// <summary>
 		/// The three sync timestamps are non-nullable DateTime. An account that has never synced
-		/// needs a non-null value in these columns, or reading them throws.
+		/// reads DateTime.MinValue from a null column in these properties; nothing throws.
 		/// </summary>
 		public		DateTime		AccLastSync						{ get { return (DateTime)GetValue(_AccLastSync_); }
 																	set { SetValue(_AccLastSync_, value); }

@@ -38,8 +38,8 @@ namespace ValroVex.EDM {
 																	set { SetValue(_AttFileName_, value); }
 																}
 		/// <summary>
-		/// The size is an int, so the column has to fit in Int32. Unboxing a bigint column into int
-		/// would throw.
+		/// The size is an int, so the column has to fit in Int32. A bigint value too large for int
+		/// fails the conversion and reads as 0.
 		/// </summary>
 		public		int				AttFileSize						{ get { return (int)GetValue(_AttFileSize_); }
 																	set { SetValue(_AttFileSize_, value); }

@@ -31,7 +31,7 @@ namespace ValroVex.EDM {
 																	set { SetValue(_EventId_, value); }
 																}
 		/// <summary>
-		/// Non-nullable DateTime, so every row needs a timestamp or the getter throws.
+		/// Non-nullable DateTime: a row without a timestamp reads as DateTime.MinValue.
 		/// </summary>
 		public		DateTime		EventDateTime					{ get { return (DateTime)GetValue(_EventDateTime_); }
 																	set { SetValue(_EventDateTime_, value); }
@@ -47,7 +47,7 @@ namespace ValroVex.EDM {
 																}
 		/// <summary>
 		/// The account, folder and message references are all non-nullable Guid. A row that lacks
-		/// one must store some value, because a DBNull column throws on read.
+		/// one reads Guid.Empty there, because a DBNull column converts to the default.
 		/// </summary>
 		public		Guid			EventAccId						{ get { return (Guid)GetValue(_EventAccId_); }
 																	set { SetValue(_EventAccId_, value); }

@@ -47,8 +47,8 @@ namespace ValroVex.EDM {
 																	set { SetValue(_FldAccId_, value); }
 																}
 		/// <summary>
-		/// The uid and the counters are long, not int. Their columns must be bigint, or the
-		/// unboxing cast fails.
+		/// The uid and the counters are long, not int. The cast converts through Any, so a null or
+		/// unconvertible column reads as 0.
 		/// </summary>
 		public		long			FldUid							{ get { return (long)GetValue(_FldUid_); }
 																	set { SetValue(_FldUid_, value); }
@@ -85,7 +85,7 @@ namespace ValroVex.EDM {
 																	set { SetValue(_FldTotMsgSync_, value); }
 																}
 		/// <summary>
-		/// The sync timestamps are non-nullable. Rows need a value before they are read through
+		/// The sync timestamps are non-nullable. A row without a value reads DateTime.MinValue through
 		/// these properties.
 		/// </summary>
 		public		DateTime		FldLastSync						{ get { return (DateTime)GetValue(_FldLastSync_); }

@@ -97,7 +97,7 @@ namespace ValroVex.EDM {
 																	set { SetValue(_MsgHeaderId_, value); }
 																}
 		/// <summary>
-		/// The size is an int, so the column must fit in Int32 for the cast to succeed.
+		/// The size is an int; a value too large for Int32 fails the conversion and reads as 0.
 		/// </summary>
 		public		int				MsgSize							{ get { return (int)GetValue(_MsgSize_); }
 																	set { SetValue(_MsgSize_, value); }

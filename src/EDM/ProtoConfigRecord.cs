@@ -48,8 +48,8 @@ sealed class ProtoConfigRecord : EDMRecord<ProtoConfig, ProtoConfigRecord>
 
 	public string Tipoproto
 	{
-		// Direct casts throw if the column holds a value of another type, so the column must
-		// always be filled with a string or a bool.
+		// The casts convert through Any: a null or unconvertible value reads as the default
+		// (null for the string, false for the bools) instead of throwing.
 		get { return (string)GetValue(_TIPOPROTO_); }
 		set { SetValue(_TIPOPROTO_, value); }
 	}

@@ -57,7 +57,7 @@ namespace ValroVex.EDM
 	{
 		get
 		{
-			// The Guid and DateTime getters cast directly, so a null column throws.
+			// The Guid and DateTime getters convert, so a null column gives Guid.Empty or MinValue.
 			return (Guid)GetValue(_GUID_User_);
 		}
 		set
@@ -106,7 +106,7 @@ namespace ValroVex.EDM
 	{
 		get
 		{
-			// Direct int cast. A null or non-int column value throws.
+			// Converting int cast. A null or unconvertible column value reads as 0.
 			return (int)GetValue(_Crypto_Type_);
 		}
 		set

@@ -64,8 +64,8 @@ namespace ValroVex.EDM
         //! Identificativo
         public int IdProc
         {
-            // The casts assume non-null values of the stated type; a null column makes the getter
-            // throw.
+            // The casts convert through Any; a null or unconvertible column makes the getter
+            // return the type default (0, null, DateTime.MinValue).
             get { return (int)GetValue(_ID_Proc_); }
             set { SetValue(_ID_Proc_, value); }
         }

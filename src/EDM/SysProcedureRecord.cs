@@ -25,7 +25,7 @@ namespace ValroVex.EDM
         public int IdProc
         {
             // Falls back to -1 when the column has no value, so a new row reads as -1 instead of
-            // throwing; the other getters cast directly and fail on a null column.
+            // 0; the other getters convert and give the type default on a null column.
             get { return GetValue(_ID_Proc_, -1); }
         }
         public string Procedura         { get { return (string)GetValue(_Procedura_);        } set { SetValue(_Procedura_, value);       } }

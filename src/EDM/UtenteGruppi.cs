@@ -5,7 +5,7 @@ namespace ValroVex.EDM
 {
     //! Gestore tabella "UTENTE_GRUPPI".
     /*!
-    Tabella degli utenti registrati nel sistema.
+    Tabella di collegamento utenti/gruppi.
     */
     internal sealed class UtenteGruppi :
 	                         EDMRecordset <UtenteGruppi, UtenteGruppiRecord>

@@ -5,7 +5,7 @@ namespace ValroVex.EDM
 {
     //! Record tabella "UTENTE_GRUPPI".
     /*!
-    Tabella degli utenti registrati nel sistema.
+    Tabella di collegamento utenti/gruppi.
     */
     internal sealed class UtenteGruppiRecord :
 	                    EDMRecord <UtenteGruppi, UtenteGruppiRecord>
@@ -18,7 +18,7 @@ namespace ValroVex.EDM
 	{
 		get
 		{
-			// Both ids cast directly, so null values throw on read.
+			// Both ids convert through Any, so null values read as 0.
 			return (int)GetValue(_ID_UTENTE_);
 		}
 		set

@@ -5,7 +5,7 @@ namespace ValroVex.EDM
 {
     //! Gestore tabella "UTENTE_INTERMEDIARI".
     /*!
-    Tabella degli utenti registrati nel sistema.
+    Tabella di collegamento utenti/intermediari.
     */
     internal sealed class UtenteIntermediari :
 	                         EDMRecordset <UtenteIntermediari, UtenteIntermediariRecord>

@@ -5,7 +5,7 @@ namespace ValroVex.EDM
 {
     //! Record tabella "UTENTE_INTERMEDIARI".
     /*!
-    Tabella degli utenti registrati nel sistema.
+    Tabella di collegamento utenti/intermediari.
     */
     internal sealed class UtenteIntermediariRecord :
 	                    EDMRecord <UtenteIntermediari, UtenteIntermediariRecord>
@@ -26,7 +26,7 @@ namespace ValroVex.EDM
 	{
 		get
 		{
-			// Direct casts, so null ids throw on read.
+			// Converting casts, so null ids read as 0.
 			return (int)GetValue(_ID_UTENTE_);
 		}
 		set

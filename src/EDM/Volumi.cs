@@ -41,7 +41,7 @@ namespace ValroVex.EDM
 		/// <param name="config"></param>
 		public static VolumiRecord[] GetVolumi(EDMConfig config)
 		{
-			// Errors are not reported here, so failures propagate to the caller.
+			// Errors are silenced by ActionNone; a failed open leaves no rows, giving an empty array.
 			using (Fault.ActionNone())
 			using (var volumi = new Volumi(config))
 			{
