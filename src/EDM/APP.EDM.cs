@@ -572,11 +572,11 @@ namespace ValroVex.EDM
     /// </summary>
     enum AuthArchiviAttr
     {
-        [AuthParams("Area", "GUID_Area", typeof(Guid), (QueryOperator[])null)]
+        [AuthParams("Area", "GUID_Area", typeof(Guid), null)]
         Area,
-        [AuthParams("Archivio", "SYS_SERIALE", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Archivio", "SYS_SERIALE", typeof(string), null)]
         Archivio,
-        [AuthParams("Tipo", "TIPO_ARCH", typeof(int), (QueryOperator[])null)]
+        [AuthParams("Tipo", "TIPO_ARCH", typeof(int), null)]
         Tipo,
         /// <summary>
         /// Anno is the only attribute marked IsCustom, and it allows both range and comparison
@@ -642,7 +642,7 @@ namespace ValroVex.EDM
         /// <summary>
         /// The column name here is empty, unlike the other attribute enums.
         /// </summary>
-        [AuthParams("VDC", "", typeof(Guid), (QueryOperator[])null)]
+        [AuthParams("VDC", "", typeof(Guid), null)]
         VDC,
     }
 
@@ -673,13 +673,13 @@ namespace ValroVex.EDM
     /// </summary>
     enum AuthUsersAttr
     {
-        [AuthParams("Utente", "u.GUID", typeof(Guid), (QueryOperator[])null)]
+        [AuthParams("Utente", "u.GUID", typeof(Guid), null)]
         Utente,
-        [AuthParams("Ruolo", "r.GUID_Ruolo", typeof(Guid), (QueryOperator[])null)]
+        [AuthParams("Ruolo", "r.GUID_Ruolo", typeof(Guid), null)]
         Ruolo,
-        [AuthParams("Gruppo", "r.GUID_Ruolo", typeof(Guid), (QueryOperator[])null)]
+        [AuthParams("Gruppo", "r.GUID_Ruolo", typeof(Guid), null)]
         Gruppo,
-        [AuthParams("Conservazione", "r.GUID_Ruolo", typeof(Guid), (QueryOperator[])null)]
+        [AuthParams("Conservazione", "r.GUID_Ruolo", typeof(Guid), null)]
         Conservazione,
     }
     #endregion
@@ -690,41 +690,41 @@ namespace ValroVex.EDM
     /// </summary>
     enum AuthRecordsColumn
     {
-        [AuthParams("Cod", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Cod", typeof(string), null)]
         Cod = 0x00,
-        [AuthParams("Cod_R", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Cod_R", typeof(string), null)]
         Cod_R = 0x01,
-        [AuthParams("Cod_P", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Cod_P", typeof(string), null)]
         Cod_P = 0x02,
-        [AuthParams("Ditta", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Ditta", typeof(string), null)]
         Ditta = 0x03,
-        [AuthParams("Denominazione", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Denominazione", typeof(string), null)]
         Denominazione = 0x04,
-        [AuthParams("Nome", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Nome", typeof(string), null)]
         Nome = 0x05,
-        [AuthParams("Cognome", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Cognome", typeof(string), null)]
         Cognome = 0x06,
-        [AuthParams("IdPaese", typeof(string), (QueryOperator[])null)]
+        [AuthParams("IdPaese", typeof(string), null)]
         IdPaese = 0x07,
-        [AuthParams("Piva", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Piva", typeof(string), null)]
         Piva = 0x08,
-        [AuthParams("Cod_Fiscale", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Cod_Fiscale", typeof(string), null)]
         CodiceFiscale = 0x09,
-        [AuthParams("Cod_tipo_doc_f", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Cod_tipo_doc_f", typeof(string), null)]
         Cod_tipo_doc_f = 0x0A,
-        [AuthParams("Tipo_doc_f", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Tipo_doc_f", typeof(string), null)]
         Tipo_doc_f = 0x0B,
-        [AuthParams("Anno", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Anno", typeof(string), null)]
         Anno = 0x0C,
-        [AuthParams("PeriodoImposta", typeof(string), (QueryOperator[])null)]
+        [AuthParams("PeriodoImposta", typeof(string), null)]
         PeriodoImposta = 0x0D,
-        [AuthParams("DataInizio", typeof(DateTime), (QueryOperator[])null)]
+        [AuthParams("DataInizio", typeof(DateTime), null)]
         DataInizio = 0x0E,
-        [AuthParams("DataFine", typeof(DateTime), (QueryOperator[])null)]
+        [AuthParams("DataFine", typeof(DateTime), null)]
         DataFine = 0x0F,
-        [AuthParams("Descrizione", typeof(string), (QueryOperator[])null)]
+        [AuthParams("Descrizione", typeof(string), null)]
         Descrizione = 0x10,
-        [AuthParams("Data_Doc", typeof(DateTime), (QueryOperator[])null)]
+        [AuthParams("Data_Doc", typeof(DateTime), null)]
         Data_Doc = 0x11,
     }
 

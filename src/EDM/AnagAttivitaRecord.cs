@@ -114,7 +114,7 @@ namespace ValroVex.EDM
                     query.And(new QueryCondition().SetColumn(AnagIndirizziRecord._GUID_Attivita_, QueryOperator.Equal, GUID));
                     query.And(new QueryCondition().SetColumn(AnagIndirizziRecord._GUID_Ruolo_, QueryOperator.Equal, guidRuolo));
                     // The query is turned into a filter string for the recordset.
-                    indirizzo.Filter = (string)(Query)query;
+                    indirizzo.Filter = (string)query;
                     indirizzo.OpenRow();
                     // In read-only mode this returns null when no address exists, and otherwise a
                     // copy that stays usable after the recordset is disposed.

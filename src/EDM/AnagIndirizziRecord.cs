@@ -310,7 +310,7 @@ namespace ValroVex.EDM
                     // The code is passed as a condition value, not spliced into the SQL text. The
                     // filter column "c.Cod_Catasto" is written raw because it already carries the
                     // alias.
-                    province.Filter = (Query)new QueryCondition()
+                    province.Filter = new QueryCondition()
                      .SetColumn("c.Cod_Catasto", QueryOperator.Equal, Cod_Comune);
                     // Copy() detaches the row from the recordset that the using block disposes.
                     // When no row is found, an empty record is cached instead of null, so callers

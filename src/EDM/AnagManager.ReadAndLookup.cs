@@ -312,7 +312,7 @@ namespace ValroVex.EDM
 
             if(isPIva && isCF)
             {
-              sFilter = (string)(Query)new QueryExpression
+              sFilter = (string)new QueryExpression
                         {
                           { QueryJunction.And, xqPiva },
                           { QueryJunction.And, xqCF }
@@ -325,7 +325,7 @@ namespace ValroVex.EDM
             // match the tax code is checked afterwards rather than in the filter.
             if(drAnag == null && isPIva)
             {
-              sFilter = (string)(Query)xqPiva;
+              sFilter = (string)xqPiva;
               Anag01AnagraficaRecord[] drAnagPiva = m_rsAnagCore.Select(sFilter);
               switch(drAnagPiva.Length)
               {
@@ -338,7 +338,7 @@ namespace ValroVex.EDM
                   qc.SetColumn("CodFisc", QueryOperator.Equal, sCF);
                   xqCF.And(new QueryCondition(qc));
 
-                  sFilter = (string)(Query)new QueryExpression
+                  sFilter = (string)new QueryExpression
                             {
                               { QueryJunction.And, xqPiva },
                               { QueryJunction.And, xqCF }
@@ -363,7 +363,7 @@ namespace ValroVex.EDM
             }
             if(drAnag == null && isCF)
             {
-              sFilter = (string)(Query)xqCF;
+              sFilter = (string)xqCF;
               Anag01AnagraficaRecord[] drAnagCF = m_rsAnagCore.Select(sFilter);
               switch(drAnagCF.Length)
               {
@@ -376,7 +376,7 @@ namespace ValroVex.EDM
                   qc.SetColumn("PIva", QueryOperator.Equal, sPIva);
                   xqPiva.And(new QueryCondition(qc));
 
-                  sFilter = (string)(Query)new QueryExpression
+                  sFilter = (string)new QueryExpression
                             {
                               { QueryJunction.And, xqPiva },
                               { QueryJunction.And, xqCF }
@@ -414,7 +414,7 @@ namespace ValroVex.EDM
             qc.SetColumn("CodFisc", QueryOperator.IsNullOrEmpty, default(Any));
             xqDenom.And(new QueryCondition(qc));
 
-            sFilter = (string)(Query)xqDenom;
+            sFilter = (string)xqDenom;
             drAnag = m_rsAnagCore.SelectRow(sFilter);
           }
           // This is reached even when nothing matched. The result is false only if an exception

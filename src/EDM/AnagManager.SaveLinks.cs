@@ -34,7 +34,7 @@ namespace ValroVex.EDM {
 					AnagIndirizziRecord[] indSelected;
 					// The lookup matches on client, activity, role and branch code, so one branch
 					// record exists per combination; if several match, the first one is used.
-					indSelected = m_rsAnagInd.Select((string)(Query)qex, null, DataViewRowState.CurrentRows);
+					indSelected = m_rsAnagInd.Select((string)qex, null, DataViewRowState.CurrentRows);
 					if (indSelected.Length != 0) {
 						indTrovato = indSelected[0];
 					}
@@ -192,7 +192,7 @@ namespace ValroVex.EDM {
 				try {
 					using (Fault.ActionThrow()) {
 						AnagIndirizziRecord[] indSelected;
-						indSelected = m_rsAnagInd.Select((string)(Query)qex, null, DataViewRowState.CurrentRows);
+						indSelected = m_rsAnagInd.Select((string)qex, null, DataViewRowState.CurrentRows);
 						if (indSelected.Length == 0) {
 							AnagIndirizziRecord indTrovato = m_rsAnagInd.NewRow();
 							indTrovato.GUID_Anag = indNew.GUID_Anag;

@@ -475,7 +475,7 @@ namespace ValroVex.EDM
                                                 c.SetColumn(col.ColumnName, QueryOperator.Equal, new Any(row.GetValue(col.ColumnName)));
                                                 q.And(new QueryCondition(c));
                                             }
-                                            target = rs.SelectRow((string)(Query)q);
+                                            target = rs.SelectRow((string)q);
                                         }
                                         else if (rs.IdentityColumn != null)
                                         {
@@ -491,7 +491,7 @@ namespace ValroVex.EDM
                                                 c.SetColumn(col.ColumnName, QueryOperator.Equal, new Any(row.GetValue(col.ColumnName)));
                                                 q.And(new QueryCondition(c));
                                             }
-                                            target = rs.SelectRow((string)(Query)q);
+                                            target = rs.SelectRow((string)q);
                                         }
                                         if (target == null)
                                         {

@@ -641,11 +641,11 @@ public sealed class AnagUsers : EDMRecordset<AnagUsers, AnagUsersRecord>
                     // Old FISCO parties are matched to new Anagrafica rows by fiscal code plus VAT
                     // number. _Escape doubles single quotes so values with apostrophes stay valid
                     // inside the filter literal.
-                    var fiscoAnagRow = fiscoAnag.SelectRowById((int)utenteIntermediario.IdAnag!); // Anag
+                    var fiscoAnagRow = fiscoAnag.SelectRowById(utenteIntermediario.IdAnag); // Anag
                     var anag01s = fiscoAnagRow == null ? null : anagrafiche.Select($"CodFisc = '{_Escape(fiscoAnagRow.Contribuente.CodFisc)}' and PIva = '{_Escape(fiscoAnagRow.Contribuente.ParIva)}'");
                     if (anag01s != null && anag01s.Length != 0) // Anag
                     {
-                        var user = users.SelectRowById((int)utenteIntermediario.IdUtente!);
+                        var user = users.SelectRowById(utenteIntermediario.IdUtente);
                         if (user != null)
                         {
                             anagRuoli.AddNewRow(new AnagAnagruoliRecord { GUID_Anag = anag01s[0].GUID, GUID_AnagPadre = user.GuidAnag, GUID_Ruolo = EnumGuidAttribute.GuidOf(AnagRuolo.ConservazioneUtente) });

@@ -172,7 +172,7 @@ namespace ValroVex.EDM
             {
                 using (Fault.ActionNone())
                 {
-                    if (values.SetValue(col, (object)value))
+                    if (values.SetValue(col, value))
                     {
                         ApplyDizionario(values, col, null);
                         return;

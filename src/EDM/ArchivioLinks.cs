@@ -270,7 +270,7 @@ namespace ValroVex.EDM
         void Collect(QueryExpression filter = null)
         {
             using (var tc = new TaskControl("Verifica"))
-            using (Recordset rsl = m_docLinks ? (Recordset)new DbDocLink(m_config) : new DbDossierLink(m_config))
+            using (Recordset rsl = m_docLinks ? new DbDocLink(m_config) : new DbDossierLink(m_config))
             {
                 rsl.Filter = filter ?? ValuesFilter(m_source);
                 rsl.Sequential = true;

@@ -61,7 +61,7 @@ namespace ValroVex.EDM
             where.And(new QueryCondition().SetColumn(
                                        AreeRecord._GUID_Parent_,
                                        QueryOperator.IsNull));
-            tb.Filter = (string)(Query)where;
+            tb.Filter = (string)where;
             tb.Open();
             while (tb.MoveNext())
             {
@@ -86,7 +86,7 @@ namespace ValroVex.EDM
                                            QueryOperator.NotEqual, 0));
             where.And(new QueryCondition().SetColumn("GUID_Area",
                                            QueryOperator.IsNull));
-            tb.Filter = (string)(Query)where;
+            tb.Filter = (string)where;
             tb.Open();
             while (tb.MoveNext())
             {

@@ -73,7 +73,7 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthArchiviAttr>
 					db.SourceParams = (string)prm;
 					var criteria = new QueryExpression();
 					criteria.Add(new QueryCondition().SetColumn("Disattivata", QueryOperator.NotEqual, true));
-					db.Filter = (string)(Query)criteria;
+					db.Filter = (string)criteria;
 					db.Open();
 					bool is_pi = (attribute == AuthArchiviAttr.PIva);
 					while (db.MoveNext())
@@ -151,7 +151,7 @@ sealed class AuthArchivi : AuthDefinition<AuthArchivi, AuthArchiviAttr>
 			prm.Add(Query.FormatName("GUID_Area"));
 			db.SourceParams = (string)prm;
 			if (collect == AuthDefCollect.Defined)
-				db.Filter = (string)(Query)ToElementsFilter();
+				db.Filter = (string)ToElementsFilter();
 			db.Sort = "ARCHIVIO";
 			db.Open();
 			return db.ToTree();

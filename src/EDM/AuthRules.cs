@@ -35,7 +35,7 @@ namespace ValroVex.EDM
 			// Every query is limited to this recordset's Type and ANDed with any filter the caller
 			// set.
 			m_filter = Data.QueryExpression.Concat(
-				(string)(Data.Query)new Data.QueryCondition(null).SetColumn("Type", Data.QueryOperator.Equal, (Any)(Enum)Type, default(Any), (System.Type)null),
+				(string)new Data.QueryCondition(null).SetColumn("Type", Data.QueryOperator.Equal, (Any)Type, default(Any), null),
 				m_filter, Data.QueryJunction.And);
 		}
 
@@ -56,7 +56,7 @@ namespace ValroVex.EDM
 			// attached string label or, when none, the value's own text.
 			foreach (Any value in EnumExtensions.EnumerateValues<Any>(EnumTypeAttribute.TypeOf<AuthType>(type), true))
 			{
-				items.Add((object)value, EnumStringAttribute.FirstStringOf<object>(value.Value, null) ?? (string)value);
+				items.Add(value, EnumStringAttribute.FirstStringOf<object>(value.Value, null) ?? (string)value);
 			}
 			return items;
 		}

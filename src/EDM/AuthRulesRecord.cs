@@ -169,7 +169,7 @@ namespace ValroVex.EDM
                            AuthDefCollect collect = AuthDefCollect.Defined)
     {
       var definition = (elementsType == AuthElementsType.Users ?
-                              (IAuthDefinition)ParseUsersDef() :
+                              ParseUsersDef() :
                               ParseObjectsDef());
       if (definition == null) return null;
       return definition.CollectElements(collect);

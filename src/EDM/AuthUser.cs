@@ -351,14 +351,14 @@ namespace ValroVex.EDM
 			// hex.
 			return Cache.InitValue<string>(string.Format("DbElencoFilter_{0:X8}", ObjectExtensions.To<int>(perms, 0)), () =>
 			{
-				ParamCollection seriali = new ParamCollection((string)null);
+				ParamCollection seriali = new ParamCollection(null);
 				Data.QueryParam qp = new Data.QueryParam(null);
 				CollectSeriali(Objects(perms), seriali, qp);
 				// An empty archive list gives a condition that matches no rows, never an empty
 				// filter, which would match every row.
-				return (string)(Data.Query)(seriali.Count == 0
+				return (string)(seriali.Count == 0
 					? Data.QueryCondition.ForNoRows
-					: new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.In, (Any)seriali.ToString(), default(Any), (Type)null));
+					: new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.In, (Any)seriali.ToString(), default(Any), null));
 			});
 		}
 
@@ -393,11 +393,11 @@ namespace ValroVex.EDM
 		private string SecretUserFilter(DbElencoRecord info)
 		{
 			Data.QueryExpression expression = new Data.QueryExpression(null);
-			expression.And(new Data.QueryCondition(null).SetColumn("SYS_REC_SEC_USER", Data.QueryOperator.Equal, (Any)"", default(Any), (Type)null));
+			expression.And(new Data.QueryCondition(null).SetColumn("SYS_REC_SEC_USER", Data.QueryOperator.Equal, (Any)"", default(Any), null));
 			// The user id is matched in square brackets, so id 1 does not match a list holding
 			// only [12].
-			expression.Or(new Data.QueryCondition(null).SetColumn("SYS_REC_SEC_USER", Data.QueryOperator.Contain, (Any)StringExtensions.AddSquareBrackets(m_user.Id.ToString()), default(Any), (Type)null));
-			return (string)(Data.Query)expression;
+			expression.Or(new Data.QueryCondition(null).SetColumn("SYS_REC_SEC_USER", Data.QueryOperator.Contain, (Any)StringExtensions.AddSquareBrackets(m_user.Id.ToString()), default(Any), null));
+			return (string)expression;
 		}
 
 		public string IntermediariQuery(bool ditte = false)
@@ -460,19 +460,19 @@ namespace ValroVex.EDM
 					{
 						DB.TableSchema schema = manager.GetTableSchema(info.SysSeriale, DB.SchemaElements.TableColumns);
 						if (schema == null)
-							return (string)(Data.Query)Data.QueryCondition.ForNoRows;
+							return (string)Data.QueryCondition.ForNoRows;
 
 						if (schema.Columns.Contains("Cod_fiscale"))
 							column = "Cod_fiscale";
 						else if (schema.Columns.Contains("Contr_Cod_fiscale"))
 							column = "Contr_Cod_fiscale";
 						else
-							return (string)(Data.Query)Data.QueryCondition.ForNoRows;
+							return (string)Data.QueryCondition.ForNoRows;
 					}
 					break;
 			}
 			// The column value must appear in the intermediary query built with ditte set to true.
-			return (string)(Data.Query)new Data.QueryCondition(null).SetColumn(column, Data.QueryOperator.In, (Any)OnIntermediariQuery(true), default(Any), (Type)null);
+			return (string)new Data.QueryCondition(null).SetColumn(column, Data.QueryOperator.In, (Any)OnIntermediariQuery(true), default(Any), null);
 		}
 
 		protected virtual Data.QueryExpression OnRecordFilter(string seriale, Data.Rowset rs)
@@ -483,23 +483,23 @@ namespace ValroVex.EDM
 		private string UserQueriesFilter(string seriale)
 		{
 			Data.QueryExpression expression = new Data.QueryExpression(null);
-			expression.And(new Data.QueryCondition(null).SetColumn("TIPO_QUERY", Data.QueryOperator.Equal, (Any)(Enum)DbQueryTipo.UserFilter, default(Any), (Type)null));
-			expression.And(new Data.QueryCondition(null).SetColumn("SYS_ATTIVO", Data.QueryOperator.Equal, (Any)true, default(Any), (Type)null));
-			expression.And(new Data.QueryCondition(null).SetColumn("ID_UTENTE", Data.QueryOperator.Equal, (Any)m_user.Id, default(Any), (Type)null));
+			expression.And(new Data.QueryCondition(null).SetColumn("TIPO_QUERY", Data.QueryOperator.Equal, (Any)DbQueryTipo.UserFilter, default(Any), null));
+			expression.And(new Data.QueryCondition(null).SetColumn("SYS_ATTIVO", Data.QueryOperator.Equal, (Any)true, default(Any), null));
+			expression.And(new Data.QueryCondition(null).SetColumn("ID_UTENTE", Data.QueryOperator.Equal, (Any)m_user.Id, default(Any), null));
 			if (seriale != null)
 			{
-				expression.And(new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.Equal, (Any)seriale, default(Any), (Type)null));
+				expression.And(new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.Equal, (Any)seriale, default(Any), null));
 			}
 			else
 			{
 				Data.QueryExpression noSeriale = new Data.QueryExpression(null);
-				noSeriale.And(new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.IsNull, default(Any), default(Any), (Type)null));
-				noSeriale.Or(new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.Equal, (Any)"", default(Any), (Type)null));
+				noSeriale.And(new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.IsNull, default(Any), default(Any), null));
+				noSeriale.Or(new Data.QueryCondition(null).SetColumn("SYS_SERIALE", Data.QueryOperator.Equal, (Any)"", default(Any), null));
 				expression.And(noSeriale);
 			}
-			return (string)(Data.Query)new Data.QueryCondition(null).SetColumn("ID_QUERY", Data.QueryOperator.In,
-				(Any)Data.QuerySelect.Simple(Data.Query.FormatName("ID_QUERY", null), Data.Query.FormatName("DB_QUERYUTENTI", null), (string)(Data.Query)expression, null),
-				default(Any), (Type)null);
+			return (string)new Data.QueryCondition(null).SetColumn("ID_QUERY", Data.QueryOperator.In,
+				(Any)Data.QuerySelect.Simple(Data.Query.FormatName("ID_QUERY", null), Data.Query.FormatName("DB_QUERYUTENTI", null), (string)expression, null),
+				default(Any), null);
 		}
 
 		private string RecordFilter(DB.Database database, DbElencoRecord info)
@@ -515,12 +515,12 @@ namespace ValroVex.EDM
 				if (!rs.Open(info.SysSeriale, false))
 					return "";
 
-				task.Begin((string)null);
+				task.Begin(null);
 				int count = 0;
 				Data.QueryExpression recordFilter = Cache.InitValue<Data.QueryExpression>("RecordFilter_" + info.SysSeriale,
 					() => OnRecordFilter(info.SysSeriale, rs) ?? new Data.QueryExpression(null));
 				if (!info.SysQuery)
-					return (string)(Data.Query)recordFilter;
+					return (string)recordFilter;
 
 				Data.QueryExpression userFilter = new Data.QueryExpression(null);
 				using (DbQuery queries = new DbQuery(Config))
@@ -541,7 +541,7 @@ namespace ValroVex.EDM
 								if (expression.Parse(row.SysQuery) && expression.FixByRecordset(rs))
 								{
 									generalFilter.Or(expression);
-									task.Update(++count, (string)null);
+									task.Update(++count, null);
 								}
 							}
 						}
@@ -568,8 +568,8 @@ namespace ValroVex.EDM
 							}
 							// Each row's SysOr flag picks how it joins the filters before it, so
 							// the order of rows matters.
-							userFilter.Add(row.SysOr ? Data.QueryJunction.Or : Data.QueryJunction.And, (Data.IQueryExpressionItem)expression);
-							task.Update(++count, (string)null);
+							userFilter.Add(row.SysOr ? Data.QueryJunction.Or : Data.QueryJunction.And, expression);
+							task.Update(++count, null);
 						}
 					}
 				}
@@ -577,8 +577,8 @@ namespace ValroVex.EDM
 				// The record filter is ANDed in only when it is non-empty, which avoids a dangling
 				// junction.
 				return recordFilter.Count == 0
-					? (string)(Data.Query)userFilter
-					: Data.QueryExpression.Concat((string)(Data.Query)recordFilter, (string)(Data.Query)userFilter, Data.QueryJunction.And);
+					? (string)userFilter
+					: Data.QueryExpression.Concat((string)recordFilter, (string)userFilter, Data.QueryJunction.And);
 			}
 		}
 

@@ -34,9 +34,9 @@ namespace ValroVex.EDM
 						throw new ArgumentException("Informazioni host non disponibili");
 
 					Data.QueryExpression filter = new Data.QueryExpression(null);
-					filter.Add(new Data.QueryCondition(null).SetColumn("GUID", Data.QueryOperator.Equal, (Any)host.Guid, default(Any), (Type)null));
-					filter.And(new Data.QueryCondition(null).SetColumn("USID", Data.QueryOperator.Equal, (Any)host.USID, default(Any), (Type)null));
-					clients.Filter = (string)(Data.Query)filter;
+					filter.Add(new Data.QueryCondition(null).SetColumn("GUID", Data.QueryOperator.Equal, (Any)host.Guid, default(Any), null));
+					filter.And(new Data.QueryCondition(null).SetColumn("USID", Data.QueryOperator.Equal, (Any)host.USID, default(Any), null));
+					clients.Filter = (string)filter;
 					clients.Access = DataAccess.Updatable;
 					// At most one row is expected for the GUID and USID pair; none means this is a
 					// first access.
@@ -105,7 +105,7 @@ namespace ValroVex.EDM
 		public Guid Guid
 		{
 			get { return (Guid)GetValue(_GUID_); }
-			set { SetValue(_GUID_, (object)value); }
+			set { SetValue(_GUID_, value); }
 		}
 
 		public string USID
@@ -117,7 +117,7 @@ namespace ValroVex.EDM
 		public bool Enabled
 		{
 			get { return (bool)GetValue(_Enabled_); }
-			set { SetValue(_Enabled_, (object)value); }
+			set { SetValue(_Enabled_, value); }
 		}
 
 		public string Name
@@ -141,7 +141,7 @@ namespace ValroVex.EDM
 		public DateTime LastAccess
 		{
 			get { return (DateTime)GetValue(_LastAccess_); }
-			set { SetValue(_LastAccess_, (object)value); }
+			set { SetValue(_LastAccess_, value); }
 		}
 	}
 }

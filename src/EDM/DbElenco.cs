@@ -45,7 +45,7 @@ namespace ValroVex.EDM
 		/// </summary>
 		/// <param name="type"></param>
 		public DbElenco(DbElencoType type)
-			: this((EDMConfig)null, type)
+			: this(null, type)
 		{
 		}
 
@@ -242,7 +242,7 @@ namespace ValroVex.EDM
 			// Null or empty input yields Any.Null.
 			value = value.ValidString(null);
 			if (value != null)
-				return (ObjectExtensions.TryConvertByType(value, typeof(Guid), null) ?? value).ToAny((IFormatProvider)null);
+				return (ObjectExtensions.TryConvertByType(value, typeof(Guid), null) ?? value).ToAny(null);
 			return Any.Null;
 		}
 		/// <summary>
@@ -291,13 +291,13 @@ namespace ValroVex.EDM
 					var _user = User;
 					m_filter = _user != null
 						? QueryExpression.Concat(_user.DbElencoFilter(m_perms), m_filter, QueryJunction.And)
-						: (String)(Query)QueryCondition.ForNoRows;
+						: (String)QueryCondition.ForNoRows;
 				}
 
 				// The SYS_DOSSIER condition is always ANDed, so archive and dossier lists never
 				// mix.
 				m_filter = QueryExpression.Concat(
-					(String)(Query)new QueryCondition(null).SetColumn(DbElencoRecord._SYS_DOSSIER_, QueryOperator.Equal, (Any)_dossier, default(Any), (System.Type)null),
+					(String)new QueryCondition(null).SetColumn(DbElencoRecord._SYS_DOSSIER_, QueryOperator.Equal, (Any)_dossier, default(Any), null),
 					m_filter,
 					QueryJunction.And);
 			}

@@ -706,7 +706,7 @@ namespace ValroVex.EDM
 
 		private IAuthUser FindUser(object value)
 		{
-			return IsNewUsers ? (IAuthUser)AnagUsers.GetUser(this, value) : Utenti.GetUtente(this, value);
+			return IsNewUsers ? AnagUsers.GetUser(this, value) : Utenti.GetUtente(this, value);
 		}
 
 		IComAuthUser IComEDMConfig.GetUser(object value)

@@ -94,7 +94,7 @@ private static IConfigSection GetRoot(EDMSettings settings) { // correzione dati
 	using (Fault.ActionDebug()) {
 		var indexed = new _Indexed(R);
 		foreach (var item in indexed.ReadAll()) item.Save(R);
-		foreach (var k in keys) ((IValuesStore)R).SetValue(k, null);
+		foreach (var k in keys) (R).SetValue(k, null);
 	}
 	return R;
 }

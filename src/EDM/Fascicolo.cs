@@ -77,7 +77,7 @@ namespace ValroVex.EDM
                     if (!col.ColumnName.IsSysObjectName())
                         sort.Add(col.ColumnName, QueryDirection.Asc);
 
-                m_sort = (string)(Query)sort;
+                m_sort = (string)sort;
             }
         }
 

@@ -364,7 +364,7 @@ namespace ValroVex.EDM
         string tbl2 = Query.FormatName("UTENTE_GRUPPI");
         string col2 = Query.FormatName("ID_GRUPPO");
         gruppi.Source = tbl + " AS g INNER JOIN " + tbl2 + " AS ug ON g." + col + " = ug." + col2;
-        gruppi.Filter = (Query)new QueryCondition()
+        gruppi.Filter = new QueryCondition()
                                 .SetColumn("ug." + _ID_UTENTE_, QueryOperator.Equal, Id);
         gruppi.Open();
         var items = ItemData.NewBranch();
@@ -459,7 +459,7 @@ namespace ValroVex.EDM
         var expr = new QueryExpression();
         expr.Add(new QueryCondition().SetColumn(UtentiRecord._ID_UTENTE_, QueryOperator.Equal, Id));
         expr.And(new QueryCondition().SetColumn("ID_PERMESSO", QueryOperator.Equal, idPermesso));
-        utentePermessi.Filter = (Query)expr;
+        utentePermessi.Filter = expr;
 
         utentePermessi.OpenRow();
         if (utentePermessi.Row == null)
@@ -475,7 +475,7 @@ namespace ValroVex.EDM
         var expr = new QueryExpression();
         expr.Add(new QueryCondition().SetColumn("SYS_SERIALE", QueryOperator.Equal, seriale));
         expr.And(new QueryCondition().SetColumn("ID_PERMESSO", QueryOperator.Equal, idPermesso));
-        dbpermBase.Filter = (Query)expr;
+        dbpermBase.Filter = expr;
 
         dbpermBase.OpenRow();
         if (dbpermBase.Row == null)
