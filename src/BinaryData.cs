@@ -28,7 +28,7 @@ namespace ValroVex
         public static implicit operator byte[](BinaryData data)
         {
             // A null wrapper becomes a null array, not an empty one.
-            return data != null ? data.m_data : (byte[])null;
+            return data != null ? data.m_data : null;
         }
         // Cast da byte[]
         public static implicit operator BinaryData(byte[] data)

@@ -227,7 +227,7 @@ namespace ValroVex
             using (ComCore.FaultCheck(true))
             {
                 // The incoming COM value is stored as converted by ToAny.
-                return SetValue(key, (object)value.ToAny(), encryption);
+                return SetValue(key, value.ToAny(), encryption);
             }
         }
 

@@ -662,7 +662,7 @@ namespace ValroVex.DB
         // example Price DECIMAL(18,4) NOT NULL, built from the formatters used below.
         var columnType = System.Data.SqlDbType.Udt;
         var definedSize = -1;
-        var dataTypeDetails = new ParamCollection( (String)null );
+        var dataTypeDetails = new ParamCollection( null );
         switch ( column.Type )
         {
           case QueryValueType.Byte:

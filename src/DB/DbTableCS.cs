@@ -538,7 +538,7 @@ public sealed class TableTrigger : NamedItem, IXmlSerializable
         // Operation and InsteadOf are written only when not at their default, and reading falls
         // back to None.
         if(Operation != 0)
-            writer.WriteElement(_Operation, (Enum)Operation);
+            writer.WriteElement(_Operation, Operation);
         writer.WriteElement(_CommandText, CommandText);
         writer.WriteElement(_Comment, Comment.ValidString(null));
     }

@@ -62,7 +62,7 @@ namespace ValroVex.Data
     {
       // An untyped data value (for example DBNull) is treated as string, so type inference in
       // FixByDataType still finds a type.
-      get { return IsDataValue ? (Value.Type ?? typeof(string)) : (System.Type)null; }
+      get { return IsDataValue ? (Value.Type ?? typeof(string)) : null; }
     }
     public void ConvertDataValueTo(System.Type type)
     {

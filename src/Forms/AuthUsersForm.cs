@@ -586,9 +586,9 @@ namespace ValroVex.Forms
 
             lstUsers.Columns.Add("Utente", 150);
             // The flag columns have no header text, only an icon keyed to the image list above.
-            lstUsers.Columns.Add(null, (string)null, 30, HorizontalAlignment.Center, _Admin);
-            lstUsers.Columns.Add(null, (string)null, 30, HorizontalAlignment.Center, _Tsid);
-            lstUsers.Columns.Add(null, (string)null, 30, HorizontalAlignment.Center, _Web);
+            lstUsers.Columns.Add(null, null, 30, HorizontalAlignment.Center, _Admin);
+            lstUsers.Columns.Add(null, null, 30, HorizontalAlignment.Center, _Tsid);
+            lstUsers.Columns.Add(null, null, 30, HorizontalAlignment.Center, _Web);
             lstUsers.Columns.Add("Nome");
 
             lstUsers.Resize += (_sender, _e) =>

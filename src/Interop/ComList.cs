@@ -17,7 +17,7 @@ namespace ValroVex.Interop
 			m_values = (values == null ? new List<Any>() : new List<Any>(values));
 		}
 
-		public ComList() : this((IEnumerable<Any>)null)
+		public ComList() : this(null)
 		{ }
 
 		[ComVisible(false)]

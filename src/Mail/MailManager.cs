@@ -112,7 +112,7 @@ namespace ValroVex.Mail
 		{
 			// Only enabled accounts are loaded, in AccOrder.
 			_sqlAccounts = "SELECT * FROM Mail_Accounts";
-			_sqlAccounts += " WHERE " + (string)(Query)new QueryCondition().SetColumn("AccEnabled", QueryOperator.Equal, 1);
+			_sqlAccounts += " WHERE " + (string)new QueryCondition().SetColumn("AccEnabled", QueryOperator.Equal, 1);
 			_sqlAccounts += " ORDER BY [AccOrder] ASC ";
 
 			_jobMailManager.Completed += JobMailManagerOnCompleted;
@@ -597,7 +597,7 @@ namespace ValroVex.Mail
 									new QueryCondition().SetColumn("EventMsgUid", QueryOperator.Equal, messageUid.ToAny()),
 									new QueryCondition().SetColumn("EventDateTime", QueryOperator.GreaterOrEqual, DateTime.Today)
 								};
-								var sql = "SELECT * FROM [Mail_EventLog] WHERE " + (string)(Query)qe;
+								var sql = "SELECT * FROM [Mail_EventLog] WHERE " + (string)qe;
 								if (rs.Open(sql))
 								{
 									if (rs.IsEmpty)

@@ -45,7 +45,7 @@ namespace ValroVex.Native
 				}
 			}
 			// A null string or a failed copy leaves the instance unset.
-			return (CString)base.Init((void*)pstr, true);
+			return (CString)base.Init(pstr, true);
 		}
 
 		// initialize with a length
