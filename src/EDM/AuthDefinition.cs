@@ -214,10 +214,10 @@ namespace ValroVex.EDM
             /// </summary>
             public IQueryExpressionItem ToElementsFilter()
             {
-                var config = Parent?.Rule?.Config;
-                if (!config.CheckExists()) return null;
                 try
                 {
+                    var config = Parent?.Rule?.Config;
+                    if (!config.CheckExists()) return null;
                     using (Fault.ActionThrow(SeverityLevel.Warning)) return Parent.OnToElementsFilter(config, this);
                 }
                 catch
