@@ -567,6 +567,7 @@ namespace ValroVex.EDM
         public static void Check(PathItem piFile, EDMConfig cfg = null)
         {
             var lWrongRows = new List<int>();
+            using (Fault.ActionThrow())
             using (AnagManager am = new AnagManager(cfg))
             {
                 Rowset rsAnag = am.AnagImportXml(piFile);
@@ -744,7 +745,7 @@ namespace ValroVex.EDM
             }
             catch (Exception ex)
             {
-                Fault.CatchAndDebug(ex);
+                Fault.Catch(ex);
             }
             return rsRet;
         }
