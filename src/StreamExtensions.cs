@@ -29,11 +29,16 @@ namespace ValroVex {
                 // The reader is not disposed, because disposing would also close the caller's
                 // stream.
                 var tr = new StreamReader(stream, encoding ?? Encoding.UTF8);
+                var text = line ? tr.ReadLine() : tr.ReadToEnd();
+                // The reader reads ahead of the line, so a seekable stream is set back to the byte
+                // after it, where the bytes of the text left unread begin.
+                if (line && stream.CanSeek)
+                    stream.Position = stream.Length - tr.CurrentEncoding.GetByteCount(tr.ReadToEnd());
 
                 // Text is decrypted first and then normalised to invariant form, the reverse of
                 // the write order.
                 return
-                    (line ? tr.ReadLine() : tr.ReadToEnd())
+                    text
                        .ToAny()
                        .Decrypt()
                        .ToInvariant();
