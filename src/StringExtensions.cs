@@ -313,11 +313,12 @@ namespace ValroVex
       @"^([a-z0-9_\-\.]+)@(([a-z0-9\-]+\.)+)([a-z]+)$", RegexOptions.IgnoreCase);
       
     /// <summary>
-    /// Checks the shape of a tax code: six word characters, then groups of digits or the letters L
-    /// to V, a month letter from a fixed set, a letter, and a final word character.
+    /// Checks that the whole text has the shape of a tax code: six word characters, then groups of
+    /// digits or the letters L to V, a month letter from a fixed set, a letter, and a final word
+    /// character.
     /// </summary>
     private static readonly System.Text.RegularExpressions.Regex CodFiscRegex = new System.Text.RegularExpressions.Regex(
-      @"\w{6}[0-9LMNPQRSTUV]{2}[ABCDEHLMPRST][0-9LMNPQRSTUV]{2}[A-Z][0-9LMNPQRSTUV]{3}\w", RegexOptions.IgnoreCase);
+      @"^\w{6}[0-9LMNPQRSTUV]{2}[ABCDEHLMPRST][0-9LMNPQRSTUV]{2}[A-Z][0-9LMNPQRSTUV]{3}\w$", RegexOptions.IgnoreCase);
 
     /// <summary>
     /// Indica se la stringa data è un valido indirizzo di posta elettronica.
