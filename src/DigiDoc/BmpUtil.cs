@@ -476,7 +476,7 @@ namespace ValroVex.DigiDoc
             }
             else if (bmp.PixelFormat == PixelFormat.Format24bppRgb)
             {
-                for (int i = 0; i < len; i += 3)
+                for (int i = 0; i + 2 < len; i += 3)
                 {
                     if (rgbValues[i + 0] != 0xff || rgbValues[i + 1] != 0xff || rgbValues[i + 2] != 0xff)
                     {
@@ -522,14 +522,17 @@ namespace ValroVex.DigiDoc
         /// </summary>
         public void InvertArea(Rectangle area)
         {
-            int x1 = area.X;
+            // The first x is moved back to the first pixel of its byte, so each step of 8 lands in
+            // the next byte and the byte of the last pixel is not skipped.
+            int x1 = area.X - (area.X - 1) % 8;
             int x2 = area.X + area.Width;
             for (int y = area.Y, y2 = area.Y + area.Height; y <= y2; y++)
             {
                 for (int x = x1; x <= x2; x += 8)
                 {
                     int nP = GetBytePointer(x, y);
-                    rgbValues[nP] = (byte)~rgbValues[nP];
+                    // Pixels outside the image have no byte.
+                    if (nP >= 0) rgbValues[nP] = (byte)~rgbValues[nP];
                 }
             }
 
