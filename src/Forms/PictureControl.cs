@@ -230,8 +230,10 @@ namespace ValroVex.Forms
                     factor = ActualSizeFactor;
                     break;
                 case PictureZoom.ActualDPI:
-                    using (var g = this.CreateGraphics())
-                        factor = g.DpiX / m_image.HorizontalResolution;
+                    // Without an image the current factor is kept.
+                    if (HasImage)
+                        using (var g = this.CreateGraphics())
+                            factor = g.DpiX / m_image.HorizontalResolution;
                     break;
                 case PictureZoom.In:
                     factor *= 1f + m_zoomIOFactor;
