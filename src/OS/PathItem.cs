@@ -463,7 +463,7 @@ namespace ValroVex.OS {
 						// result starts after the first dot.
 						if ((dot = name.LastIndexOf(Dot, dot - 1)) >= 0) search = dot;
 						if (--count <= 0) break;
-					} while (dot >= 0);
+					} while (dot > 0);
 				}
 				else search = name.IndexOf(Dot);
 				if (search >= 0) extensions = name.Substring(search + 1);
