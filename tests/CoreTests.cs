@@ -336,6 +336,25 @@ namespace ValroVex.Tests
         }
 
         [Fact]
+        public void TaxCodeMustBeTheWholeText()
+        {
+            Assert.True("RSSMRA85T10A562S".IsValidCodFisc());
+            Assert.False("XRSSMRA85T10A562S".IsValidCodFisc());
+            Assert.False("RSSMRA85T10A562SX".IsValidCodFisc());
+        }
+
+        [Fact]
+        public void ReadValueLineLeavesTheNextLinesInTheStream()
+        {
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes("uno\r\ndue\ntre")))
+            {
+                Assert.Equal("uno", (string)stream.ReadValueLine());
+                Assert.Equal("due", (string)stream.ReadValueLine());
+                Assert.Equal("tre", (string)stream.ReadValue());
+            }
+        }
+
+        [Fact]
         public void IdentifiersAndIndexes()
         {
             Assert.False(((int[])null).IsValidIndex(0));

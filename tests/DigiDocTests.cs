@@ -187,6 +187,24 @@ namespace ValroVex.Tests
                     Assert.Equal(50, bmp.CalcBackground());
                 }
             }
+            // One pixel of 3 bytes in a row of 4: the padding byte is not read as a pixel.
+            using (var src = new Bitmap(1, 1, PixelFormat.Format24bppRgb))
+            using (var bmp = new BmpUtil(src))
+                Assert.Equal(1, bmp.GetPixelCount());
+        }
+
+        [Fact]
+        public void BmpUtil_InvertArea_InvertsEveryByteOfTheAreaUpToTheEdges()
+        {
+            using (var bmp = new BmpUtil(16, 8))
+            {
+                // Pixels 7 to 10 span the first two bytes of each row.
+                bmp.InvertArea(new Rectangle(7, 2, 4, 2));
+                Assert.True(bmp.GetPixel(10, 2));
+                // An area reaching the right and bottom edges.
+                bmp.InvertArea(new Rectangle(9, 6, 8, 3));
+                Assert.True(bmp.GetPixel(16, 8));
+            }
         }
     }
 }

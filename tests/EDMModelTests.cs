@@ -109,6 +109,12 @@ namespace ValroVex.Tests
         }
 
         [Fact]
+        public void CheckFailsWhenTheFileCannotBeRead()
+        {
+            Assert.ThrowsAny<Exception>(() => AnagManager.Check(new PathItem(Path.Combine(Path.GetTempPath(), "missing-anagrafiche.xml"))));
+        }
+
+        [Fact]
         public void MmitRegistryXmlIsRead()
         {
             const string xml = @"<Anagrafiche>
@@ -200,6 +206,8 @@ namespace ValroVex.Tests
             def.Add(cond);
             using (Fault.ActionNone())
                 Assert.Null(cond.AttributeValues());
+            // No rule, so no filter: null, not an exception.
+            Assert.Null(cond.ToElementsFilter());
             // Without values the raw text is shown.
             Assert.Equal("X", cond.FormatAttributeValue("X"));
         }

@@ -437,6 +437,9 @@ namespace ValroVex.Tests
             {
                 // Horizontal resolution twice the vertical: the height is shown doubled.
                 image.SetResolution(192, 96);
+                // Without an image the actual-dpi zoom keeps the factor.
+                picture.Zoom(PictureZoom.ActualDPI);
+                Assert.Equal(1f, picture.ZoomFactor, 3);
                 picture.Image = image;
                 picture.Zoom(PictureZoom.Fit);
                 picture.DrawToBitmap(target, new Rectangle(0, 0, 200, 200));

@@ -284,6 +284,8 @@ namespace ValroVex.Tests
             Assert.Equal("cs", path.Extension());
             Assert.Equal("2.cs", path.Extensions(2));
             Assert.Equal("1.2.cs", path.Extensions());
+            // More extensions asked than there are dots, on a name that starts with one.
+            Assert.Equal("gitignore", new PathItem(Path.Combine("dir", ".gitignore")).Extensions(3));
             Assert.Equal("Hello.1", path.Name(1));
             Assert.Equal("Hello.1.2", path.Name(false));
             Assert.Equal("Hello.1.2.txt", path.NewExtension("txt").Name());
