@@ -187,7 +187,7 @@ namespace ValroVex.Tests
                     Assert.Equal(50, bmp.CalcBackground());
                 }
             }
-            // One pixel of 3 bytes in a row of 4: the padding byte is not read as a pixel.
+            // One pixel of 3 bytes in a row of 4: the byte after the last whole triple is not read.
             using (var src = new Bitmap(1, 1, PixelFormat.Format24bppRgb))
             using (var bmp = new BmpUtil(src))
                 Assert.Equal(1, bmp.GetPixelCount());
